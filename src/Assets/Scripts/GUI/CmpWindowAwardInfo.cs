@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class CmpWindowAwardInfo : MonoBehaviour {
+
+	//配置用グリッド.
+	public UIGrid uiGrid_;
+	public CmpWindowAwardPanel[] cmpWindowAwardPanelList = new CmpWindowAwardPanel[3];
+
+	void Awake()
+	{
+		cmpWindowAwardPanelList[0].SetType(CmpWindowAwardPanel.TYPE.FOOD);
+		cmpWindowAwardPanelList[1].SetType(CmpWindowAwardPanel.TYPE.GOLD);
+		cmpWindowAwardPanelList[2].SetType(CmpWindowAwardPanel.TYPE.MATERIAL);
+	}
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	//データセット
+	public void SetAward(TerritoryBaseEnemyData _enemyData)
+	{
+		SetAwardValue(CmpWindowAwardPanel.TYPE.FOOD, _enemyData.rewordFood_);
+		SetAwardValue(CmpWindowAwardPanel.TYPE.GOLD, _enemyData.rewordGold_);
+		SetAwardValue(CmpWindowAwardPanel.TYPE.MATERIAL, _enemyData.rewordMaterial_);
+	}
+
+	private void SetAwardValue(CmpWindowAwardPanel.TYPE _type , int _value)
+	{
+		cmpWindowAwardPanelList[(int)_type].SetValue(_value);
+	}
+
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class CmpWindowPlayerInfo : MonoBehaviour {
+
+	//表示項目.
+	public UILabel labelRivalName_;
+	public UILabel labelPhaseRanking_;
+	public UILabel labelMercenaryLevel_;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	//rivalデータをセット
+	public void SetPlayerData(TerritoryRivalEnemyData _enemyData)
+	{
+		labelRivalName_.text = _enemyData.name_;
+		if (_enemyData.phaseRank_ != -1) {
+			labelPhaseRanking_.text = string.Empty + _enemyData.phaseRank_ + CommonUtility.GetRankingUnit(_enemyData.phaseRank_);
+		} else {
+			labelPhaseRanking_.text = "---";
+	    }
+		labelMercenaryLevel_.text = "Lv " +_enemyData.mercenaryLevel_;
+	}
+}
