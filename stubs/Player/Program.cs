@@ -1,0 +1,130 @@
+// Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
+// simulated second, prints the screen, then reads commands: show, call <Type>.<Method> [args], wait <seconds>,
+// load <Scene>, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		Console.OutputEncoding = Encoding.UTF8;
+		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/";
+		using GameServer.GameServer server = GameServer.GameServer.Start(url);
+		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
+		Host.Run(1f);
+		Show();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			List<string> words = Split(line);
+			if (words.Count == 0) continue;
+			Console.WriteLine("> " + line);
+			switch (words[0])
+			{
+				case "quit": return 0;
+				case "show": Show(); break;
+				case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+				case "load":
+					Application.LoadLevel(words[1]);
+					Host.Run(1f);
+					Show();
+					break;
+				case "call":
+					Call(words[1], words.Skip(2).ToList());
+					Host.Run(1f);
+					Show();
+					break;
+				default: Console.WriteLine("commands: show | call <Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>Prints each active label's text and input's value, with its path.</summary>
+	private static void Show()
+	{
+		Console.WriteLine("== " + Application.loadedLevelName + " (" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s)");
+		foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy))
+		{
+			foreach (UILabel label in go.GetComponents<UILabel>().Where(l => l.enabled && l.text.Length > 0))
+				Console.WriteLine(Path(go) + ": " + label.text);
+			foreach (UIInput input in go.GetComponents<UIInput>().Where(i => i.enabled))
+				Console.WriteLine(Path(go) + " [input]: " + input.value);
+		}
+	}
+
+	private static string Path(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	private static void Call(string target, List<string> args)
+	{
+		int dot = target.LastIndexOf('.');
+		Type type = dot < 0 ? null : Host.FindType(target.Substring(0, dot));
+		if (type == null)
+		{
+			Console.WriteLine("no type " + target);
+			return;
+		}
+		string name = target.Substring(dot + 1);
+		object instance = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : null;
+		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
+			.OrderBy(m => m.IsStatic == (instance != null))
+			.FirstOrDefault();
+		if (method == null || (!method.IsStatic && instance == null))
+		{
+			Console.WriteLine("no active " + type.Name + " with a method " + name + " taking " + args.Count + " arguments");
+			return;
+		}
+		ParameterInfo[] parameters = method.GetParameters();
+		object[] values = parameters.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+		try
+		{
+			object result = method.Invoke(method.IsStatic ? null : instance, values);
+			if (result is System.Collections.IEnumerator routine && instance is MonoBehaviour mb) mb.StartCoroutine(routine);
+			else if (method.ReturnType != typeof(void)) Console.WriteLine("= " + result);
+		}
+		catch (TargetInvocationException e)
+		{
+			Console.WriteLine("[Exception] " + e.InnerException);
+		}
+	}
+
+	private static object Convert(string arg, Type type)
+	{
+		if (type == typeof(GameObject)) return GameObject.Find(arg);
+		if (type == typeof(string)) return arg;
+		if (type.IsEnum) return Enum.Parse(type, arg);
+		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>Splits a command line into words; double quotes keep spaces.</summary>
+	private static List<string> Split(string line)
+	{
+		var words = new List<string>();
+		var word = new StringBuilder();
+		bool quoted = false, any = false;
+		foreach (char c in line)
+		{
+			if (c == '"') { quoted = !quoted; any = true; }
+			else if (char.IsWhiteSpace(c) && !quoted)
+			{
+				if (any) words.Add(word.ToString());
+				word.Clear();
+				any = false;
+			}
+			else { word.Append(c); any = true; }
+		}
+		if (any) words.Add(word.ToString());
+		return words;
+	}
+}
