@@ -1,16 +1,32 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test starts from an empty engine: no objects, time 0, nothing saved.</summary>
+/// <summary>Each test starts from an empty engine: no objects, time 0, nothing saved, and the server's player at the seed.</summary>
 public abstract class GameTest : IDisposable
 {
+	/// <summary>The server stand-in of this test process, on a free loopback port that API.Connector points at.</summary>
+	protected static readonly GameServer.GameServer Server = StartServer();
+
+	private static GameServer.GameServer StartServer()
+	{
+		var listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		API.Connector.ServerUrl = "http://127.0.0.1:" + port + "/";
+		return GameServer.GameServer.Start(API.Connector.ServerUrl);
+	}
+
 	protected GameTest()
 	{
 		if (!Host.Assemblies.Contains(typeof(CmpBaseScene).Assembly)) Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
 		Host.Reset();
+		Server.ResetState();
 	}
 
 	/// <summary>Loads a scene as the Player does and runs its first second.</summary>

@@ -14,8 +14,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		Console.OutputEncoding = Encoding.UTF8;
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/";
-		using GameServer.GameServer server = GameServer.GameServer.Start(url);
+		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);

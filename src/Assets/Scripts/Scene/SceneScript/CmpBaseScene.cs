@@ -33,4 +33,27 @@ public class CmpBaseScene : MonoBehaviour
 	public virtual void _Update() { }
 
 	public virtual void _OnDestroy() { }
+
+	/// <summary>
+	/// 読み込んだユーザーステータスをUserDataManagerに入れる.
+	/// </summary>
+	public void SetUserStatus(API.UserStatusData _data)
+	{
+		UserDataManager user = Singleton<UserDataManager>.instance;
+		user.MaxGold = _data.money_max_;
+		user.Gold = _data.money_;
+		user.MaxFood = _data.food_max_;
+		user.Food = _data.food_;
+		user.SpiritStone = _data.sstone_;
+		user.FacilitySutff = _data.facilitySutff_;
+		user.Level = _data.mercenary_level_;
+		user.Exp = _data.mercenary_exp_;
+		user.MaxStamina = _data.stamina_max_;
+		user.Stamina = _data.stamina_;
+		user.TimeStamina = (int)System.Math.Max(0, _data.stamina_time_ - CommonUtility.DateToTime(System.DateTime.Now));
+		user.MaxUnit = _data.ownunit_max_;
+		user.FriendMax = _data.friend_max_;
+		user.FriendPoint = _data.friend_point_;
+		user.WarPhaseStatus = _data.war_phase_status_;
+	}
 }
