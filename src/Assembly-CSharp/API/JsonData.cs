@@ -84,11 +84,6 @@ public class JsonData
 		return Convert.ToInt64(values_[_key], CultureInfo.InvariantCulture);
 	}
 
-	public float GetFloat(string _key)
-	{
-		return Convert.ToSingle(values_[_key], CultureInfo.InvariantCulture);
-	}
-
 	public bool GetBool(string _key)
 	{
 		return Convert.ToBoolean(values_[_key], CultureInfo.InvariantCulture);
