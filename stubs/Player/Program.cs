@@ -47,7 +47,7 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>Prints each active label's text and input's value, with its path.</summary>
+	/// <summary>Prints each active label's text, input's value and 2D sprite's image, with its path.</summary>
 	private static void Show()
 	{
 		Console.WriteLine("== " + Application.loadedLevelName + " (" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s)");
@@ -57,6 +57,8 @@ public static class Program
 				Console.WriteLine(Path(go) + ": " + label.text);
 			foreach (UIInput input in go.GetComponents<UIInput>().Where(i => i.enabled))
 				Console.WriteLine(Path(go) + " [input]: " + input.value);
+			foreach (UI2DSprite sprite in go.GetComponents<UI2DSprite>().Where(s => s.enabled && s.sprite2D != null))
+				Console.WriteLine(Path(go) + " [image]: " + sprite.sprite2D.name);
 		}
 	}
 

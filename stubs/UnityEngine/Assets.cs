@@ -1,6 +1,7 @@
 // Stand-in for Unity's assets: Resources (text files from the game's Resources folders; prefabs, sprites and
-// sounds are blank placeholders, as the art is not in the tree), TextAsset, Sprite, Texture2D, AudioClip and WWW
-// (its HTTP request is made at once, with HttpClient, and it is done when constructed).
+// sounds are blank placeholders, as the art is not in the tree), AssetBundle (every bundle opens as a blank
+// placeholder), TextAsset, Sprite, Texture2D, AudioClip and WWW (its HTTP request is made at once, with
+// HttpClient, and it is done when constructed).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,6 +138,39 @@ namespace UnityEngine
 			cache_.Clear();
 			folders_ = null;
 		}
+	}
+
+	public sealed class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	public sealed class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	/// <summary>The bundles hold art, which is not in the tree: each opens as a blank bundle whose assets are blank
+	/// objects named as asked (a sliced sprite has the one slice &lt;name&gt;_0).</summary>
+	public class AssetBundle : Object
+	{
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			return new AssetBundleCreateRequest { assetBundle = new AssetBundle { name = Path.GetFileName(path) } };
+		}
+
+		public T LoadAsset<T>(string name) where T : Object
+		{
+			Object asset = typeof(T) == typeof(GameObject) ? Host.CreatePrefab(name) : (Object)Activator.CreateInstance(typeof(T));
+			asset.name = name;
+			return (T)asset;
+		}
+
+		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
+
+		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return new[] { LoadAsset<T>(name + "_0") }; }
+
+		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	public sealed class WWWForm

@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components and devices: renderers, colliders, Rigidbody2D, Animator (keeps its
-// parameters; nothing is animated), Camera, Screen and Input (no device: nothing is pressed or touched).
+// parameters; nothing is animated), AudioSource (logs what it plays; nothing is heard), Camera, Screen and Input
+// (no device: nothing is pressed or touched).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -94,6 +95,28 @@ namespace UnityEngine
 		{
 			return new AnimatorStateInfo { hash_ = state_, normalizedTime = (Time.time - stateStart_) * speed };
 		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		private bool playing_;
+		private float start_;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+
+		/// <summary>From Play until Stop, or until the clip's length has passed when it does not loop.</summary>
+		public bool isPlaying { get { return playing_ && (loop || Time.time <= start_ + (clip == null ? 0f : clip.length)); } }
+
+		public void Play()
+		{
+			playing_ = true;
+			start_ = Time.time;
+			Debug.Log("AudioSource " + name + ": play " + (clip == null ? "(no clip)" : clip.name) + " at volume " + volume);
+		}
+
+		public void Stop() { playing_ = false; }
 	}
 
 	public class Camera : Behaviour
