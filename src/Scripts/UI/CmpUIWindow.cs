@@ -23,7 +23,7 @@ public class CmpUIWindow : MonoBehaviour
 	public OnFinishDelegate openFinishDelegate_ = null;
 	public OnFinishDelegate closeFinishDelegate_ = null;
 
-	protected State state_ = State.Close;
+	public State state_ = State.Close;
 
 	protected virtual void Awake()
 	{
