@@ -34,14 +34,6 @@ public class CmpBaseScene : MonoBehaviour
 		_OnDestroy();
 	}
 
-	public virtual void _Awake() { }
-
-	public virtual void _Start() { }
-
-	public virtual void _Update() { }
-
-	public virtual void _OnDestroy() { }
-
 	/// <param name="_volume">音量</param>
 	public void PlaySceneBGM(float _volume = 1.0f)
 	{
@@ -74,4 +66,12 @@ public class CmpBaseScene : MonoBehaviour
 			_finish();
 		}
 	}
+
+	public virtual void _Awake() { }
+
+	public virtual void _Start() { }
+
+	public virtual void _Update() { }
+
+	public virtual void _OnDestroy() { }
 }
