@@ -16,8 +16,12 @@ public class BattleNoticeSceneTest : GameTest
 		scene.battleNoticeWindow_.OnCloseButton();
 		float pressed = Time.time;
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScene", 5f));
-		// 暗くなってから遷移する
+		// 暗くなってから遷移し、遷移先で明るくなる
 		Assert.True(Time.time - pressed > FadeManager.FadeTime - 0.02f);
+		UI2DSprite curtain = GameObject.Find("FadeSprite").GetComponent<UI2DSprite>();
+		Assert.Equal(1f, curtain.alpha);
+		Host.Run(1f);
+		Assert.Equal(0f, curtain.alpha);
 		Assert.Empty(Host.Errors);
 	}
 }

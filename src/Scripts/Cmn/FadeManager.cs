@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// シーン遷移を管理する.
-/// LoadLevelは画面を暗くしてからシーンを読み込み、読み込んだシーンの準備ができたらSceneFadeOutStartで明るくする.
+/// シーン遷移と画面のフェードを管理する.
+/// LoadLevelは画面を暗くしてからシーンを読み込み、読み込んだら明るくする.
+/// シーンは準備ができたらSceneFadeOutStartを呼び、明るくなったらSetDelegateSceneFadeOutのデリゲートが呼ばれる.
 /// </summary>
 public class FadeManager : Singleton<FadeManager>
 {
@@ -21,7 +22,7 @@ public class FadeManager : Singleton<FadeManager>
 
 	public Type type_ = Type.FadeOut;
 
-	// true: 次のシーン遷移で背景を黒くしない
+	// true: 次のシーン遷移で背景を黒くしない (一度の遷移で戻る)
 	public bool sceneFadeOutOptional_ = false;
 
 	private UI2DSprite fadeSprite_ = null;
@@ -45,7 +46,21 @@ public class FadeManager : Singleton<FadeManager>
 		simpleFadeInDelegate_ = null;
 		simpleFadeOutDelegate_ = null;
 		StopAllCoroutines();
-		StartCoroutine(_Fade(sceneFadeOutOptional_ ? fadeSprite_.alpha : 1.0f, () => Application.LoadLevel(_sceneName)));
+		StartCoroutine(_LoadLevel(_sceneName, sceneFadeOutOptional_));
+		sceneFadeOutOptional_ = false;
+	}
+
+	/// <param name="_optional">true: 暗くせずに遷移する</param>
+	private IEnumerator _LoadLevel(string _sceneName, bool _optional)
+	{
+		if (!_optional)
+		{
+			yield return StartCoroutine(_Fade(1.0f, null));
+		}
+		Application.LoadLevel(_sceneName);
+		// 読み込み後に明るくする
+		yield return 0;
+		yield return StartCoroutine(_Fade(0.0f, null));
 	}
 
 	public void SceneFadeOutStart()
@@ -53,7 +68,6 @@ public class FadeManager : Singleton<FadeManager>
 		type_ = Type.Scene;
 		StartCoroutine(_Fade(0.0f, () =>
 		{
-			sceneFadeOutOptional_ = false;
 			if (sceneFadeOutDelegate_ != null)
 			{
 				sceneFadeOutDelegate_();
