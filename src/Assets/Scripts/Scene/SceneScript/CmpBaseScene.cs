@@ -4,7 +4,7 @@ using UnityEngine;
 /// 各シーンのスクリプトの基底クラス.
 /// Unityのメッセージを_Awake/_Start/_Update/_OnDestroyに渡す.
 /// </summary>
-public class CmpBaseScene : MonoBehaviour
+public partial class CmpBaseScene : MonoBehaviour
 {
 	// シーンのBGM
 	public SoundResource.BGM_TYPE sceneBGM_ = SoundResource.BGM_TYPE.HOME;
