@@ -37,6 +37,7 @@ public static class MasterAccess
 	public const string TABLE_NAME_hunt_stage = "hunt_stage";
 	public const string TABLE_NAME_facility = "facility";
 	public const string TABLE_NAME_game_param = "game_param";
+	public const string TABLE_NAME_scenario_face = "scenario_face";
 
 	/// <summary>テーブルの全行. テーブルが無ければ空.</summary>
 	public static List<ContentValues> SelectTableAll(string _tableName)
