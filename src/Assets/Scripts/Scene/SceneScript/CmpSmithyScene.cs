@@ -863,7 +863,7 @@ public class CmpSmithyScene : CmpBaseScene
                                 {
                                     if (area != null)
                                     {
-                                        if (areaId == area.id_ && area.status_ < HuntingStage.SubHuntArea.Status.Open)
+                                        if (areaId == area.id_ && area.status_ < HuntingStage.STATUS.Open)
                                         {
                                             result = false;
                                             break;
