@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The data rules the scenes share: the hunt stage tabs, the reward kinds, the time keeper's speed.</summary>
+/// <summary>The data rules the scenes share: the hunt stage tabs, the reward kinds, the tutorial progress, the time keeper's speed.</summary>
 public class SharedDataTest : GameTest
 {
 	[Fact]
@@ -34,6 +34,20 @@ public class SharedDataTest : GameTest
 			.Select(text => new RewardData(JsonData.Parse(text))).Select(reward => { RewardData.GetIconName(reward, ref sprite, ref name); return (reward.type_, sprite, name); });
 		Assert.Equal(new[] { (RewardData.TYPE.Unit, "unit_001", "冒険者"), (RewardData.TYPE.Material, "icon_parts11", "鉄鉱石"),
 			(RewardData.TYPE.Fitment, "icon_parts62", "革の鎧"), (RewardData.TYPE.Gold, "icon_3", "ゴールド") }, names);
+	}
+
+	[Fact]
+	public void TutorialProgressComesFromTheUserStatus()
+	{
+		Server.State["user_status"]["tutorial_status"] = 7;
+		Server.State["user_status"]["tutorial_flag"] = 1;
+		API.Response res = null;
+		Singleton<API.Connector>.instance.GetUserStatus(r => res = r);
+		Assert.True(Host.RunUntil(() => res != null, 5f));
+		new GameObject("Script").AddComponent<CmpBaseScene>().SetUserStatus(res.ReadUserStatus());
+		UserDataManager user = UserDataManager.instance;
+		user.tutorial.StateNumber = 2;
+		Assert.Equal((true, true, true, false), (user.IsTutorial(), user.CompareTutorial(TutorialState.State_7, 2), user.tutorial.Smithy, user.tutorial.War));
 	}
 
 	[Fact]

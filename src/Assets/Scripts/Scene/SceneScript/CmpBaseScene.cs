@@ -55,5 +55,7 @@ public class CmpBaseScene : MonoBehaviour
 		user.FriendMax = _data.friend_max_;
 		user.FriendPoint = _data.friend_point_;
 		user.WarPhaseStatus = _data.war_phase_status_;
+		user.tutorial.State = (TutorialState)_data.tutorial_status_;
+		user.tutorial.InGameFlag = _data.tutorial_flag_;
 	}
 }
