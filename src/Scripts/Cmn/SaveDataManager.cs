@@ -12,6 +12,8 @@ public class SaveData
 		chat_latest_send_datetime,		// 最後に見たチャットの日時
 		last_time_show_simple_notice,	// 簡易お知らせを最後に見た日時
 		last_id_show_simple_notice,		// 簡易お知らせを最後に見たID
+		push_permission_build,			// 建設完了のプッシュ通知(1:受け取る)
+		push_permission_stamina,		// スタミナ回復のプッシュ通知(1:受け取る)
 	}
 
 	public enum SD_STR

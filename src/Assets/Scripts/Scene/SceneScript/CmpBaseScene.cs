@@ -9,7 +9,9 @@ public partial class CmpBaseScene : MonoBehaviour
 	// シーンのBGM
 	public SoundResource.BGM_TYPE sceneBGM_ = SoundResource.BGM_TYPE.HOME;
 	// 通信中の表示
-	public GameObject loadingDialog_;
+	public CmpScreenConnect loadingDialog_;
+	// フッターメニュー
+	public CmpFooterMenu uiFooter_;
 
 	protected GameObject uiRootObject_;
 
@@ -50,7 +52,7 @@ public partial class CmpBaseScene : MonoBehaviour
 	{
 		if (loadingDialog_)
 		{
-			loadingDialog_.SetActive(true);
+			loadingDialog_.SetVisible(true);
 		}
 	}
 
@@ -59,7 +61,7 @@ public partial class CmpBaseScene : MonoBehaviour
 	{
 		if (loadingDialog_)
 		{
-			loadingDialog_.SetActive(false);
+			loadingDialog_.SetVisible(false);
 		}
 		if (_finish != null)
 		{

@@ -1,0 +1,78 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// ユニットの付属画像: レア度ごとの枠(コマ)とユニットタイプのアイコン.
+/// 画像名は「koma_レア度」「type_ユニットタイプ」.
+/// </summary>
+public class UnitOptionAsset : BundleAsset
+{
+	public static readonly string BundleName = "unit_option";
+
+	private UnitOptionAsset() : base(BundleName) { }
+
+	/// <param name="_readAll">開いてすぐに全部の画像を読み込む</param>
+	public static void Load(System.Action<UnitOptionAsset> _callback, bool _readAll = false)
+	{
+		Load(new UnitOptionAsset(), (UnitOptionAsset _asset) =>
+		{
+			if (_readAll)
+			{
+				foreach (string name in KomaNames().Concat(IconNames()))
+				{
+					_asset.ReadNow<Sprite>(name);
+				}
+			}
+			_callback(_asset);
+		});
+	}
+
+	private static string[] KomaNames()
+	{
+		return System.Enum.GetValues(typeof(UnitParam.UNIT_RARITY)).Cast<UnitParam.UNIT_RARITY>().Select(KomaName).ToArray();
+	}
+
+	private static string[] IconNames()
+	{
+		return MasterUnitData.Load().Values.Select(master => master.unitType_).Distinct().Select(IconName).ToArray();
+	}
+
+	private static string KomaName(UnitParam.UNIT_RARITY _rarity)
+	{
+		return "koma_" + _rarity;
+	}
+
+	private static string IconName(int _unitType)
+	{
+		return "type_" + _unitType;
+	}
+
+	public IEnumerator ReadKoma()
+	{
+		return ReadAll(KomaNames());
+	}
+
+	public IEnumerator ReadIcon()
+	{
+		return ReadAll(IconNames());
+	}
+
+	private IEnumerator ReadAll(string[] _names)
+	{
+		foreach (string name in _names)
+		{
+			yield return Read<Sprite>(name, null);
+		}
+	}
+
+	public Sprite GetUnitKoma(UnitParam.UNIT_RARITY _rarity)
+	{
+		return Get<Sprite>(KomaName(_rarity));
+	}
+
+	public Sprite GetIcon(int _unitType)
+	{
+		return Get<Sprite>(IconName(_unitType));
+	}
+}
