@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// ユニット一覧の項目一つ. 押す・ドラッグ・離すをitemDelegate_に渡す.
+/// </summary>
+public class CmpUnitItem : MonoBehaviour
+{
+	public UI2DSprite sprite_unitImg_;
+	public AllInOneUnitData data_;
+	public CmpUnitScrollViewItemDelegate itemDelegate_;
+
+	private bool isPress_ = false;
+	private bool isOver_ = false;	// ドラッグした
+
+	public void SetDragScroll(bool _enable)
+	{
+		UIDragScrollView drag = GetComponent<UIDragScrollView>();
+		if (drag)
+		{
+			drag.enabled = _enable;
+		}
+	}
+
+	private static Vector3 TouchPosition()
+	{
+		return Camera.main.ScreenToWorldPoint(UICamera.currentTouch.pos);
+	}
+
+	// NGUIのメッセージ
+	void OnPress(bool _pressed)
+	{
+		if (!itemDelegate_)
+		{
+			return;
+		}
+		isPress_ = _pressed;
+		if (_pressed)
+		{
+			isOver_ = false;
+			SetDragScroll(!itemDelegate_.OnTouchDown(gameObject, TouchPosition()));
+		}
+		else
+		{
+			itemDelegate_.OnTouchUp(gameObject, TouchPosition(), isOver_);
+			SetDragScroll(true);
+		}
+	}
+
+	void OnDrag(Vector2 _delta)
+	{
+		if (itemDelegate_ && isPress_)
+		{
+			isOver_ = true;
+			itemDelegate_.OnTouchDrag(gameObject, TouchPosition(), isOver_);
+		}
+	}
+
+	void OnDisable()
+	{
+		if (itemDelegate_ && isPress_)
+		{
+			isPress_ = false;
+			itemDelegate_.OnTouchCancel(gameObject);
+		}
+	}
+}
