@@ -14,4 +14,9 @@ public partial class AllInOnePartyAbilityData
 		Dictionary<int, MasterPartyAbilityData> master = MasterPartyAbilityData.Load();
 		return (_ids ?? new int[0]).Where(master.ContainsKey).Select(id => new AllInOnePartyAbilityData { master_ = master[id] }).ToArray();
 	}
+
+	public static AllInOnePartyAbilityData[] Parse(API.AbilityData[] _abilities)
+	{
+		return Parse(_abilities.Select(ability => ability.id_).ToArray());
+	}
 }

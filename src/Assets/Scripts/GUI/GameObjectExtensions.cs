@@ -16,4 +16,12 @@ public static class GameObjectExtensions
 		}
 		return null;
 	}
+
+	/// <summary>
+	/// コンポーネントを破棄する.
+	/// </summary>
+	public static void Destroy(this Component _self)
+	{
+		Object.Destroy(_self);
+	}
 }

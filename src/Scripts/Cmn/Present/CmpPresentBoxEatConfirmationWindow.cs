@@ -156,7 +156,7 @@ public class CmpPresentBoxEatConfirmationWindow : CmpUIDialog
 		}
 		for (int i = 0; i < _items.Length; i++) {
 			MasterUnitData m = _items[i].masterUnitData();
-			cost_ += m.price_ * (int)resultCost;
+			cost_ += (int)(m.price_ * resultCost);
 
 			if (m.dismantleData_ != null) {
 				for (int j = 0; j < m.dismantleData_.Length; j++) {
