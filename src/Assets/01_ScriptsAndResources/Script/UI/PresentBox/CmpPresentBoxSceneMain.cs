@@ -187,7 +187,10 @@ public class CmpPresentBoxSceneMain : CmpBaseScene
 	public void TapSubTab(int _subTab)
 	{
 		subTab_ = (PresentBoxData.SubTab)_subTab;
-		scrollView_.ChangeData(subTab_, myNumUnit_, userData_, myMaterial_, myFitment_);
+		if (!history_)
+		{
+			scrollView_.ChangeData(subTab_, myNumUnit_, userData_, myMaterial_, myFitment_);
+		}
 	}
 
 	public void TapNextPage()
