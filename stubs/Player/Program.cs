@@ -16,6 +16,7 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		Host.SceneScripts["UnitStrengthenExeScene"] = typeof(CmpUnitStrengthenExeUnitSceneMain);
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);
 		Show();

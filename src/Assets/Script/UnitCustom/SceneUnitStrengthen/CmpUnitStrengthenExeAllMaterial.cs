@@ -86,7 +86,7 @@ public class CmpUnitStrengthenExeAllMaterial : MonoBehaviour
                     continue;
                 }
 
-                if (_allUnit[i].color_ != null && _allUnit[i].color_.Length != 0 && _allUnit[i].color_[0] != Unit.Attribute.NONE)
+                if (_allUnit[i].color_ != null && _allUnit[i].color_.Length != 0 && _allUnit[i].color_[0] != UnitParam.ATTRIBUTE.NONE)
                 {
                     UISprite sprite = cmpUnitItems_[i].sprite_attribute_;
                     sprite.gameObject.SetActive(true);

@@ -45,12 +45,12 @@ public class CmpUnitStrengthenExeBaseUnit : MonoBehaviour
         type_.text = MasterUnitData.GetLabel(_data.master_.species_);
         job_.text = _data.master_.subSpecies_.name_;
         image_.sprite2D = _unitSprite;
-		if( _data.master_.rarity_ >= Unit.Rarity.STAR4 )
+		if( _data.master_.rarity_ >= UnitParam.UNIT_RARITY.SR )
 	        pieceImage2_.sprite2D = _pieceSprite;
 		else
 	        pieceImage_.sprite2D = _pieceSprite;
 
-        if (_attribute && _data.color_ != null && _data.color_.Length != 0 && _data.color_[0] != Unit.Attribute.NONE)
+        if (_attribute && _data.color_ != null && _data.color_.Length != 0 && _data.color_[0] != UnitParam.ATTRIBUTE.NONE)
         {
             image_.transform.FindChild("Attribute").gameObject.SetActive(true);
             image_.transform.FindChild("Attribute").GetComponent<UISprite>().spriteName = CmpUnitStrengthenExeUnitSceneMain.GetAttributeSpriteName(_data.color_);

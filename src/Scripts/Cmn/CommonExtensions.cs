@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// 共通の拡張メソッド.
+/// </summary>
+public static class CommonExtensions
+{
+	/// <summary>
+	/// コンポーネントを破棄する(無ければ何もしない).
+	/// </summary>
+	public static void Destroy(this Component _component)
+	{
+		if (_component)
+		{
+			Object.Destroy(_component);
+		}
+	}
+}
