@@ -23,7 +23,7 @@ namespace GameServer
 			}
 			JsonArray abilities = State["ability_list"].AsArray();
 			var learned = new JsonArray();
-			foreach (JsonNode ability in Master("party_ability").Values)
+			foreach (JsonNode ability in MasterTable("party_ability"))
 			{
 				int id = ability["id"].GetValue<int>();
 				JsonNode row = Row(power, ability["material_type"].GetValue<int>());

@@ -54,7 +54,7 @@ namespace GameServer
 			int cost = 0;
 			JsonObject answer = TakePresents(request, present => UseUnit(present, 201, ref cost, materials =>
 			{
-				foreach (KeyValuePair<int, int> pair in materials.SelectMany(id => Volumes(Master("material")[id]["power"].GetValue<string>())))
+				foreach (KeyValuePair<int, int> pair in materials.SelectMany(id => Volumes(MasterRow("material", id)["power"].GetValue<string>())))
 					power[pair.Key] = power.GetValueOrDefault(pair.Key) + pair.Value;
 				return true;
 			}));
@@ -118,9 +118,8 @@ namespace GameServer
 			JsonObject status = State["user_status"].AsObject();
 			JsonNode reward = present["reward"];
 			if (reward["type"].GetValue<int>() != 1) return false;
-			JsonNode unit = Master("unit")[reward["id"].GetValue<int>()];
-			JsonNode param = Master("game_param")[rate];
-			int price = unit["price"].GetValue<int>() * param["val1"].GetValue<int>() / param["val2"].GetValue<int>();
+			JsonNode unit = MasterRow("unit", reward["id"].GetValue<int>());
+			int price = (int)(unit["price"].GetValue<int>() * GameParam(rate));
 			int[] materials = unit["dismantle"].GetValue<string>().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 			if (status["money"].GetValue<int>() < price || !use(materials)) return false;
 			status["money"] = status["money"].GetValue<int>() - price;
@@ -171,6 +170,12 @@ namespace GameServer
 			}
 			row["volume"] = now + volume;
 			return true;
+		}
+
+		/// <summary>A list "id:volume,id:volume" of a master row (a material's power).</summary>
+		private static Dictionary<int, int> Volumes(string list)
+		{
+			return list.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(pair => pair.Split(':')).ToDictionary(pair => int.Parse(pair[0]), pair => int.Parse(pair[1]));
 		}
 
 		private bool AddStatus(string key, int volume, int cap)

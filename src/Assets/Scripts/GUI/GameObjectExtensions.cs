@@ -16,12 +16,4 @@ public static class GameObjectExtensions
 		}
 		return null;
 	}
-
-	/// <summary>
-	/// コンポーネントを破棄する.
-	/// </summary>
-	public static void Destroy(this Component _self)
-	{
-		Object.Destroy(_self);
-	}
 }
