@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 	{
 		if (!Host.Assemblies.Contains(typeof(CmpBaseScene).Assembly)) Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
 		Host.Reset();
+		Program.SetSceneData();
 		Server.ResetState();
 	}
 

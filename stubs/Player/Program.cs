@@ -16,6 +16,7 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		SetSceneData();
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);
 		Show();
@@ -44,6 +45,23 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	/// <summary>What the scene files hold that the scenes' code relies on (tests set it too, after each reset).</summary>
+	public static void SetSceneData()
+	{
+		Host.SceneData["HomeScene"] = HomeSceneData;
+	}
+
+	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
+	/// the war panel holds the war button; the simple notice's frame is 1000 wide.</summary>
+	public static void HomeSceneData(MonoBehaviour script)
+	{
+		CmpHomeScene home = (CmpHomeScene)script;
+		home.cmpHomeLoginWindow_.transform.SetParent(home.objLoginBonus_.transform);
+		home.objLoginBonus_.SetActive(false);
+		Host.CreatePlaceholder("warButton", home.warPanel_.transform);
+		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
 	}
 
 	/// <summary>Prints each active label's text, input's value and 2D sprite's image, with its path.</summary>

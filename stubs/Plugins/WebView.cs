@@ -10,5 +10,6 @@ namespace CustomWebView
 
 		public void show(GameObject parent, string url, int width, int height) { Told.Add("show " + url + " " + width + "x" + height); }
 		public void SetNewsText(string text) { Told.Add("SetNewsText " + text); }
+		public static void ClearCache() { Told.Add("ClearCache"); }
 	}
 }

@@ -882,7 +882,7 @@ public class CmpHomeScene : CmpBaseScene {
 		});
 	}
 	
-	private IEnumerator _LoadUserStatus()
+	private IEnumerator _LoadUserStatus(System.Action _loaded = null)
 	{
 		bool res = false;
 
@@ -905,7 +905,7 @@ public class CmpHomeScene : CmpBaseScene {
 					if (_type == Dialog.DialogButtonType.Positive)
 					{
 						this.ShowLoadingDialog();
-						StartCoroutine(_LoadUserStatus());
+						StartCoroutine(_LoadUserStatus(() => { res = true; }));
 					}
 				}
 				);
@@ -915,6 +915,10 @@ public class CmpHomeScene : CmpBaseScene {
 		while (!res)
 		{
 			yield return 0;
+		}
+		if (_loaded != null)
+		{
+			_loaded();
 		}
 	}
 	
