@@ -169,6 +169,12 @@ public class UICamera : MonoBehaviour
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 	public static GameObject hoveredObject;
 	public static GameObject selectedObject;
+
+	/// <summary>Sends a touch event (OnPress, OnClick, ...) to the object, as a touch on it does.</summary>
+	public static void Notify(GameObject go, string funcName, object obj = null)
+	{
+		if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
 }
 
 public static class RealTime

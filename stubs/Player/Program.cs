@@ -105,6 +105,7 @@ public static class Program
 		if (type == typeof(GameObject)) return GameObject.Find(arg);
 		if (type == typeof(string)) return arg;
 		if (type.IsEnum) return Enum.Parse(type, arg);
+		if (type == typeof(object)) return bool.TryParse(arg, out bool b) ? b : arg;
 		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 	}
 

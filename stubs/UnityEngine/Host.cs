@@ -16,7 +16,7 @@ namespace UnityEngine
 		private static readonly List<Object> destroyQueue_ = new List<Object>();
 		private static readonly List<KeyValuePair<Object, float>> destroyLater_ = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, MethodInfo> messages_ = new Dictionary<string, MethodInfo>();
-		private static readonly Stack<Type> filling_ = new Stack<Type>();
+		private static readonly Stack<Component> filling_ = new Stack<Component>();
 		private static string pendingScene_;
 		private static bool endOfFrame_;
 
@@ -467,20 +467,32 @@ namespace UnityEngine
 		/// <summary>What Unity's serializer and the missing scene data would leave in a component's null fields.</summary>
 		private static void Fill(Component c)
 		{
-			if (filling_.Count > 6 || filling_.Contains(c.GetType())) return;
-			filling_.Push(c.GetType());
+			if (filling_.Count > 6 || filling_.Any(x => x.GetType() == c.GetType())) return;
+			filling_.Push(c);
 			try
 			{
 				foreach (FieldInfo f in SerializedFields(c.GetType()))
 				{
-					if (f.GetValue(c) != null) continue;
 					Type t = f.FieldType;
+					if (f.GetValue(c) is Object[] items && (t == typeof(GameObject[]) || typeof(Component).IsAssignableFrom(t.GetElementType())))
+					{
+						// an array the code sizes: the scene data fills each entry
+						for (int i = 0; i < items.Length; i++)
+						{
+							if (items[i] is null) items[i] = t == typeof(GameObject[]) ? Child(c, f.Name + i).gameObject : Child(c, f.Name + i).gameObject.GetComponent(t.GetElementType());
+						}
+					}
+					if (f.GetValue(c) != null) continue;
 					if (t == typeof(GameObject)) f.SetValue(c, Child(c, f.Name).gameObject);
 					else if (t == typeof(Transform)) f.SetValue(c, Child(c, f.Name));
 					else if (typeof(Component).IsAssignableFrom(t))
 					{
+						// a field of the type of the scene script, or of a component whose scene data holds this one, points at it;
+						// a game component of a type the scene script holds one of points at that one
+						Component owner = filling_.FirstOrDefault(t.IsInstanceOfType) ?? SceneComponent(t);
 						if (SceneScript != null && t.IsInstanceOfType(SceneScript)) f.SetValue(c, SceneScript);
-						else if (!t.IsAbstract && !filling_.Contains(t)) f.SetValue(c, Child(c, f.Name).gameObject.GetComponent(t));
+						else if (owner != null) f.SetValue(c, owner);
+						else if (!t.IsAbstract) f.SetValue(c, Child(c, f.Name).gameObject.GetComponent(t));
 					}
 					else if (t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(AudioClip))
 					{
@@ -495,6 +507,17 @@ namespace UnityEngine
 			{
 				filling_.Pop();
 			}
+		}
+
+		/// <summary>The one field of type t of the scene script (or of the outermost component being filled), filled first if need be.</summary>
+		private static Component SceneComponent(Type t)
+		{
+			Component root = SceneScript ?? filling_.LastOrDefault();
+			if (root == null || t.Assembly == typeof(Host).Assembly) return null;
+			List<FieldInfo> held = SerializedFields(root.GetType()).Where(x => x.FieldType == t).ToList();
+			if (held.Count != 1) return null;
+			if (held[0].GetValue(root) == null && root.go_.placeholder_) held[0].SetValue(root, Child(root, held[0].Name).gameObject.GetComponent(t));
+			return held[0].GetValue(root) as Component;
 		}
 
 		private static Transform Child(Component c, string name)

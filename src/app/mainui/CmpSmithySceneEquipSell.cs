@@ -629,7 +629,7 @@ public class CmpSmithySceneEquipSell : MonoBehaviour
 		++(itemDrawMode_);
 
 		// オーバー用
-		if (itemDrawMode_ >= (int)CmpSelectSellEquipItem.DrawMode.MAX) {
+		if (itemDrawMode_ >= (int)CmpSelectSellEquipItem.DrawMode.NUM) {
 			itemDrawMode_ = 0;
 		}
 
