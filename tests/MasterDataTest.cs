@@ -54,7 +54,7 @@ public class MasterDataTest : GameTest
 		Assert.Equal((5000, 200, 7200, 40), (home3.reqMoney_, home3.reqStuff_, home3.reqTime_, home3.maxUnit_));
 		Assert.Equal(10, MasterFacilityData.GetFacilityData(MasterFacilityData.TYPE.GUILD, 2).maxFriendPlus_);
 		Assert.Null(MasterFacilityData.GetFacilityData(MasterFacilityData.TYPE.SAFE, 3));
-		Assert.Empty(MasterFacilityData.GetFacilityTable(MasterFacilityData.TYPE.TRAINING));
+		Assert.Empty(MasterFacilityData.GetFacilityTable(MasterFacilityData.TYPE.HOT_SPRING));
 	}
 
 	[Fact]

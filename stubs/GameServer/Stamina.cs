@@ -12,13 +12,7 @@ namespace GameServer
 		private JsonObject RecoveryStamina(JsonObject request)
 		{
 			JsonObject status = State["user_status"].AsObject();
-			int stone = request["stone"].GetValue<int>();
-			int free = status["sstone_free"].GetValue<int>(), paid = status["sstone_paid"].GetValue<int>();
-			if (free + paid < stone) throw new ServerError(ErrStoneShort);
-			int fromFree = System.Math.Min(free, stone);
-			status["sstone_free"] = free - fromFree;
-			status["sstone_paid"] = paid - (stone - fromFree);
-			status["sstone"] = free + paid - stone;
+			SpendStones(status, request["stone"].GetValue<int>());
 			status["stamina"] = status["stamina_max"].GetValue<int>();
 			return new JsonObject
 			{
@@ -29,6 +23,17 @@ namespace GameServer
 				["sstone_free"] = status["sstone_free"].GetValue<int>(),
 				["sstone_paid"] = status["sstone_paid"].GetValue<int>(),
 			};
+		}
+
+		/// <summary>Spends the stones, free ones first.</summary>
+		private static void SpendStones(JsonObject status, int stone)
+		{
+			int free = status["sstone_free"].GetValue<int>(), paid = status["sstone_paid"].GetValue<int>();
+			if (free + paid < stone) throw new ServerError(ErrStoneShort);
+			int fromFree = System.Math.Min(free, stone);
+			status["sstone_free"] = free - fromFree;
+			status["sstone_paid"] = paid - (stone - fromFree);
+			status["sstone"] = free + paid - stone;
 		}
 	}
 }
