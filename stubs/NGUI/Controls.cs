@@ -67,6 +67,12 @@ public class UIToggle : UIWidgetContainer
 
 	public bool isChecked { get { return value; } set { this.value = value; } }
 
+	/// <summary>NGUI's click message: a toggle of a group is chosen, another one flips.</summary>
+	public void OnClick()
+	{
+		value = group != 0 || !value;
+	}
+
 	private void Notify()
 	{
 		UIToggle before = current;

@@ -16,6 +16,7 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);
 		Show();
@@ -40,7 +41,7 @@ public static class Program
 					Host.Run(1f);
 					Show();
 					break;
-				default: Console.WriteLine("commands: show | call <Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				default: Console.WriteLine("commands: show | call [<object>:]<Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
 			}
 		}
 		return 0;
@@ -61,6 +62,18 @@ public static class Program
 		}
 	}
 
+	/// <summary>Scene data of the hunting stage select: its three stage windows, each shown by its tab (one toggle group).</summary>
+	public static void HuntingStageTabs(CmpHuntingStageSelectScene scene)
+	{
+		scene.cmpStageWindowList_ = new[] { "Button_story", "Button_week", "Button_period" }.Select(tab =>
+		{
+			CmpStageWindow window = Host.CreatePlaceholder(tab.Replace("Button", "Window"), scene.viewObject_.transform).AddComponent<CmpStageWindow>();
+			window.myToggle_ = Host.CreatePlaceholder(tab, scene.viewObject_.transform).AddComponent<UIToggle>();
+			window.myToggle_.group = 1;
+			return window;
+		}).ToArray();
+	}
+
 	private static string Path(GameObject go)
 	{
 		return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
@@ -68,15 +81,17 @@ public static class Program
 
 	private static void Call(string target, List<string> args)
 	{
-		int dot = target.LastIndexOf('.');
-		Type type = dot < 0 ? null : Host.FindType(target.Substring(0, dot));
+		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog)
+		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
+		Type type = dot < 0 ? null : Host.FindType(target.Substring(colon + 1, dot - colon - 1));
 		if (type == null)
 		{
 			Console.WriteLine("no type " + target);
 			return;
 		}
 		string name = target.Substring(dot + 1);
-		object instance = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : null;
+		object instance = !typeof(Component).IsAssignableFrom(type) ? null
+			: colon < 0 ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))

@@ -64,8 +64,12 @@ public class CmpUIWindow : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// 開く(隠してあれば出す)
+	/// </summary>
 	public void Open()
 	{
+		gameObject.SetActive(true);
 		state_ = State.Open;
 		OpenSetup();
 		PlayAnimation(true);
