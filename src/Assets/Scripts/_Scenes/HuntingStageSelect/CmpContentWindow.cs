@@ -28,12 +28,7 @@ public class CmpContentWindow : MonoBehaviour
 	/// <summary>項目のプレハブを読み込む</summary>
 	public static IEnumerator Load()
 	{
-		ResourceRequest request = Resources.LoadAsync<GameObject>(ItemPrefabPath);
-		while (!request.isDone)
-		{
-			yield return 0;
-		}
-		itemPrefab_ = request.asset as GameObject;
+		return CmpStageWindow.LoadItemPrefab(ItemPrefabPath, _prefab => itemPrefab_ = _prefab);
 	}
 
 	/// <summary>エリアの消費スタミナ(スタミナ半分のボーナス中は半分、切り上げ)</summary>
@@ -49,11 +44,7 @@ public class CmpContentWindow : MonoBehaviour
 
 	public void Clear()
 	{
-		foreach (GameObject item in itemList_.Keys)
-		{
-			Destroy(item);
-		}
-		itemList_.Clear();
+		CmpStageWindow.ClearItems(itemList_);
 	}
 
 	/// <summary>ステージのエリアを並べて出す</summary>

@@ -45,13 +45,7 @@ public class CmpFriendWindow : MonoBehaviour
 	/// <summary>項目のプレハブと傭兵のユニットのアイコンを読み込む</summary>
 	public IEnumerator LoadFriendUnit(List<HuntingStage.SubMercenaryItem> _list)
 	{
-		ResourceRequest request = Resources.LoadAsync<GameObject>(ItemPrefabPath);
-		while (!request.isDone)
-		{
-			yield return 0;
-		}
-		itemPrefab_ = request.asset as GameObject;
-
+		yield return CmpStageWindow.LoadItemPrefab(ItemPrefabPath, _prefab => itemPrefab_ = _prefab);
 		foreach (HuntingStage.SubMercenaryItem mercenary in _list)
 		{
 			bool loaded = false;
@@ -74,11 +68,7 @@ public class CmpFriendWindow : MonoBehaviour
 
 	public void SetFriendItemList(List<HuntingStage.SubMercenaryItem> _list)
 	{
-		foreach (GameObject item in itemList_.Keys)
-		{
-			Destroy(item);
-		}
-		itemList_.Clear();
+		CmpStageWindow.ClearItems(itemList_);
 		foreach (HuntingStage.SubMercenaryItem mercenary in _list)
 		{
 			GameObject item = NGUITools.AddChild(grid_.gameObject, itemPrefab_);

@@ -32,12 +32,28 @@ public class CmpStageWindow : MonoBehaviour
 	/// <summary>項目のプレハブを読み込む</summary>
 	public static IEnumerator Load()
 	{
-		ResourceRequest request = Resources.LoadAsync<GameObject>(ItemPrefabPath);
+		return LoadItemPrefab(ItemPrefabPath, _prefab => itemPrefab_ = _prefab);
+	}
+
+	/// <summary>一覧の項目のプレハブを読み込んで_loadedに渡す</summary>
+	public static IEnumerator LoadItemPrefab(string _path, Action<GameObject> _loaded)
+	{
+		ResourceRequest request = Resources.LoadAsync<GameObject>(_path);
 		while (!request.isDone)
 		{
 			yield return 0;
 		}
-		itemPrefab_ = request.asset as GameObject;
+		_loaded(request.asset as GameObject);
+	}
+
+	/// <summary>一覧の項目を消す</summary>
+	public static void ClearItems<T>(Dictionary<GameObject, T> _itemList)
+	{
+		foreach (GameObject item in _itemList.Keys)
+		{
+			Destroy(item);
+		}
+		_itemList.Clear();
 	}
 
 	void Awake()
@@ -50,7 +66,6 @@ public class CmpStageWindow : MonoBehaviour
 	{
 		gameObject.SetActive(myToggle_.value);
 		scene_.OnToggleChange(this, myToggle_.value);
-		scene_.OnTapTab(myToggle_.value, myToggle_.gameObject);
 	}
 
 	public void SetVisible(bool _visible)
@@ -61,11 +76,7 @@ public class CmpStageWindow : MonoBehaviour
 	public void SetStageItemList(List<HuntingStage.SubHuntStage> _list)
 	{
 		state_ = State.Load;
-		foreach (GameObject item in itemList_.Keys)
-		{
-			Destroy(item);
-		}
-		itemList_.Clear();
+		ClearItems(itemList_);
 		foreach (HuntingStage.SubHuntStage stage in _list)
 		{
 			GameObject item = NGUITools.AddChild(grid_.gameObject, itemPrefab_);
