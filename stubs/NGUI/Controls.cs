@@ -1,5 +1,6 @@
 // Stand-in for NGUI's controls: buttons, toggles, inputs, popups and bars keep their state and run their
-// EventDelegates when the game (or the Player's call) changes them; there is no touch input.
+// EventDelegates when the game (or the Player's call) changes them; there is no touch input. A drag-and-drop item
+// follows the touch messages (UICamera.Drag/Release send them).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -181,4 +182,81 @@ public class UISlider : UIProgressBar
 public class UIScrollBar : UIProgressBar
 {
 	public float barSize { get; set; } = 1f;
+}
+
+/// <summary>NGUI's drag-and-drop item: pressed, then dragged (OnDragStart, OnDrag moves it), then dropped (OnDragEnd) on the
+/// object under the finger; it goes back under its parent (a clone is destroyed). The stand-in does not clone on drag.</summary>
+public class UIDragDropItem : MonoBehaviour
+{
+	public enum Restriction { None, Horizontal, Vertical, PressAndHold }
+
+	public Restriction restriction = Restriction.None;
+	public bool cloneOnDrag;
+	public float pressAndHoldDelay = 1f;
+	public bool interactable = true;
+
+	protected Transform mParent;
+	protected float mDragStartTime;
+	protected bool mPressed;
+	protected bool mDragging;
+	protected UICamera.MouseOrTouch mTouch;
+
+	protected virtual void OnPress(bool isPressed)
+	{
+		if (!interactable) return;
+		if (isPressed && !mPressed)
+		{
+			mTouch = UICamera.currentTouch;
+			mDragStartTime = RealTime.time + pressAndHoldDelay;
+			mPressed = true;
+		}
+		else if (!isPressed && mPressed && mTouch == UICamera.currentTouch)
+		{
+			mPressed = false;
+			mTouch = null;
+		}
+	}
+
+	protected virtual void OnDragStart()
+	{
+		if (!interactable || !enabled || mTouch != UICamera.currentTouch) return;
+		StartDragging();
+	}
+
+	public virtual void StartDragging()
+	{
+		if (!interactable || mDragging) return;
+		mDragging = true;
+		OnDragDropStart();
+	}
+
+	protected virtual void OnDrag(Vector2 delta)
+	{
+		if (!interactable || !mDragging || !enabled || mTouch != UICamera.currentTouch) return;
+		transform.localPosition += (Vector3)delta;
+	}
+
+	protected virtual void OnDragEnd()
+	{
+		if (!interactable || !enabled || mTouch != UICamera.currentTouch) return;
+		StopDragging(UICamera.hoveredObject);
+	}
+
+	public void StopDragging(GameObject go)
+	{
+		if (!mDragging) return;
+		mDragging = false;
+		OnDragDropRelease(go);
+	}
+
+	protected virtual void OnDragDropStart() { mParent = transform.parent; }
+
+	protected virtual void OnDragDropRelease(GameObject surface)
+	{
+		if (!cloneOnDrag) transform.parent = mParent;
+		else NGUITools.Destroy(gameObject);
+		OnDragDropEnd();
+	}
+
+	protected virtual void OnDragDropEnd() { }
 }

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's EventDelegate, NGUITools, UICamera and RealTime.
+// Stand-in for NGUI's EventDelegate, NGUITools, UICamera (its touch messages: Notify, and a press-drag-release over
+// objects: Drag, Release) and RealTime.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -163,6 +164,7 @@ public class UICamera : MonoBehaviour
 		public Vector2 totalDelta;
 		public GameObject current;
 		public GameObject pressed;
+		public bool dragStarted;
 	}
 
 	public static int currentTouchID = -1;
@@ -174,6 +176,36 @@ public class UICamera : MonoBehaviour
 	public static void Notify(GameObject go, string funcName, object obj = null)
 	{
 		if (go != null) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>A finger pressing the object and moving it onto the target, as NGUI reports it: OnPress(true) on a new
+	/// touch, OnDragStart on the first move, then OnDrag by the move; the finger stays down over the target.</summary>
+	public static void Drag(GameObject go, GameObject target)
+	{
+		if (currentTouch.pressed != go)
+		{
+			currentTouch = new MouseOrTouch { pressed = go, current = go };
+			Notify(go, "OnPress", true);
+		}
+		Transform t = go.transform;
+		Vector3 to = t.parent == null ? target.transform.position : t.parent.InverseTransformPoint(target.transform.position);
+		Vector2 delta = to - t.localPosition;
+		currentTouch.totalDelta += delta;
+		if (!currentTouch.dragStarted)
+		{
+			currentTouch.dragStarted = true;
+			Notify(go, "OnDragStart");
+		}
+		Notify(go, "OnDrag", delta);
+		hoveredObject = target;
+	}
+
+	/// <summary>The finger leaving the object: OnDragEnd after a drag, then OnPress(false).</summary>
+	public static void Release(GameObject go)
+	{
+		if (currentTouch.dragStarted) Notify(go, "OnDragEnd");
+		Notify(go, "OnPress", false);
+		currentTouch = new MouseOrTouch();
 	}
 }
 

@@ -53,6 +53,7 @@ public static class Program
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
 		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
+		Host.SceneData["HuntingScene"] = s => HuntingSceneData((CmpHuntingScene)s);
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
@@ -66,7 +67,19 @@ public static class Program
 		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
 	}
 
-	/// <summary>Prints each active label's text, input's value and 2D sprite's image, with its path.</summary>
+	/// <summary>HuntingScene's scene data: the action ticker's anchors lie 600 apart and it scrolls at 100; the ability
+	/// icons' list is the wrap content inside the ability scroll view.</summary>
+	public static void HuntingSceneData(CmpHuntingScene scene)
+	{
+		scene.cmpActionInfo_.anchorLeft_.transform.localPosition = new Vector3(-300f, 0f, 0f);
+		scene.cmpActionInfo_.anchorRight_.transform.localPosition = new Vector3(300f, 0f, 0f);
+		scene.cmpActionInfo_.scrollSpeed_ = 100f;
+		CmpAbilityScrollControl scroll = scene.cmpAbilityScrollControl_;
+		scroll.wrapContent_.transform.SetParent(scroll.scrollView_.scrollView.transform, false);
+		scroll.abilityListObject_ = scroll.wrapContent_.gameObject;
+	}
+
+	/// <summary>Prints each active label's text, input's value and 2D sprite's and sprite renderer's image, with its path.</summary>
 	private static void Show()
 	{
 		Console.WriteLine("== " + Application.loadedLevelName + " (" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s)");
@@ -78,6 +91,8 @@ public static class Program
 				Console.WriteLine(Path(go) + " [input]: " + input.value);
 			foreach (UI2DSprite sprite in go.GetComponents<UI2DSprite>().Where(s => s.enabled && s.sprite2D != null))
 				Console.WriteLine(Path(go) + " [image]: " + sprite.sprite2D.name);
+			foreach (SpriteRenderer sprite in go.GetComponents<SpriteRenderer>().Where(s => s.enabled && s.sprite != null))
+				Console.WriteLine(Path(go) + " [sprite]: " + sprite.sprite.name);
 		}
 	}
 

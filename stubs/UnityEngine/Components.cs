@@ -1,6 +1,6 @@
-// Stand-in for Unity's built-in components and devices: renderers, colliders, Rigidbody2D, Animator (keeps its
-// parameters; nothing is animated), AudioSource (logs what it plays; nothing is heard), Camera, Screen and Input
-// (no device: nothing is pressed or touched).
+// Stand-in for Unity's built-in components and devices: renderers, colliders, Rigidbody2D, Physics2D (a point hits the
+// box collider whose rectangle holds it), Animator (keeps its parameters; nothing is animated), AudioSource (logs what
+// it plays; nothing is heard), Camera, Screen and Input (no device: nothing is pressed or touched).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,6 +35,37 @@ namespace UnityEngine
 	{
 		public Vector2 size { get; set; } = Vector2.one;
 		public Vector2 offset { get; set; }
+	}
+
+	public struct RaycastHit2D
+	{
+		public Collider2D collider { get; internal set; }
+
+		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+	}
+
+	public static class Physics2D
+	{
+		/// <summary>The first enabled box collider, on an active object of a layer in the mask, whose rectangle holds the
+		/// origin (the ray is a point: direction and distance do not matter).</summary>
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+		{
+			foreach (GameObject go in Host.AllObjects())
+			{
+				if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+				Vector3 scale = go.transform.lossyScale, position = go.transform.position;
+				foreach (BoxCollider2D box in go.GetComponents<BoxCollider2D>())
+				{
+					if (box.enabled
+						&& System.Math.Abs(origin.x - position.x - box.offset.x * scale.x) <= box.size.x * System.Math.Abs(scale.x) / 2f
+						&& System.Math.Abs(origin.y - position.y - box.offset.y * scale.y) <= box.size.y * System.Math.Abs(scale.y) / 2f)
+					{
+						return new RaycastHit2D { collider = box };
+					}
+				}
+			}
+			return new RaycastHit2D();
+		}
 	}
 
 	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }

@@ -40,6 +40,10 @@ public class MasterPartyAbilityData
 	public int material_type_;
 	public int material_volume_;
 	public string icon_img_;
+	/// <summary>バトルの演出のSE</summary>
+	public string effect_se_;
+	/// <summary>バトルで使った後、また使えるまでの秒数</summary>
+	public int cool_time_;
 
 	public static Dictionary<int, MasterPartyAbilityData> Load()
 	{
@@ -61,6 +65,8 @@ public class MasterPartyAbilityData
 				data.material_type_ = (int)values.Values["material_type"];
 				data.material_volume_ = (int)values.Values["material_volume"];
 				data.icon_img_ = (string)values.Values["icon_img"];
+				data.effect_se_ = (string)values.Values["effect_se"];
+				data.cool_time_ = (int)values.Values["cool_time"];
 				master_[data.id_] = data;
 			}
 		}

@@ -38,6 +38,7 @@ public static class MasterAccess
 	public const string TABLE_NAME_facility = "facility";
 	public const string TABLE_NAME_game_param = "game_param";
 	public const string TABLE_NAME_scenario_face = "scenario_face";
+	public const string TABLE_NAME_unit_status = "unit_status";
 
 	/// <summary>テーブルの全行. テーブルが無ければ空.</summary>
 	public static List<ContentValues> SelectTableAll(string _tableName)

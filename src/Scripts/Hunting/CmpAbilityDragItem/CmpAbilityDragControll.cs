@@ -178,6 +178,7 @@ public class CmpAbilityDragControll : MonoBehaviour, DragItemListener
         {
             areaPos_[i] = null;
         }
+        currentPos_ = null;
         // ドラッグ状態を可能に
         isDragging_ = true;
 

@@ -34,6 +34,11 @@ public class UnitAsset : BundleAsset
 		ReadNow<Sprite>(imgName_ + "_front");
 	}
 
+	public void ReadPieceSprite()
+	{
+		ReadNow<Sprite>(imgName_ + "_piece");
+	}
+
 	public void ReadBigSprite()
 	{
 		ReadNow<Sprite>(imgName_ + "_big");

@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// ユニットの付属画像: レア度ごとの枠(コマ)とユニットタイプのアイコン.
-/// 画像名は「koma_レア度」「type_ユニットタイプ」.
+/// ユニットの付属画像: レア度ごとの枠(コマ)、狩りの敵の枠とユニットタイプのアイコン.
+/// 画像名は「koma_レア度」「hunt_koma_大きさ」「type_ユニットタイプ」.
 /// </summary>
 public class UnitOptionAsset : BundleAsset
 {
@@ -69,6 +69,13 @@ public class UnitOptionAsset : BundleAsset
 	public Sprite GetUnitKoma(UnitParam.UNIT_RARITY _rarity)
 	{
 		return Get<Sprite>(KomaName(_rarity));
+	}
+
+	/// <summary>狩りの敵の枠(大きさごと、画像名「hunt_koma_大きさ」). 読んでいなければ読む.</summary>
+	public Sprite GetHuntEnemyKoma(Battle.CmpBattleUnitBase.UnitSize _size)
+	{
+		string name = "hunt_koma_" + _size;
+		return Get<Sprite>(name) ?? ReadNow<Sprite>(name);
 	}
 
 	public Sprite GetIcon(int _unitType)
