@@ -53,6 +53,18 @@ public static class Program
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
 		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
+		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
+	}
+
+	/// <summary>MissionScene's scene data: a list for each of its four tabs (scroll view, its grid holding the items,
+	/// scroll bar); the reward dialog starts hidden.</summary>
+	public static void MissionLists(CmpMissionScene scene)
+	{
+		scene.scrollMissionList_ = Enumerable.Range(0, CmpMissionScene.TOP_TAB_NUM).Select(i => Host.CreatePlaceholder("MissionList" + i, scene.mainPanel_.transform).AddComponent<UIScrollView>()).ToArray();
+		scene.gridMissionList_ = scene.scrollMissionList_.Select(list => list.gameObject.AddComponent<UIGrid>()).ToArray();
+		scene.objMissionListParent_ = scene.scrollMissionList_.Select(list => list.gameObject).ToArray();
+		scene.scrollbarMissionList_ = scene.scrollMissionList_.Select(list => Host.CreatePlaceholder(list.name + "Bar", scene.mainPanel_.transform).AddComponent<UIScrollBar>()).ToArray();
+		scene.cmpRewardDialog_.gameObject.SetActive(false);
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
