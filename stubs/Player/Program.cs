@@ -52,6 +52,7 @@ public static class Program
 	public static void SetSceneData()
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
+		Host.SceneData["GatshaScene"] = GatshaSceneData;
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
@@ -63,6 +64,14 @@ public static class Program
 		home.objLoginBonus_.SetActive(false);
 		Host.CreatePlaceholder("warButton", home.warPanel_.transform);
 		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
+	}
+
+	/// <summary>GatshaScene's scene data: the top tabs Normal, Rare and Limit, and the Limit tab's page tabs.</summary>
+	public static void GatshaSceneData(MonoBehaviour script)
+	{
+		CmpGatshaSceneMain gatsha = (CmpGatshaSceneMain)script;
+		gatsha.objTopTabs_ = new[] { "Normal", "Rare", "Limit" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTab_.transform)).ToArray();
+		gatsha.objTopLimitTabs_ = new[] { "Limit1", "Limit2", "Limit3" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTabs_[2].transform)).ToArray();
 	}
 
 	/// <summary>Prints each active label's text, input's value and 2D sprite's image, with its path.</summary>

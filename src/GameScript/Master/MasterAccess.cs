@@ -24,6 +24,7 @@ public static class MasterAccess
 {
 	public const string TABLE_NAME_unit = "unit";
 	public const string TABLE_NAME_unit_sub_species = "unit_sub_species";
+	public const string TABLE_NAME_unit_library = "unit_library";
 	public const string TABLE_NAME_mercenary_exp = "mercenary_exp";
 	public const string TABLE_NAME_unit_exp = "unit_exp";
 	public const string TABLE_NAME_material = "material";

@@ -210,7 +210,7 @@ public class CmpGetNewUnit : MonoBehaviour {
 		frontSprite_ = _front;
 
 		unitSprite_.sprite2D = _big;
-		MasterUnitData[] masterUnitDatas = MasterUnitData.Load();
+		Dictionary<int, MasterUnitData> masterUnitDatas = MasterUnitData.Load();
 		MasterUnitData md = masterUnitDatas[ _unit.reward_.id_ ];
 		Dictionary<int, MasterUnitLibrary> librarys = MasterUnitLibrary.Load();
 
@@ -379,7 +379,7 @@ public class CmpGetNewUnit : MonoBehaviour {
 		unitAssetData_ = _asset;
 
 		unitSprite_.sprite2D = _asset.GetBigSprite();
-		MasterUnitData[] masterUnitDatas = MasterUnitData.Load();
+		Dictionary<int, MasterUnitData> masterUnitDatas = MasterUnitData.Load();
 		MasterUnitData md = masterUnitDatas[ allUnitData_.master_.id_ ];
 
 		// ユニット名

@@ -1,5 +1,5 @@
 /// <summary>
-/// ゲーム中の初回説明の進み具合をサーバーに送る.
+/// チュートリアルの進み具合. ゲーム中の初回説明の進み具合はサーバーに送る.
 /// </summary>
 public partial class CmpBaseScene
 {
@@ -14,5 +14,17 @@ public partial class CmpBaseScene
 			}
 			_callback(_res.isSuccess());
 		}, _type, _end);
+	}
+
+	/// <summary>
+	/// サーバーは通信の中で進めているので、手元のチュートリアルの段階だけを次に進める.
+	/// </summary>
+	public void TutorialStatusNoApiUpdate()
+	{
+		TutorialManager tutorial = Singleton<UserDataManager>.instance.tutorial;
+		TutorialState[] states = (TutorialState[])System.Enum.GetValues(typeof(TutorialState));
+		int index = System.Array.IndexOf(states, tutorial.State);
+		tutorial.State = states[System.Math.Min(index + 1, states.Length - 1)];
+		tutorial.StateNumber = 0;
 	}
 }
