@@ -58,7 +58,7 @@ public class ServerDataTest : GameTest
 	{
 		Server.State["material_list"][0]["volume"] = 7;
 		AllInOneMaterialData[] materials = AllInOneMaterialData.Parse(Call((c, cb) => c.GetMaterials(cb, false)).ReadMaterials(true));
-		Assert.Equal(new[] { 7, 5, 0, 2, 3, 20 }, materials.Select(m => m.volume_));
+		Assert.Equal(new[] { 7, 5, 0, 2, 3, 20, 2 }, materials.Select(m => m.volume_));
 		Assert.Equal(("竜の鱗", true, true), (materials[3].master_.name_, materials[3].lock_, materials[3].master_.type_.notForSale_));
 
 		AllInOneFitmentData[] fitments = AllInOneFitmentData.Parse(Call((c, cb) => c.GetFitments(cb)).ReadFitments(true));

@@ -26,7 +26,13 @@ namespace GameServer
 
 		private JsonObject GetHuntingParty(JsonObject request) { return Copy("deck_list"); }
 
-		private JsonObject GetMaterials(JsonObject request) { return Copy("material_list"); }
+		/// <summary>{ability_check}: with it, also the abilities learned now that their power is reached.</summary>
+		private JsonObject GetMaterials(JsonObject request)
+		{
+			JsonObject answer = Copy("material_list");
+			if (request["ability_check"] != null && request["ability_check"].GetValue<bool>()) answer["learn_ability_id_list"] = LearnAbilities();
+			return answer;
+		}
 
 		private JsonObject GetFitments(JsonObject request) { return Copy("fitment_list"); }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
-// simulated second, prints the screen, then reads commands: show, call <Type>.<Method> [args], wait <seconds>,
+// simulated second, prints the screen, then reads commands: show, call <Type>[n].<Method> [args], wait <seconds>,
 // load <Scene>, quit.
 using System;
 using System.Collections.Generic;
@@ -16,6 +16,8 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		// Scene data that the scripts rely on: names they look objects up by.
+		Host.SceneData["AbilityLearningScene"] = s => s.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_.plus_.name = "Plus";
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);
 		Show();
@@ -69,14 +71,21 @@ public static class Program
 	private static void Call(string target, List<string> args)
 	{
 		int dot = target.LastIndexOf('.');
-		Type type = dot < 0 ? null : Host.FindType(target.Substring(0, dot));
+		string typeName = dot < 0 ? target : target.Substring(0, dot);
+		int index = 0, bracket = typeName.IndexOf('[');
+		if (bracket > 0)
+		{
+			index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']'));
+			typeName = typeName.Substring(0, bracket);
+		}
+		Type type = dot < 0 ? null : Host.FindType(typeName);
 		if (type == null)
 		{
 			Console.WriteLine("no type " + target);
 			return;
 		}
 		string name = target.Substring(dot + 1);
-		object instance = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectOfType(type) : null;
+		object instance = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : null;
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))

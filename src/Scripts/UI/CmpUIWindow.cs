@@ -66,6 +66,7 @@ public class CmpUIWindow : MonoBehaviour
 
 	public void Open()
 	{
+		gameObject.SetActive(true);
 		state_ = State.Open;
 		OpenSetup();
 		PlayAnimation(true);

@@ -1,0 +1,141 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+public class AbilityLearningTest : GameTest
+{
+	private CmpAbilityLearningSceneMain scene_;
+
+	private CmpAbilityLearningBaseSceneMain Base { get { return scene_.GetComponent<CmpAbilityLearningBaseSceneMain>(); } }
+
+	private void Load()
+	{
+		// the scene names the plus button "Plus"
+		scene_ = LoadScene<CmpAbilityLearningSceneMain>("AbilityLearningScene", s => s.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_.plus_.name = "Plus");
+		Host.Run(1f);
+	}
+
+	/// <summary>Taps the material of this id and the enter button; then taps plus (or minus) a number of times.</summary>
+	private CmpAbilityLearningWindow Select(int materialId, int plus = 0)
+	{
+		Load();
+		scene_.GetMaterialItem(materialId).OnTouchUp();
+		scene_.TapSelectEnd();
+		Host.Run(1f);
+		CmpAbilityLearningWindow window = Base.objExeWindow_;
+		for (int i = 0; i < System.Math.Abs(plus); i++)
+		{
+			window.TapButton(plus > 0 ? window.plus_ : window.minus_);
+			window.ReleaseButton();
+		}
+		return window;
+	}
+
+	private int Power(int id) { return Server.State["material_power_list"].AsArray().First(p => (int)p["id"] == id)["value"].GetValue<int>(); }
+
+	private int[] Abilities() { return Server.State["ability_id_list"].AsArray().Select(a => a.GetValue<int>()).ToArray(); }
+
+	private string[] Items() { return scene_.GetComponentsInChildren<CmpMaterialItem>().Select(i => i.name_.text + i.value_.text).ToArray(); }
+
+	[Fact]
+	public void ListShowsOwnedMaterialsOrTheEmptyMark()
+	{
+		Load();
+		Assert.Equal(new[] { "鉄鉱石12", "獣の皮5", "竜の鱗2", "宝石3", "薬草20", "賢者の石2" }, Items());
+		Assert.False(Base.objNull_.activeSelf);
+		foreach (JsonNode material in Server.State["material_list"].AsArray()) material["volume"] = 0;
+		Load();
+		Assert.Empty(Items());
+		Assert.True(Base.objNull_.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ConsumingRaisesThePowerAndSpendsGoldAndMaterials()
+	{
+		CmpAbilityLearningWindow window = Select(2, 2);
+		Assert.Equal("16", window.label_cost_.text);
+		Assert.Equal("12", window.GetComponentInChildren<CmpMaterialPowerItem>().label_numMaterial_.text);
+		window.TapYesButton();
+		Assert.True(Host.RunUntil(() => Power(2) == 12));
+		Host.Run(1f);
+		Assert.Equal(8484, Server.State["user_status"]["money"].GetValue<int>());
+		Assert.Equal("8484", Base.label_gold_.text);
+		Assert.Equal(new[] { "鉄鉱石12", "獣の皮3", "竜の鱗2", "宝石3", "薬草20", "賢者の石2" }, Items());
+		Assert.Equal(new[] { 1, 3 }, Abilities());
+		Assert.Equal("3", window.label_itemVolume_.text);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ReachingAnAbilitysPowerLearnsItAndTypesItsName()
+	{
+		CmpAbilityLearningWindow window = Select(1, 4);
+		window.TapYesButton();
+		CmpAbilityLearningResultWindow result = window.objResultWindow_;
+		Assert.True(Host.RunUntil(() => result.label_text_.text.EndsWith("完了]"), 10f));
+		Assert.Equal("[能力名【炎の嵐】のラーニング完了]", result.label_text_.text);
+		Assert.Equal(new[] { 1, 3, 5 }, Abilities());
+		Assert.Equal(20, Power(1));
+		result.TapScreen();
+		Host.Run(1.5f);
+		Assert.False(result.gameObject.activeSelf);
+
+		// a power reached elsewhere is learned and shown when the scene starts
+		Server.State["ability_id_list"] = new JsonArray(3, 5);
+		Load();
+		Assert.True(Host.RunUntil(() => Base.objExeWindow_.objResultWindow_.label_text_.text.EndsWith("完了]"), 10f));
+		Assert.Contains("炎の一撃", Base.objExeWindow_.objResultWindow_.label_text_.text);
+		Assert.Equal(new[] { 3, 5, 1 }, Abilities());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void CountStaysWithinOwnedAndShortGoldOpensTheGoldLackWindow()
+	{
+		CmpAbilityLearningWindow window = Select(21, 3);
+		Assert.Equal("2", window.label_materialNum_.text);
+		Assert.False(window.plus_.activeSelf);
+		window.TapYesButton();
+		Host.Run(1f);
+		Assert.Equal("1500", Object.FindObjectOfType<CmpUIGoldLackWindow>().lackLabel_.text);
+		Assert.Equal(8500, Server.State["user_status"]["money"].GetValue<int>());
+		for (int i = 0; i < 3; i++)
+		{
+			window.TapButton(window.minus_);
+			window.ReleaseButton();
+		}
+		Assert.Equal("0", window.label_materialNum_.text);
+		Assert.Equal("0", window.label_cost_.text);
+		Assert.False(window.minus_.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void InfoWindowListsThePowersAbilitiesAndMaterials()
+	{
+		Select(1).GetComponentInChildren<CmpMaterialPowerItem>().TapInfoButton();
+		Host.Run(1f);
+		CmpMaterialPowerInfoWindow info = Object.FindObjectOfType<CmpMaterialPowerInfoWindow>();
+		Assert.Equal(new[] { "炎の一撃獲得済み", "炎の嵐12/20" }, info.GetComponentsInChildren<CmpAbilityStateItem>().Select(a =>
+			a.transform.Find("Name").GetComponent<UILabel>().text + (a.transform.Find("BarBase/Bar").gameObject.activeSelf ? a.transform.Find("BarBase/Label").GetComponent<UILabel>().text
+			: a.transform.Find("BarBase/Value").GetComponent<UILabel>().text + "/" + a.transform.Find("BarBase/Max").GetComponent<UILabel>().text)));
+		Assert.Equal(new[] { "鉄鉱石", "魔法の粉", "竜の鱗", "賢者の石", "鉄の兜", "魔法の指輪", "竜の首飾り", "■■■■" },
+			info.GetComponentsInChildren<CmpMaterialItem>().Select(m => m.name_.text));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ButtonsGoToTheTopAndEquipmentScenes()
+	{
+		Load();
+		scene_.TapChangeButton();
+		Host.Run(1f);
+		Assert.Equal("AbilityLearningFitmentScene", Application.loadedLevelName);
+		Load();
+		scene_.TapBackButton();
+		Host.Run(1f);
+		Assert.Equal("AbilityTopScene", Application.loadedLevelName);
+	}
+}
