@@ -1,7 +1,6 @@
 // Stand-in for the game's server: material power gained by consuming materials or equipment, and the party abilities
-// learned when a power reaches an ability's volume, answered from State and the master tables the game ships.
+// learned when a power reaches an ability's volume, answered from State and the game's master tables.
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -9,21 +8,6 @@ namespace GameServer
 {
 	public partial class GameServer
 	{
-		/// <summary>Gold short: the code the game reads as such.</summary>
-		public const int ErrGoldShort = 7013;
-
-		/// <summary>A master table of the game (src/Assets/Resources/DataBase/Master/&lt;name&gt;.json).</summary>
-		public static JsonArray MasterTable(string name)
-		{
-			using Stream s = typeof(GameServer).Assembly.GetManifestResourceStream("Master/" + name + ".json");
-			return JsonNode.Parse(s).AsArray();
-		}
-
-		private static JsonObject Row(JsonArray rows, int id)
-		{
-			return rows.First(row => row["id"].GetValue<int>() == id).AsObject();
-		}
-
 		private JsonObject GetPlayerMaterialPower(JsonObject request) { return Copy("material_power_list"); }
 
 		private JsonObject GetAbilities(JsonObject request) { return Copy("ability_id_list"); }
@@ -33,24 +17,21 @@ namespace GameServer
 		private JsonObject ConvertMaterial(JsonObject request)
 		{
 			bool material = request["material_id"] != null;
-			int id = request[material ? "material_id" : "fitment_id"].GetValue<int>();
-			int volume = request["volume"].GetValue<int>();
-			JsonObject master = Row(MasterTable(material ? "material" : "equip"), id);
-			JsonObject parameter = Row(MasterTable("game_param"), 301);
-			int cost = volume * master["price"].GetValue<int>() * (int)(parameter["val1"].GetValue<float>() / parameter["val2"].GetValue<float>());
+			int id = (int)request[material ? "material_id" : "fitment_id"];
+			int volume = (int)request["volume"];
+			JsonNode master = MasterRow(material ? "material" : "equip", id);
+			int cost = volume * (int)master["price"] * (int)GameParam(301);
 			JsonObject status = State["user_status"].AsObject();
-			if (status["money"].GetValue<int>() < cost) throw new ServerError(ErrGoldShort);
-			status["money"] = status["money"].GetValue<int>() - cost;
-			JsonObject owned = Row(State[material ? "material_list" : "fitment_list"].AsArray(), id);
-			owned["volume"] = owned["volume"].GetValue<int>() - volume;
+			if ((int)status["money"] < cost) throw new ServerError(ErrGoldShort);
+			status["money"] = (int)status["money"] - cost;
+			TakeVolume(material ? "material_list" : "fitment_list", id, volume);
 			JsonArray powers = State["material_power_list"].AsArray();
-			foreach (string pair in master["power"].GetValue<string>().Split(',', StringSplitOptions.RemoveEmptyEntries))
+			foreach (string pair in ((string)master["power"]).Split(',', StringSplitOptions.RemoveEmptyEntries))
 			{
-				string[] idValue = pair.Split(':');
-				int powerId = int.Parse(idValue[0]);
-				JsonObject power = powers.Select(p => p.AsObject()).FirstOrDefault(p => p["id"].GetValue<int>() == powerId);
+				int powerId = int.Parse(pair.Split(':')[0]);
+				JsonNode power = powers.FirstOrDefault(p => (int)p["id"] == powerId);
 				if (power == null) powers.Add(power = new JsonObject { ["id"] = powerId, ["value"] = 0 });
-				power["value"] = power["value"].GetValue<int>() + int.Parse(idValue[1]) * volume;
+				power["value"] = (int)power["value"] + int.Parse(pair.Split(':')[1]) * volume;
 			}
 			return new JsonObject
 			{
@@ -68,10 +49,9 @@ namespace GameServer
 			var ids = new JsonArray();
 			foreach (JsonNode ability in MasterTable("party_ability"))
 			{
-				int id = ability["id"].GetValue<int>();
-				if (learned.Any(a => a.GetValue<int>() == id)) continue;
-				int power = powers.Where(p => p["id"].GetValue<int>() == ability["material_type"].GetValue<int>()).Sum(p => p["value"].GetValue<int>());
-				if (power < ability["material_volume"].GetValue<int>()) continue;
+				int id = (int)ability["id"];
+				int power = powers.Where(p => (int)p["id"] == (int)ability["material_type"]).Sum(p => (int)p["value"]);
+				if (learned.Any(a => (int)a == id) || power < (int)ability["material_volume"]) continue;
 				learned.Add(id);
 				ids.Add(id);
 			}

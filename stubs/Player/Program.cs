@@ -16,6 +16,7 @@ public static class Program
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
+		Host.SceneScripts["UnitStrengthenExeScene"] = typeof(CmpUnitStrengthenExeUnitSceneMain);
 		// Scene data that the scripts rely on: names they look objects up by.
 		Host.SceneData["AbilityLearningScene"] = s => s.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_.plus_.name = "Plus";
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");

@@ -5,9 +5,14 @@ using UnityEngine;
 /// </summary>
 public static class CommonExtensions
 {
-	/// <summary>コンポーネントを破棄する(collider.Destroy()).</summary>
+	/// <summary>
+	/// コンポーネントを破棄する(無ければ何もしない).
+	/// </summary>
 	public static void Destroy(this Component _component)
 	{
-		Object.Destroy(_component);
+		if (_component)
+		{
+			Object.Destroy(_component);
+		}
 	}
 }

@@ -1,30 +1,14 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
-/// 画面のタッチを受け付けるかどうか(NGUIのUICameraを止める・戻す).
+/// 画面のタッチの可否. ウィンドウの演出中などに止める.
 /// </summary>
 public class CmpTouchManager : MonoBehaviour
 {
-	// 止めたUICamera
-	private static List<UICamera> stopCameras_ = new List<UICamera>();
+	public static bool touchable_ = true;
 
 	public static void SetTouchable(bool _touchable)
 	{
-		if (!_touchable)
-		{
-			stopCameras_.AddRange(FindObjectsOfType<UICamera>());
-		}
-		foreach (UICamera uiCamera in stopCameras_)
-		{
-			if (uiCamera)
-			{
-				uiCamera.enabled = _touchable;
-			}
-		}
-		if (_touchable)
-		{
-			stopCameras_.Clear();
-		}
+		touchable_ = _touchable;
 	}
 }
