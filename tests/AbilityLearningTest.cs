@@ -11,8 +11,7 @@ public class AbilityLearningTest : GameTest
 
 	private void Load()
 	{
-		// the scene names the plus button "Plus"
-		scene_ = LoadScene<CmpAbilityLearningSceneMain>("AbilityLearningScene", s => s.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_.plus_.name = "Plus");
+		scene_ = LoadScene<CmpAbilityLearningSceneMain>("AbilityLearningScene");
 		Host.Run(1f);
 	}
 
