@@ -31,9 +31,9 @@ public class AbilityLearningTest : GameTest
 		return window;
 	}
 
-	private int Power(int id) { return Server.State["material_power_list"].AsArray().First(p => (int)p["id"] == id)["value"].GetValue<int>(); }
+	private int Power(int id) { return (int)Server.State["material_power"].AsArray().First(p => (int)p["id"] == id)["volume"]; }
 
-	private int[] Abilities() { return Server.State["ability_id_list"].AsArray().Select(a => a.GetValue<int>()).ToArray(); }
+	private int[] Abilities() { return Server.State["ability_list"].AsArray().Select(a => (int)a["id"]).ToArray(); }
 
 	private string[] Items() { return scene_.GetComponentsInChildren<CmpMaterialItem>().Select(i => i.name_.text + i.value_.text).ToArray(); }
 
@@ -53,40 +53,40 @@ public class AbilityLearningTest : GameTest
 	[Fact]
 	public void ConsumingRaisesThePowerAndSpendsGoldAndMaterials()
 	{
-		CmpAbilityLearningWindow window = Select(2, 2);
-		Assert.Equal("16", window.label_cost_.text);
-		Assert.Equal("12", window.GetComponentInChildren<CmpMaterialPowerItem>().label_numMaterial_.text);
+		CmpAbilityLearningWindow window = Select(6, 2);
+		Assert.Equal("10", window.label_cost_.text);
+		Assert.Equal("7", window.GetComponentInChildren<CmpMaterialPowerItem>().label_numMaterial_.text);
 		window.TapYesButton();
-		Assert.True(Host.RunUntil(() => Power(2) == 12));
+		Assert.True(Host.RunUntil(() => Power(4) == 7));
 		Host.Run(1f);
-		Assert.Equal(8484, Server.State["user_status"]["money"].GetValue<int>());
-		Assert.Equal("8484", Base.label_gold_.text);
-		Assert.Equal(new[] { "鉄鉱石12", "獣の皮3", "竜の鱗2", "宝石3", "薬草20", "賢者の石2" }, Items());
-		Assert.Equal(new[] { 1, 3 }, Abilities());
-		Assert.Equal("3", window.label_itemVolume_.text);
+		Assert.Equal(8490, (int)Server.State["user_status"]["money"]);
+		Assert.Equal("8490", Base.label_gold_.text);
+		Assert.Equal(new[] { "鉄鉱石12", "獣の皮5", "竜の鱗2", "宝石3", "薬草18", "賢者の石2" }, Items());
+		Assert.Empty(Abilities());
+		Assert.Equal("18", window.label_itemVolume_.text);
 		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
 	public void ReachingAnAbilitysPowerLearnsItAndTypesItsName()
 	{
-		CmpAbilityLearningWindow window = Select(1, 4);
+		CmpAbilityLearningWindow window = Select(1, 1);
 		window.TapYesButton();
 		CmpAbilityLearningResultWindow result = window.objResultWindow_;
 		Assert.True(Host.RunUntil(() => result.label_text_.text.EndsWith("完了]"), 10f));
-		Assert.Equal("[能力名【炎の嵐】のラーニング完了]", result.label_text_.text);
-		Assert.Equal(new[] { 1, 3, 5 }, Abilities());
-		Assert.Equal(20, Power(1));
+		Assert.Equal("[能力名【炎の一撃】のラーニング完了]", result.label_text_.text);
+		Assert.Equal(new[] { 1 }, Abilities());
+		Assert.Equal(10, Power(1));
 		result.TapScreen();
 		Host.Run(1.5f);
 		Assert.False(result.gameObject.activeSelf);
 
 		// a power reached elsewhere is learned and shown when the scene starts
-		Server.State["ability_id_list"] = new JsonArray(3, 5);
+		Server.State["material_power"][0]["volume"] = 20;
 		Load();
 		Assert.True(Host.RunUntil(() => Base.objExeWindow_.objResultWindow_.label_text_.text.EndsWith("完了]"), 10f));
-		Assert.Contains("炎の一撃", Base.objExeWindow_.objResultWindow_.label_text_.text);
-		Assert.Equal(new[] { 3, 5, 1 }, Abilities());
+		Assert.Contains("炎の嵐", Base.objExeWindow_.objResultWindow_.label_text_.text);
+		Assert.Equal(new[] { 1, 5 }, Abilities());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -99,7 +99,7 @@ public class AbilityLearningTest : GameTest
 		window.TapYesButton();
 		Host.Run(1f);
 		Assert.Equal("1500", Object.FindObjectOfType<CmpUIGoldLackWindow>().lackLabel_.text);
-		Assert.Equal(8500, Server.State["user_status"]["money"].GetValue<int>());
+		Assert.Equal(8500, (int)Server.State["user_status"]["money"]);
 		for (int i = 0; i < 3; i++)
 		{
 			window.TapButton(window.minus_);
@@ -114,10 +114,11 @@ public class AbilityLearningTest : GameTest
 	[Fact]
 	public void InfoWindowListsThePowersAbilitiesAndMaterials()
 	{
+		Server.State["ability_list"].AsArray().Add(new JsonObject { ["id"] = 1 });
 		Select(1).GetComponentInChildren<CmpMaterialPowerItem>().TapInfoButton();
 		Host.Run(1f);
 		CmpMaterialPowerInfoWindow info = Object.FindObjectOfType<CmpMaterialPowerInfoWindow>();
-		Assert.Equal(new[] { "炎の一撃獲得済み", "炎の嵐12/20" }, info.GetComponentsInChildren<CmpAbilityStateItem>().Select(a =>
+		Assert.Equal(new[] { "炎の一撃獲得済み", "炎の嵐8/20" }, info.GetComponentsInChildren<CmpAbilityStateItem>().Select(a =>
 			a.transform.Find("Name").GetComponent<UILabel>().text + (a.transform.Find("BarBase/Bar").gameObject.activeSelf ? a.transform.Find("BarBase/Label").GetComponent<UILabel>().text
 			: a.transform.Find("BarBase/Value").GetComponent<UILabel>().text + "/" + a.transform.Find("BarBase/Max").GetComponent<UILabel>().text)));
 		Assert.Equal(new[] { "鉄鉱石", "魔法の粉", "竜の鱗", "賢者の石", "鉄の兜", "魔法の指輪", "竜の首飾り", "■■■■" },

@@ -30,7 +30,7 @@ namespace GameServer
 		private JsonObject GetMaterials(JsonObject request)
 		{
 			JsonObject answer = Copy("material_list");
-			if (request["ability_check"] != null && request["ability_check"].GetValue<bool>()) answer["learn_ability_id_list"] = LearnAbilities();
+			if (request["ability_check"] != null && request["ability_check"].GetValue<bool>()) answer["learn_ability_id_list"] = AddMaterialPower(new System.Collections.Generic.Dictionary<int, int>());
 			return answer;
 		}
 
