@@ -82,7 +82,7 @@ public class AbilityLearningTest : GameTest
 		Assert.False(result.gameObject.activeSelf);
 
 		// a power reached elsewhere is learned and shown when the scene starts
-		Server.State["material_power"][0]["volume"] = 20;
+		Server.State["material_power"][0]["volume"] = 40;
 		Load();
 		Assert.True(Host.RunUntil(() => Base.objExeWindow_.objResultWindow_.label_text_.text.EndsWith("完了]"), 10f));
 		Assert.Contains("炎の嵐", Base.objExeWindow_.objResultWindow_.label_text_.text);
@@ -118,7 +118,7 @@ public class AbilityLearningTest : GameTest
 		Select(1).GetComponentInChildren<CmpMaterialPowerItem>().TapInfoButton();
 		Host.Run(1f);
 		CmpMaterialPowerInfoWindow info = Object.FindObjectOfType<CmpMaterialPowerInfoWindow>();
-		Assert.Equal(new[] { "炎の一撃獲得済み", "炎の嵐8/20" }, info.GetComponentsInChildren<CmpAbilityStateItem>().Select(a =>
+		Assert.Equal(new[] { "炎の一撃獲得済み", "炎の嵐8/40" }, info.GetComponentsInChildren<CmpAbilityStateItem>().Select(a =>
 			a.transform.Find("Name").GetComponent<UILabel>().text + (a.transform.Find("BarBase/Bar").gameObject.activeSelf ? a.transform.Find("BarBase/Label").GetComponent<UILabel>().text
 			: a.transform.Find("BarBase/Value").GetComponent<UILabel>().text + "/" + a.transform.Find("BarBase/Max").GetComponent<UILabel>().text)));
 		Assert.Equal(new[] { "鉄鉱石", "魔法の粉", "竜の鱗", "賢者の石", "鉄の兜", "魔法の指輪", "竜の首飾り", "■■■■" },

@@ -119,7 +119,7 @@ public class PresentBoxTest : GameTest
 		Window<CmpPresentBoxEatConfirmationWindow>().TapYesButton();
 		CmpPresentItemIcon[] icons = Window<CmpPresentBoxMaterialResultWindow>().GetComponentsInChildren<CmpPresentItemIcon>();
 		Assert.Equal(new[] { "鉄鉱石×2", "獣の皮×3", "薬草×2", "竜の鱗×1" }, icons.Select(icon => icon.label_name_.text + icon.label_num_.text));
-		Assert.Equal(new[] { 14, 8, 0, 3, 3, 22 }, Server.State["material_list"].AsArray().Select(m => m["volume"].GetValue<int>()));
+		Assert.Equal(new[] { 14, 8, 0, 3, 3, 22, 2 }, Server.State["material_list"].AsArray().Select(m => m["volume"].GetValue<int>()));
 		Assert.Equal(8500 - 550, Server.State["user_status"]["money"].GetValue<int>());
 		Assert.Equal(7, Ids("present_list").Count(id => id <= 12));
 		Assert.Empty(Host.Errors);
