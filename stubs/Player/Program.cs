@@ -52,8 +52,16 @@ public static class Program
 	public static void SetSceneData()
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
-		// the plus button is named "Plus"
-		Host.SceneData["AbilityLearningScene"] = s => s.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_.plus_.name = "Plus";
+		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+	}
+
+	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
+	/// overlay lies beside the window, not inside it (the window hides itself when closed).</summary>
+	public static void AbilityLearningSceneData(MonoBehaviour script)
+	{
+		CmpAbilityLearningWindow window = script.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		window.plus_.name = "Plus";
+		window.objResultWindow_.transform.SetParent(script.transform);
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
