@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
-// simulated second, prints the screen, then reads commands: show, call <Type>[n].<Method> [args], wait <seconds>,
-// load <Scene>, quit.
+// simulated second, prints the screen, then reads commands: show, call [<object>:]<Type>[n].<Method> [args],
+// wait <seconds>, load <Scene>, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ public static class Program
 					Host.Run(1f);
 					Show();
 					break;
-				default: Console.WriteLine("commands: show | call <Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
 			}
 		}
 		return 0;
@@ -52,6 +52,7 @@ public static class Program
 	public static void SetSceneData()
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
+		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
 	}
 
@@ -90,6 +91,18 @@ public static class Program
 		}
 	}
 
+	/// <summary>Scene data of the hunting stage select: its three stage windows, each shown by its tab (one toggle group).</summary>
+	public static void HuntingStageTabs(CmpHuntingStageSelectScene scene)
+	{
+		scene.cmpStageWindowList_ = new[] { "Button_story", "Button_week", "Button_period" }.Select(tab =>
+		{
+			CmpStageWindow window = Host.CreatePlaceholder(tab.Replace("Button", "Window"), scene.viewObject_.transform).AddComponent<CmpStageWindow>();
+			window.myToggle_ = Host.CreatePlaceholder(tab, scene.viewObject_.transform).AddComponent<UIToggle>();
+			window.myToggle_.group = 1;
+			return window;
+		}).ToArray();
+	}
+
 	private static string Path(GameObject go)
 	{
 		return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
@@ -97,8 +110,10 @@ public static class Program
 
 	private static void Call(string target, List<string> args)
 	{
-		int dot = target.LastIndexOf('.');
-		string typeName = dot < 0 ? target : target.Substring(0, dot);
+		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog);
+		// "<Type>[n].<Method>" the n-th active one of that type (a row of a list)
+		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
+		string typeName = dot < 0 ? target : target.Substring(colon + 1, dot - colon - 1);
 		int index = 0, bracket = typeName.IndexOf('[');
 		if (bracket > 0)
 		{
@@ -112,7 +127,8 @@ public static class Program
 			return;
 		}
 		string name = target.Substring(dot + 1);
-		object instance = typeof(Component).IsAssignableFrom(type) ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : null;
+		object instance = !typeof(Component).IsAssignableFrom(type) ? null
+			: colon < 0 ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))

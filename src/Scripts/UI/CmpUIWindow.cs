@@ -64,6 +64,9 @@ public class CmpUIWindow : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// 開く(隠してあれば出す)
+	/// </summary>
 	public void Open()
 	{
 		gameObject.SetActive(true);
