@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
-// simulated second, prints the screen, then reads commands: show, call <Type>.<Method> [args], wait <seconds>,
-// load <Scene>, quit.
+// simulated second, prints the screen, then reads commands: show, call [<object>:]<Type>[n].<Method> [args],
+// wait <seconds>, load <Scene>, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ public static class Program
 					Host.Run(1f);
 					Show();
 					break;
-				default: Console.WriteLine("commands: show | call [<object>:]<Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
 			}
 		}
 		return 0;
@@ -54,6 +54,16 @@ public static class Program
 		Host.SceneData["HomeScene"] = HomeSceneData;
 		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
 		Host.SceneData["GatshaScene"] = GatshaSceneData;
+		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+	}
+
+	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
+	/// overlay lies beside the window, not inside it (the window hides itself when closed).</summary>
+	public static void AbilityLearningSceneData(MonoBehaviour script)
+	{
+		CmpAbilityLearningWindow window = script.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		window.plus_.name = "Plus";
+		window.objResultWindow_.transform.SetParent(script.transform);
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
@@ -109,9 +119,17 @@ public static class Program
 
 	private static void Call(string target, List<string> args)
 	{
-		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog)
+		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog);
+		// "<Type>[n].<Method>" the n-th active one of that type (a row of a list)
 		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
-		Type type = dot < 0 ? null : Host.FindType(target.Substring(colon + 1, dot - colon - 1));
+		string typeName = dot < 0 ? target : target.Substring(colon + 1, dot - colon - 1);
+		int index = 0, bracket = typeName.IndexOf('[');
+		if (bracket > 0)
+		{
+			index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']'));
+			typeName = typeName.Substring(0, bracket);
+		}
+		Type type = dot < 0 ? null : Host.FindType(typeName);
 		if (type == null)
 		{
 			Console.WriteLine("no type " + target);
@@ -119,7 +137,7 @@ public static class Program
 		}
 		string name = target.Substring(dot + 1);
 		object instance = !typeof(Component).IsAssignableFrom(type) ? null
-			: colon < 0 ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
+			: colon < 0 ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))
