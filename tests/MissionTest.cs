@@ -29,6 +29,22 @@ public class MissionTest : GameTest
 			.Select(p => p["id"] + ":" + p["reward"]["type"] + "/" + p["reward"]["id"] + "/" + p["reward"]["volume"]).ToArray();
 	}
 
+	/// <summary>The name on the new-unit cut-in, null when none shows.</summary>
+	private static string CutIn(CmpMissionScene scene)
+	{
+		return scene.cmpNewUnitControl_.GetComponentsInChildren<CmpGetNewUnit>().SingleOrDefault()?.label_unitName_.text;
+	}
+
+	/// <summary>Taps the cut-in for the unit's info, then taps the info closed.</summary>
+	private static void CloseCutIn(CmpMissionScene scene)
+	{
+		CmpGetNewUnit cutIn = scene.cmpNewUnitControl_.GetComponentsInChildren<CmpGetNewUnit>().Single();
+		cutIn.CreateUnitInfo_Hunt();
+		Host.Run(0.5f);
+		cutIn.TapInfoTouchPanel();
+		Host.Run(1f);
+	}
+
 	private static int[] Statuses()
 	{
 		return Server.State["mission_status_list"].AsArray().Select(m => m["status"].GetValue<int>()).ToArray();
@@ -72,13 +88,13 @@ public class MissionTest : GameTest
 		Assert.Equal("大魔導士×1", scene.cmpRewardDialog_.label_reward_.text);
 		Assert.Equal("クリア報酬をアイテムボックスに送りました！", scene.cmpRewardDialog_.messageLabel_.text);
 		Assert.True(scene.cmpRewardDialog_.gameObject.activeSelf);
-		Assert.Equal("大魔導士", scene.cmpNewUnitControl_.label_unitName_.text);
+		Assert.Equal("大魔導士", CutIn(scene));
 		Assert.Equal(1, (int)LocalSaveAccess.GetHuntUnitNewData(new() { "unit_005" })[0].Values["flag"]);
 
-		scene.cmpNewUnitControl_.OnTap();
+		CloseCutIn(scene);
 		scene.cmpRewardDialog_.OnClickPositiveButton();
 		Host.Run(1f);
-		Assert.False(scene.cmpNewUnitControl_.gameObject.activeSelf);
+		Assert.Null(CutIn(scene));
 		Assert.False(scene.cmpRewardDialog_.gameObject.activeSelf);
 
 		// a unit already seen: no effect
@@ -88,7 +104,7 @@ public class MissionTest : GameTest
 		Host.Run(1f);
 		Assert.Equal(2, Presents().Length);
 		Assert.True(scene.cmpRewardDialog_.gameObject.activeSelf);
-		Assert.False(scene.cmpNewUnitControl_.gameObject.activeSelf);
+		Assert.Null(CutIn(scene));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -106,13 +122,11 @@ public class MissionTest : GameTest
 		Assert.Equal("報酬を受け取りました。", scene.parentDialog_.GetComponentInChildren<CmpUIDialog>().messageLabel_.text);
 
 		// the new units one after another
-		Assert.Equal("大魔導士", scene.cmpNewUnitControl_.label_unitName_.text);
-		scene.cmpNewUnitControl_.OnTap();
-		Host.Run(1f);
-		Assert.Equal("銀狼", scene.cmpNewUnitControl_.label_unitName_.text);
-		scene.cmpNewUnitControl_.OnTap();
-		Host.Run(1f);
-		Assert.False(scene.cmpNewUnitControl_.gameObject.activeSelf);
+		Assert.Equal("大魔導士", CutIn(scene));
+		CloseCutIn(scene);
+		Assert.Equal("銀狼", CutIn(scene));
+		CloseCutIn(scene);
+		Assert.Null(CutIn(scene));
 		Assert.Empty(Host.Errors);
 	}
 

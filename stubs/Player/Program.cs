@@ -59,7 +59,8 @@ public static class Program
 	}
 
 	/// <summary>MissionScene's scene data: a list for each of its four tabs (scroll view, its grid holding the items,
-	/// scroll bar); the reward dialog starts hidden.</summary>
+	/// scroll bar); the reward dialog starts hidden; the new-unit cut-in's prefab
+	/// holds its seven rarity panels.</summary>
 	public static void MissionLists(CmpMissionScene scene)
 	{
 		scene.scrollMissionList_ = Enumerable.Range(0, CmpMissionScene.TOP_TAB_NUM).Select(i => Host.CreatePlaceholder("MissionList" + i, scene.mainPanel_.transform).AddComponent<UIScrollView>()).ToArray();
@@ -67,6 +68,8 @@ public static class Program
 		scene.objMissionListParent_ = scene.scrollMissionList_.Select(list => list.gameObject).ToArray();
 		scene.scrollbarMissionList_ = scene.scrollMissionList_.Select(list => Host.CreatePlaceholder(list.name + "Bar", scene.mainPanel_.transform).AddComponent<UIScrollBar>()).ToArray();
 		scene.cmpRewardDialog_.gameObject.SetActive(false);
+		scene.cmpNewUnitControl_.prefabGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
+		scene.cmpNewUnitControl_.prefabGetNewUnit_.AddComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
 	}
 
 	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
