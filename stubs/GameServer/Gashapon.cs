@@ -45,7 +45,7 @@ namespace GameServer
 			var random = new Random(State["gashapon_seed"].GetValue<int>());
 			JsonArray pool = gasha["pool"].AsArray();
 			JsonArray presents = State["present_list"].AsArray();
-			int id = presents.Concat(State["present_history"].AsArray()).Select(p => p["id"].GetValue<int>()).DefaultIfEmpty(0).Max();
+			int id = LastPresentId();
 			var drawn = new JsonArray();
 			for (int i = 0; i < count; i++)
 			{

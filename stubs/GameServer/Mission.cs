@@ -32,7 +32,7 @@ namespace GameServer
 			foreach (JsonNode mission in accepted)
 			{
 				JsonNode info = mission["mission_info"];
-				int id = box.Concat(State["present_history"].AsArray()).Select(p => p["id"].GetValue<int>()).DefaultIfEmpty(0).Max() + 1;
+				int id = LastPresentId() + 1;
 				box.Add(new JsonObject
 				{
 					["id"] = id,

@@ -12,6 +12,12 @@ namespace GameServer
 		/// <summary>Presents in a page of GetPresents and GetPresentsHistory.</summary>
 		public const int PresentPerPage = 10;
 
+		/// <summary>The highest present id given so far (in the box or taken): a new present gets the next one.</summary>
+		private int LastPresentId()
+		{
+			return State["present_list"].AsArray().Concat(State["present_history"].AsArray()).Select(p => p["id"].GetValue<int>()).DefaultIfEmpty(0).Max();
+		}
+
 		/// <summary>{page, type}: a page of the presents of a tab (type 1 units, 2 materials and equipment, 3 the rest) and their count.</summary>
 		private JsonObject GetPresents(JsonObject request)
 		{
