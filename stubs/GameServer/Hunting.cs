@@ -48,7 +48,13 @@ namespace GameServer
 		private JsonObject AutoHunting(JsonObject request)
 		{
 			PayArea(request, StatusComplete);
-			int areaId = request["area_id"].GetValue<int>(), waves = AreaMaster(areaId)["wave"].GetValue<int>();
+			int areaId = request["area_id"].GetValue<int>();
+			return HuntReward(areaId, AreaMaster(areaId)["wave"].GetValue<int>());
+		}
+
+		/// <summary>The enemies' gold, exp and drops of that many waves of the area, given.</summary>
+		private JsonObject HuntReward(int areaId, int waves)
+		{
 			JsonObject[] enemies = Enemies(areaId);
 			int gold = waves * enemies.Sum(e => e["gold"].GetValue<int>()), exp = waves * enemies.Sum(e => e["exp"].GetValue<int>());
 			var drop = new JsonArray();
@@ -126,8 +132,7 @@ namespace GameServer
 		private JsonObject PayArea(JsonObject request, int status)
 		{
 			int stageId = request["stage_id"].GetValue<int>(), areaId = request["area_id"].GetValue<int>();
-			JsonNode area = State["hunt_stage"].AsArray().Where(s => s["id"].GetValue<int>() == stageId)
-				.SelectMany(s => s["area"].AsArray()).FirstOrDefault(a => a["id"].GetValue<int>() == areaId);
+			JsonNode area = PlayerArea(stageId, areaId);
 			if (area == null || area["status"].GetValue<int>() < status) throw new ServerError(ErrAreaNotClear);
 			JsonNode stage = MasterTable("hunt_stage").First(s => s["id"].GetValue<int>() == stageId);
 			long now = Now(), start = stage["start_date"].GetValue<long>(), end = stage["end_date"].GetValue<long>();
@@ -139,6 +144,13 @@ namespace GameServer
 			if (stamina < cost) throw new ServerError(ErrStaminaShort);
 			userStatus["stamina"] = stamina - cost;
 			return area.AsObject();
+		}
+
+		/// <summary>The player's area of that stage (status and story), or null.</summary>
+		private JsonNode PlayerArea(int stageId, int areaId)
+		{
+			return State["hunt_stage"].AsArray().Where(s => s["id"].GetValue<int>() == stageId)
+				.SelectMany(s => s["area"].AsArray()).FirstOrDefault(a => a["id"].GetValue<int>() == areaId);
 		}
 
 		/// <summary>The hunt's party (the deck and its units), ability set and waves; kept as the hunt in progress.</summary>

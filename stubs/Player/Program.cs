@@ -53,6 +53,38 @@ public static class Program
 	{
 		Host.SceneData["HomeScene"] = HomeSceneData;
 		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
+		Host.SceneData["DebugHuntingLevelupScene"] = s => DebugHuntingLevelupSceneData((CmpDebugHuntingLevelupScene)s);
+		Host.SceneData["DebugHuntingAbilityScene"] = DebugHuntingAbilitySceneData;
+		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
+	}
+
+	/// <summary>DebugHuntingLevelupScene's scene data: the log and drop tabs with their row templates (a label, a drop
+	/// item), the hidden backup area that keeps the unused rows; each popup's change calls OnPopupChangedValue with the
+	/// popup and its label.</summary>
+	public static void DebugHuntingLevelupSceneData(CmpDebugHuntingLevelupScene scene)
+	{
+		scene.backupAreaObject_.SetActive(false);
+		scene.tabContentList_ = new[] { "tabLog", "tabDrop" }.Select(name => Host.CreatePlaceholder(name, scene.transform)).ToArray();
+		scene.templateList_ = new[] { "logTemplate", "dropTemplate" }.Select(name => Host.CreatePlaceholder(name, scene.transform)).ToArray();
+		foreach (UIPopupList popup in new[] { scene.stagePopupList_, scene.areaPopupList_ })
+		{
+			UILabel label = Host.CreatePlaceholder("label", popup.transform).AddComponent<UILabel>();
+			popup.onChange.Add(new EventDelegate(() => scene.OnPopupChangedValue(popup, label)));
+		}
+	}
+
+	/// <summary>DebugHuntingAbilityScene's scene data: the base panel with the slots' place (edit), the list panel with
+	/// the abilities' place (pos_label).</summary>
+	public static void DebugHuntingAbilitySceneData(MonoBehaviour script)
+	{
+		Host.CreatePlaceholder("edit", Host.CreatePlaceholder("panel_base", script.transform).transform);
+		Host.CreatePlaceholder("pos_label", Host.CreatePlaceholder("panel_list", script.transform).transform);
+	}
+
+	/// <summary>DebugHuntingPartyScene's scene data: the party's three rows, empty.</summary>
+	public static void DebugHuntingPartySceneData(MonoBehaviour script)
+	{
+		for (int i = 1; i <= 3; i++) Host.CreatePlaceholder("Party_" + i, script.transform).AddComponent<CmpDebugHuntingPartyEditor>().RemoveData();
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;

@@ -15,4 +15,15 @@ public static class CommonExtensions
 			Object.Destroy(_component);
 		}
 	}
+
+	/// <summary>
+	/// コンポーネントのゲームオブジェクトをすぐに破棄する(無ければ何もしない).
+	/// </summary>
+	public static void DestroyImmediateObject(this Component _component)
+	{
+		if (_component)
+		{
+			Object.DestroyImmediate(_component.gameObject);
+		}
+	}
 }

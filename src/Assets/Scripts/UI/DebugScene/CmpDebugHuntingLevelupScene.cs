@@ -142,6 +142,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
 	public override void _Start()
 	{
         sceneState_ = SceneState.Idle;
+		StartCoroutine(_Setup());
 	}
 
     public override void _Update()
@@ -375,9 +376,23 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
         }
 	}
 
+	/// <summary>
+	/// ユーザー情報を取り直してから狩りへ
+	/// </summary>
 	private IEnumerator StartAPI_user()
 	{
 		yield return 0;
+
+		Singleton<API.Connector>.instance.GetUserStatus((API.Response _res) =>
+		{
+			if (!_res.isSuccess())
+			{
+				ErrorAPI("GetUserStatus", _res);
+				return;
+			}
+			SetUserStatus(_res.ReadUserStatus());
+			StartCoroutine(StartAPI_hunt());
+		});
 	}
 
 	private IEnumerator StartAPI_hunt()
@@ -390,27 +405,129 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
 			areaId = currentArea_.id_;
 		}
 		yield return 0;
+
+		Singleton<API.Connector>.instance.StartHunting((API.Response _res) =>
+		{
+			if (_res.resultInfo_ != null && _res.resultInfo_.err_code_ == 5004)
+			{
+				// スタミナが足りないので回復してやり直す
+				StartCoroutine(ConnectStamina((bool _result) =>
+				{
+					if (_result)
+					{
+						StartCoroutine(StartAPI_hunt());
+					}
+				}));
+				return;
+			}
+			if (!_res.isSuccess())
+			{
+				ErrorAPI("StartHunting", _res);
+				return;
+			}
+			Singleton<UserDataManager>.instance.Stamina = _res.json_.GetInt("stamina");
+			waveCount_ = _res.json_.GetJsonArray("wave").Length;
+			AddLogText(String.Format("StartHunting stage={0} area={1} wave={2}", stageId, areaId, waveCount_), LogColor.Default);
+			StartCoroutine(StartAPI_wave(0));
+		},
+		stageId, areaId, friendId_, 0, 0);
 	}
     private IEnumerator StartAPI_wave(int _wave)
     {
         TraceLogUtility.Log("StartAPI_wave wave=" + _wave);
 
         yield return 0;
+
+		Singleton<API.Connector>.instance.WaveHunting((API.Response _res) =>
+		{
+			if (!_res.isSuccess())
+			{
+				ErrorAPI("WaveHunting", _res);
+				return;
+			}
+			AddLogText(String.Format("wave {0}/{1}", _wave + 1, waveCount_), LogColor.Default);
+			if (_wave + 1 < waveCount_)
+			{
+				StartCoroutine(StartAPI_wave(_wave + 1));
+			}
+			else
+			{
+				StartCoroutine(StartAPI_area(waveCount_));
+			}
+		},
+		_wave);
     }
     private IEnumerator StartAPI_area(int _wave)
     {
         yield return 0;
+
+		Singleton<API.Connector>.instance.AreaHunting((API.Response _res) =>
+		{
+			if (!_res.isSuccess())
+			{
+				ErrorAPI("AreaHunting", _res);
+				return;
+			}
+			AddLogText(String.Format("area {0} status={1}", _res.json_.GetInt("area_id"), (HuntingStage.STATUS)_res.json_.GetInt("status")), LogColor.Default);
+			StartCoroutine(ClearAPI());
+		},
+		_wave);
     }
 
 	private IEnumerator ClearAPI()
 	{
 		yield return 0;
+
+		Singleton<API.Connector>.instance.ClearHunting((API.Response _res) =>
+		{
+			if (!_res.isSuccess())
+			{
+				ErrorAPI("ClearHunting", _res);
+				return;
+			}
+			dropManager_.AddParse(_res.json_);
+			AddLogText(String.Format("clear exp={0} gold={1} drop={2}", _res.json_.GetInt("exp"), _res.json_.GetInt("gold"), _res.json_.GetJsonArray("drop").Length), LogColor.Default);
+
+			// 次の狩りへ
+			StartCoroutine(StartAPI());
+		});
 	}
 
     private IEnumerator ConnectStamina(Action<bool> _callback = null)
     {
 	    yield return 0;
+
+		AddLogText("スタミナ回復", LogColor.Yellow);
+		Singleton<API.Connector>.instance.RecoveryStamina((API.Response _res) =>
+		{
+			if (_res.isSuccess())
+			{
+				API.StaminaRecovery recovery = _res.ReadStaminaRecovery();
+				Singleton<UserDataManager>.instance.MaxStamina = recovery.stamina_max_;
+				Singleton<UserDataManager>.instance.Stamina = recovery.stamina_;
+				Singleton<UserDataManager>.instance.SpiritStone = recovery.sstone_;
+			}
+			else
+			{
+				ErrorAPI("RecoveryStamina", _res);
+			}
+			if (_callback != null)
+			{
+				_callback(_res.isSuccess());
+			}
+		},
+		Singleton<UserDataManager>.instance.StoneCountStamina);
     }
+
+	/// <summary>
+	/// API失敗: ログに赤で残して終了
+	/// </summary>
+	private void ErrorAPI(string _api, API.Response _res)
+	{
+		AddLogText(String.Format("{0} err_code={1}", _api, (_res.resultInfo_ != null) ? _res.resultInfo_.err_code_ : -1), LogColor.Red);
+		DismissLoadingDialgog();
+		StartCoroutine(_ConnectFinish());
+	}
 
     private IEnumerator _ConnectFinish()
 	{
@@ -419,6 +536,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
         // カード変化一覧読み込み
         if (dropManager_ != null)
         {
+            yield return StartCoroutine(dropManager_.ShowView());
             yield return StartCoroutine(dropManager_.LoadingUnitIconSprite());
         }
 
