@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
-// simulated second, prints the screen, then reads commands: show, call <Type>.<Method> [args], wait <seconds>,
-// load <Scene>, quit.
+// simulated second, prints the screen, then reads commands: show, call [<object>:]<Type>[n].<Method> [args],
+// wait <seconds>, load <Scene>, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ public static class Program
 					Host.Run(1f);
 					Show();
 					break;
-				default: Console.WriteLine("commands: show | call [<object>:]<Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
 			}
 		}
 		return 0;
@@ -56,6 +56,17 @@ public static class Program
 		Host.SceneData["DebugHuntingLevelupScene"] = s => DebugHuntingLevelupSceneData((CmpDebugHuntingLevelupScene)s);
 		Host.SceneData["DebugHuntingAbilityScene"] = DebugHuntingAbilitySceneData;
 		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
+		Host.SceneData["GatshaScene"] = GatshaSceneData;
+		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+	}
+
+	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
+	/// overlay lies beside the window, not inside it (the window hides itself when closed).</summary>
+	public static void AbilityLearningSceneData(MonoBehaviour script)
+	{
+		CmpAbilityLearningWindow window = script.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		window.plus_.name = "Plus";
+		window.objResultWindow_.transform.SetParent(script.transform);
 	}
 
 	/// <summary>DebugHuntingLevelupScene's scene data: the log and drop tabs with their row templates (a label, a drop
@@ -98,6 +109,14 @@ public static class Program
 		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
 	}
 
+	/// <summary>GatshaScene's scene data: the top tabs Normal, Rare and Limit, and the Limit tab's page tabs.</summary>
+	public static void GatshaSceneData(MonoBehaviour script)
+	{
+		CmpGatshaSceneMain gatsha = (CmpGatshaSceneMain)script;
+		gatsha.objTopTabs_ = new[] { "Normal", "Rare", "Limit" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTab_.transform)).ToArray();
+		gatsha.objTopLimitTabs_ = new[] { "Limit1", "Limit2", "Limit3" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTabs_[2].transform)).ToArray();
+	}
+
 	/// <summary>Prints each active label's text, input's value and 2D sprite's image, with its path.</summary>
 	private static void Show()
 	{
@@ -132,9 +151,17 @@ public static class Program
 
 	private static void Call(string target, List<string> args)
 	{
-		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog)
+		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog);
+		// "<Type>[n].<Method>" the n-th active one of that type (a row of a list)
 		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
-		Type type = dot < 0 ? null : Host.FindType(target.Substring(colon + 1, dot - colon - 1));
+		string typeName = dot < 0 ? target : target.Substring(colon + 1, dot - colon - 1);
+		int index = 0, bracket = typeName.IndexOf('[');
+		if (bracket > 0)
+		{
+			index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']'));
+			typeName = typeName.Substring(0, bracket);
+		}
+		Type type = dot < 0 ? null : Host.FindType(typeName);
 		if (type == null)
 		{
 			Console.WriteLine("no type " + target);
@@ -142,7 +169,7 @@ public static class Program
 		}
 		string name = target.Substring(dot + 1);
 		object instance = !typeof(Component).IsAssignableFrom(type) ? null
-			: colon < 0 ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
+			: colon < 0 ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))
