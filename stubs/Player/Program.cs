@@ -58,6 +58,21 @@ public static class Program
 		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
 		Host.SceneData["GatshaScene"] = GatshaSceneData;
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
+	}
+
+	/// <summary>MissionScene's scene data: a list for each of its four tabs (scroll view, its grid holding the items,
+	/// scroll bar); the reward dialog starts hidden; the new-unit cut-in's prefab
+	/// holds its seven rarity panels.</summary>
+	public static void MissionLists(CmpMissionScene scene)
+	{
+		scene.scrollMissionList_ = Enumerable.Range(0, CmpMissionScene.TOP_TAB_NUM).Select(i => Host.CreatePlaceholder("MissionList" + i, scene.mainPanel_.transform).AddComponent<UIScrollView>()).ToArray();
+		scene.gridMissionList_ = scene.scrollMissionList_.Select(list => list.gameObject.AddComponent<UIGrid>()).ToArray();
+		scene.objMissionListParent_ = scene.scrollMissionList_.Select(list => list.gameObject).ToArray();
+		scene.scrollbarMissionList_ = scene.scrollMissionList_.Select(list => Host.CreatePlaceholder(list.name + "Bar", scene.mainPanel_.transform).AddComponent<UIScrollBar>()).ToArray();
+		scene.cmpRewardDialog_.gameObject.SetActive(false);
+		scene.cmpNewUnitControl_.prefabGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
+		scene.cmpNewUnitControl_.prefabGetNewUnit_.AddComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
 	}
 
 	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
