@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
-// simulated second, prints the screen, then reads commands: show, call <Type>.<Method> [args], wait <seconds>,
-// load <Scene>, quit.
+// simulated second, prints the screen, then reads commands: show, call [<object>:]<Type>[n].<Method> [args],
+// wait <seconds>, load <Scene>, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ public static class Program
 					Host.Run(1f);
 					Show();
 					break;
-				default: Console.WriteLine("commands: show | call [<object>:]<Type>.<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
 			}
 		}
 		return 0;
@@ -54,6 +54,64 @@ public static class Program
 		Host.SceneData["HomeScene"] = HomeSceneData;
 		Host.SceneData["HuntingStageSelectScene"] = s => HuntingStageTabs((CmpHuntingStageSelectScene)s);
 		Host.SceneData["HuntingScene"] = s => HuntingSceneData((CmpHuntingScene)s);
+		Host.SceneData["DebugHuntingLevelupScene"] = s => DebugHuntingLevelupSceneData((CmpDebugHuntingLevelupScene)s);
+		Host.SceneData["DebugHuntingAbilityScene"] = DebugHuntingAbilitySceneData;
+		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
+		Host.SceneData["GatshaScene"] = GatshaSceneData;
+		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
+	}
+
+	/// <summary>MissionScene's scene data: a list for each of its four tabs (scroll view, its grid holding the items,
+	/// scroll bar); the reward dialog starts hidden; the new-unit cut-in's prefab
+	/// holds its seven rarity panels.</summary>
+	public static void MissionLists(CmpMissionScene scene)
+	{
+		scene.scrollMissionList_ = Enumerable.Range(0, CmpMissionScene.TOP_TAB_NUM).Select(i => Host.CreatePlaceholder("MissionList" + i, scene.mainPanel_.transform).AddComponent<UIScrollView>()).ToArray();
+		scene.gridMissionList_ = scene.scrollMissionList_.Select(list => list.gameObject.AddComponent<UIGrid>()).ToArray();
+		scene.objMissionListParent_ = scene.scrollMissionList_.Select(list => list.gameObject).ToArray();
+		scene.scrollbarMissionList_ = scene.scrollMissionList_.Select(list => Host.CreatePlaceholder(list.name + "Bar", scene.mainPanel_.transform).AddComponent<UIScrollBar>()).ToArray();
+		scene.cmpRewardDialog_.gameObject.SetActive(false);
+		scene.cmpNewUnitControl_.prefabGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
+		scene.cmpNewUnitControl_.prefabGetNewUnit_.AddComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
+	}
+
+	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
+	/// overlay lies beside the window, not inside it (the window hides itself when closed).</summary>
+	public static void AbilityLearningSceneData(MonoBehaviour script)
+	{
+		CmpAbilityLearningWindow window = script.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		window.plus_.name = "Plus";
+		window.objResultWindow_.transform.SetParent(script.transform);
+	}
+
+	/// <summary>DebugHuntingLevelupScene's scene data: the log and drop tabs with their row templates (a label, a drop
+	/// item), the hidden backup area that keeps the unused rows; each popup's change calls OnPopupChangedValue with the
+	/// popup and its label.</summary>
+	public static void DebugHuntingLevelupSceneData(CmpDebugHuntingLevelupScene scene)
+	{
+		scene.backupAreaObject_.SetActive(false);
+		scene.tabContentList_ = new[] { "tabLog", "tabDrop" }.Select(name => Host.CreatePlaceholder(name, scene.transform)).ToArray();
+		scene.templateList_ = new[] { "logTemplate", "dropTemplate" }.Select(name => Host.CreatePlaceholder(name, scene.transform)).ToArray();
+		foreach (UIPopupList popup in new[] { scene.stagePopupList_, scene.areaPopupList_ })
+		{
+			UILabel label = Host.CreatePlaceholder("label", popup.transform).AddComponent<UILabel>();
+			popup.onChange.Add(new EventDelegate(() => scene.OnPopupChangedValue(popup, label)));
+		}
+	}
+
+	/// <summary>DebugHuntingAbilityScene's scene data: the base panel with the slots' place (edit), the list panel with
+	/// the abilities' place (pos_label).</summary>
+	public static void DebugHuntingAbilitySceneData(MonoBehaviour script)
+	{
+		Host.CreatePlaceholder("edit", Host.CreatePlaceholder("panel_base", script.transform).transform);
+		Host.CreatePlaceholder("pos_label", Host.CreatePlaceholder("panel_list", script.transform).transform);
+	}
+
+	/// <summary>DebugHuntingPartyScene's scene data: the party's three rows, empty.</summary>
+	public static void DebugHuntingPartySceneData(MonoBehaviour script)
+	{
+		for (int i = 1; i <= 3; i++) Host.CreatePlaceholder("Party_" + i, script.transform).AddComponent<CmpDebugHuntingPartyEditor>().RemoveData();
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
@@ -65,6 +123,14 @@ public static class Program
 		home.objLoginBonus_.SetActive(false);
 		Host.CreatePlaceholder("warButton", home.warPanel_.transform);
 		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
+	}
+
+	/// <summary>GatshaScene's scene data: the top tabs Normal, Rare and Limit, and the Limit tab's page tabs.</summary>
+	public static void GatshaSceneData(MonoBehaviour script)
+	{
+		CmpGatshaSceneMain gatsha = (CmpGatshaSceneMain)script;
+		gatsha.objTopTabs_ = new[] { "Normal", "Rare", "Limit" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTab_.transform)).ToArray();
+		gatsha.objTopLimitTabs_ = new[] { "Limit1", "Limit2", "Limit3" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTabs_[2].transform)).ToArray();
 	}
 
 	/// <summary>HuntingScene's scene data: the action ticker's anchors lie 600 apart and it scrolls at 100; the ability
@@ -115,9 +181,17 @@ public static class Program
 
 	private static void Call(string target, List<string> args)
 	{
-		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog)
+		// "<object name>:<Type>.<Method>" taps the component on that object (one of several alike: a tab, a dialog);
+		// "<Type>[n].<Method>" the n-th active one of that type (a row of a list)
 		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
-		Type type = dot < 0 ? null : Host.FindType(target.Substring(colon + 1, dot - colon - 1));
+		string typeName = dot < 0 ? target : target.Substring(colon + 1, dot - colon - 1);
+		int index = 0, bracket = typeName.IndexOf('[');
+		if (bracket > 0)
+		{
+			index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']'));
+			typeName = typeName.Substring(0, bracket);
+		}
+		Type type = dot < 0 ? null : Host.FindType(typeName);
 		if (type == null)
 		{
 			Console.WriteLine("no type " + target);
@@ -125,7 +199,7 @@ public static class Program
 		}
 		string name = target.Substring(dot + 1);
 		object instance = !typeof(Component).IsAssignableFrom(type) ? null
-			: colon < 0 ? UnityEngine.Object.FindObjectOfType(type) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
+			: colon < 0 ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
 			.OrderBy(m => m.IsStatic == (instance != null))
