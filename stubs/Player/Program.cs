@@ -1,23 +1,28 @@
 // Stand-in for the Unity player: starts the game server stand-in, loads a scene (default BootScene), runs one
 // simulated second, prints the screen, then reads commands: show, call [<object>:]<Type>[n].<Method> [args],
-// wait <seconds>, load <Scene>, quit.
+// wait <seconds>, load <Scene>, quit; several on a line separated by ";".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 public static class Program
 {
+	private static GameServer.GameServer server_;
+
 	public static int Main(string[] args)
 	{
 		Console.OutputEncoding = Encoding.UTF8;
 		using GameServer.GameServer server = GameServer.GameServer.Start(API.Connector.ServerUrl);
+		server_ = server;
 		Host.Assemblies.Add(typeof(CmpBaseScene).Assembly);
 		Host.SceneScripts["UnitStrengthenExeScene"] = typeof(CmpUnitStrengthenExeUnitSceneMain);
 		SetSceneData();
+		if (args.Length > 0) PutIntent(args.ToList());
 		Host.LoadSceneNow(args.Length > 0 ? args[0] : "BootScene");
 		Host.Run(1f);
 		Show();
@@ -27,25 +32,59 @@ public static class Program
 			List<string> words = Split(line);
 			if (words.Count == 0) continue;
 			Console.WriteLine("> " + line);
-			switch (words[0])
+			// commands separated by ";" run with no frame between them; the one second after call and load runs after the line
+			bool run = false;
+			for (int start = 0, end; start < words.Count; start = end + 1)
 			{
-				case "quit": return 0;
-				case "show": Show(); break;
-				case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
-				case "load":
-					Application.LoadLevel(words[1]);
-					Host.Run(1f);
-					Show();
-					break;
-				case "call":
-					Call(words[1], words.Skip(2).ToList());
-					Host.Run(1f);
-					Show();
-					break;
-				default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit"); break;
+				end = words.IndexOf(null, start);
+				if (end < 0) end = words.Count;
+				List<string> command = words.GetRange(start, end - start);
+				switch (command.FirstOrDefault())
+				{
+					case null: break;
+					case "quit": return 0;
+					case "show": Show(); break;
+					case "wait": Host.Run(float.Parse(command[1], CultureInfo.InvariantCulture)); break;
+					case "load":
+						PutIntent(command.Skip(1).ToList());
+						Application.LoadLevel(command[1]);
+						run = true;
+						break;
+					case "call":
+						Call(command[1], command.Skip(2).ToList());
+						run = true;
+						break;
+					default: Console.WriteLine("commands: show | call [<object>:]<Type>[n].<Method> [args] | wait <seconds> | load <Scene> | quit; several on a line: <command> ; <command>"); break;
+				}
+			}
+			if (run)
+			{
+				Host.Run(1f);
+				Show();
 			}
 		}
 		return 0;
+	}
+
+	/// <summary>What the unit-select scenes (not in the tree) put before "UnitStrengthenExeScene &lt;base unit id&gt;
+	/// &lt;material unit id&gt;...": the intent UnitStrengthen with those units of the server's unit list, and the gold
+	/// as Home read it.</summary>
+	private static void PutIntent(List<string> scene)
+	{
+		if (scene[0] != "UnitStrengthenExeScene" || scene.Count < 2) return;
+		JsonNode[] units = scene.Skip(1).Select(id => server_.State["unit_list"].AsArray().FirstOrDefault(u => u["id"].ToString() == id)).ToArray();
+		if (units.Contains(null))
+		{
+			Console.WriteLine("no unit of such an id in the unit list");
+			return;
+		}
+		AllInOneUnitData[] data = units.Select(u => AllInOneUnitData.Parse(new API.UnitData(JsonData.Parse(u.ToJsonString())))).ToArray();
+		var intent = new IntentManager.Intent();
+		intent.putObject("BaseUnitData", data[0]);
+		intent.putObject("MaterialUnitData", data.Skip(1).ToArray());
+		Singleton<IntentManager>.instance.putIntent("UnitStrengthen", intent);
+		Singleton<UserDataManager>.instance.MaxGold = (int)server_.State["user_status"]["money_max"];
+		Singleton<UserDataManager>.instance.Gold = (int)server_.State["user_status"]["money"];
 	}
 
 	/// <summary>What the scene files hold that the scenes' code relies on (tests set it too, after each reset).</summary>
@@ -115,7 +154,8 @@ public static class Program
 	}
 
 	/// <summary>HomeScene's scene data: the login-bonus window lies inside the login-bonus panel, which starts hidden;
-	/// the war panel holds the war button; the simple notice's frame is 1000 wide.</summary>
+	/// the war panel holds the war button; the simple notice's frame is 1000 wide; the stone bar is named Stone; the
+	/// evolution icon's prefab holds its six gauge sprites in its grid.</summary>
 	public static void HomeSceneData(MonoBehaviour script)
 	{
 		CmpHomeScene home = (CmpHomeScene)script;
@@ -123,6 +163,9 @@ public static class Program
 		home.objLoginBonus_.SetActive(false);
 		Host.CreatePlaceholder("warButton", home.warPanel_.transform);
 		home.cmpSimpleNotice_.anchorRight_.transform.localPosition = new Vector3(1000f, 0f, 0f);
+		home.cmpBar_stone_.name = "Stone";
+		CmpUnitIconEvolution evolution = Resources.Load<GameObject>(CmpUnitIconEvolution.PrefabPath).GetComponent<CmpUnitIconEvolution>();
+		if (evolution.sprite_evolutionGage_.Length == 0) evolution.sprite_evolutionGage_ = Enumerable.Range(0, 6).Select(i => Host.CreatePlaceholder("gage" + i, evolution.grid_evolution_.transform).AddComponent<UISprite>()).ToArray();
 	}
 
 	/// <summary>GatshaScene's scene data: the top tabs Normal, Rare and Limit, and the Limit tab's page tabs.</summary>
@@ -145,16 +188,20 @@ public static class Program
 		scroll.abilityListObject_ = scroll.wrapContent_.gameObject;
 	}
 
-	/// <summary>Prints each active label's text, input's value and 2D sprite's and sprite renderer's image, with its path.</summary>
+	/// <summary>Prints each active label's text, input's value, sprite's name and 2D sprite's and sprite renderer's image,
+	/// with its path, but none inside a window that its tween control has closed (scaled to nothing).</summary>
 	private static void Show()
 	{
 		Console.WriteLine("== " + Application.loadedLevelName + " (" + Time.time.ToString("F2", CultureInfo.InvariantCulture) + " s)");
-		foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy))
+		var closed = UnityEngine.Object.FindObjectsOfType<CmpUIWindow>().Where(w => w.tweenControl_ != null && w.tweenControl_.transform.localScale == Vector3.zero).Select(w => w.transform).ToList();
+		foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy && !closed.Any(w => g.transform.IsChildOf(w))))
 		{
 			foreach (UILabel label in go.GetComponents<UILabel>().Where(l => l.enabled && l.text.Length > 0))
 				Console.WriteLine(Path(go) + ": " + label.text);
 			foreach (UIInput input in go.GetComponents<UIInput>().Where(i => i.enabled))
 				Console.WriteLine(Path(go) + " [input]: " + input.value);
+			foreach (UISprite sprite in go.GetComponents<UISprite>().Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName)))
+				Console.WriteLine(Path(go) + " [sprite name]: " + sprite.spriteName);
 			foreach (UI2DSprite sprite in go.GetComponents<UI2DSprite>().Where(s => s.enabled && s.sprite2D != null))
 				Console.WriteLine(Path(go) + " [image]: " + sprite.sprite2D.name);
 			foreach (SpriteRenderer sprite in go.GetComponents<SpriteRenderer>().Where(s => s.enabled && s.sprite != null))
@@ -232,7 +279,7 @@ public static class Program
 		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>Splits a command line into words; double quotes keep spaces.</summary>
+	/// <summary>Splits a command line into words, a ";" between commands into null; double quotes keep spaces.</summary>
 	private static List<string> Split(string line)
 	{
 		var words = new List<string>();
@@ -241,9 +288,10 @@ public static class Program
 		foreach (char c in line)
 		{
 			if (c == '"') { quoted = !quoted; any = true; }
-			else if (char.IsWhiteSpace(c) && !quoted)
+			else if ((char.IsWhiteSpace(c) || c == ';') && !quoted)
 			{
 				if (any) words.Add(word.ToString());
+				if (c == ';') words.Add(null);
 				word.Clear();
 				any = false;
 			}
