@@ -4,19 +4,11 @@ using Xunit;
 
 public class BootSceneTest : GameTest
 {
-	private static GameObject Screen(string name)
-	{
-		GameObject screen = Host.CreatePlaceholder(name, null);
-		screen.transform.Find("Image").gameObject.AddComponent<UI2DSprite>();
-		screen.transform.Find("Label").gameObject.AddComponent<UILabel>();
-		return screen;
-	}
-
 	/// <summary>Runs the boot scene with a logo and a text screen; answers the time TitleScene was loaded at.</summary>
 	private static float Boot(bool skipText, out float[] brightest)
 	{
-		GameObject[] screens = null;
-		CmpBootScene boot = LoadScene<CmpBootScene>("BootScene", s => s.screenItem_ = screens = new[] { Screen("Logo"), Screen("Text") });
+		CmpBootScene boot = LoadScene<CmpBootScene>("BootScene", Program.BootScreens);
+		GameObject[] screens = boot.screenItem_;
 		float[] seen = new float[2];
 		bool skipped = false;
 		Assert.True(Host.RunUntil(() =>
@@ -48,5 +40,20 @@ public class BootSceneTest : GameTest
 		Assert.Equal(1f, brightest[0]);
 		Assert.True(brightest[1] < 0.1f);
 		Assert.True(skipped < full - 2f, skipped + " vs " + full);
+	}
+
+	[Fact]
+	public void TitleTapLogsInAndHomeShowsTheDaysBonus()
+	{
+		LoadScene<CmpTitleScene>("TitleScene").OnPressTitle();
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScene", 5f));
+		Host.Run(8f);
+		Transform window = ((CmpHomeScene)Host.SceneScript).cmpHomeLoginWindow_.transform;
+		Assert.Equal("【3日目】[00000000]", window.Find("readDay_").GetComponent<UILabel>().text);
+		Assert.Equal("報酬として、精霊石を5個手に入れた![00000000]", window.Find("readBonus_").GetComponent<UILabel>().text);
+		Assert.Equal(6, Server.State["present_list"].AsArray().Last()["reward"]["type"].GetValue<int>());
+		UserDataManager user = UserDataManager.instance;
+		Assert.Equal(("ユウキ", "A1B2C3D4", 1), (user.UserName, user.SeachKey, user.PushNoticeFlag));
+		Assert.Empty(Host.Errors);
 	}
 }

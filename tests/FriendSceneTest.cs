@@ -7,7 +7,8 @@ public class FriendSceneTest : GameTest
 {
 	private static CmpFriendSceneMain Load()
 	{
-		UserDataManager.instance.SeachKey = "A1B2C3D4";
+		LoadScene<CmpTitleScene>("TitleScene").OnPressTitle();
+		Host.RunUntil(() => Application.loadedLevelName == "HomeScene", 5f);
 		CmpFriendSceneMain scene = LoadScene<CmpFriendSceneMain>("FriendScene");
 		Host.Run(1f);
 		return scene;

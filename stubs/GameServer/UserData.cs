@@ -17,7 +17,7 @@ namespace GameServer
 			{
 				["user_status"] = status.DeepClone(),
 				["full_recovery_datetime"] = Now() + System.Math.Max(0, missing) * StaminaSeconds,
-				// the session (the title's login is not in the tree) opens with the user status
+				// a scene started without the title's login opens the session with the user status
 				["session_key"] = System.Guid.NewGuid().ToString("N"),
 			};
 			if (request["flag"] != null && (request["flag"].GetValue<int>() & 1) != 0) answer["war_phase_status"] = State["war_phase_status"].DeepClone();

@@ -57,6 +57,7 @@ public static class Program
 		Host.SceneData["DebugHuntingLevelupScene"] = s => DebugHuntingLevelupSceneData((CmpDebugHuntingLevelupScene)s);
 		Host.SceneData["DebugHuntingAbilityScene"] = DebugHuntingAbilitySceneData;
 		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
+		Host.SceneData["BootScene"] = s => BootScreens((CmpBootScene)s);
 		Host.SceneData["GatshaScene"] = GatshaSceneData;
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
 		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
@@ -131,6 +132,18 @@ public static class Program
 		CmpGatshaSceneMain gatsha = (CmpGatshaSceneMain)script;
 		gatsha.objTopTabs_ = new[] { "Normal", "Rare", "Limit" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTab_.transform)).ToArray();
 		gatsha.objTopLimitTabs_ = new[] { "Limit1", "Limit2", "Limit3" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTabs_[2].transform)).ToArray();
+	}
+
+	/// <summary>BootScene's scene data: its two screens, the logo and the text, each an image and a label.</summary>
+	public static void BootScreens(CmpBootScene boot)
+	{
+		boot.screenItem_ = new[] { "Logo", "Text" }.Select(name =>
+		{
+			GameObject screen = Host.CreatePlaceholder(name, boot.transform);
+			screen.transform.Find("Image").gameObject.AddComponent<UI2DSprite>();
+			screen.transform.Find("Label").gameObject.AddComponent<UILabel>();
+			return screen;
+		}).ToArray();
 	}
 
 	/// <summary>HuntingScene's scene data: the action ticker's anchors lie 600 apart and it scrolls at 100; the ability

@@ -53,6 +53,12 @@ namespace API
 			}
 		}
 
+		/// <summary>ログイン. セッションを開き、user_basic、その日のログインボーナス(login_bonus)、友軍の報酬(hunt_friend)が返る.</summary>
+		public void Login(Action<Response> _callback)
+		{
+			Request("Login", null, _callback);
+		}
+
 		/// <summary>ユーザーステータス. フラグにUserStatusData.IS_GET_WAR_INFOを立てると戦況も返る.</summary>
 		public void GetUserStatus(Action<Response> _callback, int _flag = 0)
 		{
