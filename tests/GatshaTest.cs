@@ -38,6 +38,22 @@ public class GatshaTest : GameTest
 	/// <summary>The presents the draws added after the seed's.</summary>
 	private static JsonNode[] Drawn() { return Server.State["present_list"].AsArray().Skip(GameServer.GameServer.Seed()["present_list"].AsArray().Count).ToArray(); }
 
+	/// <summary>Taps through the result's cut-ins, each of its drawn unit in turn, and returns the result rows.</summary>
+	private static CmpGetUnitResultItem[] Result()
+	{
+		foreach (JsonNode present in Drawn())
+		{
+			Host.Run(3f);
+			CmpGetNewUnit cutIn = Object.FindObjectOfType<CmpGetNewUnit>();
+			Assert.Equal(MasterUnitData.Load()[present["reward"]["id"].GetValue<int>()].name_, cutIn.label_unitName_.text);
+			cutIn.CreateUnitInfo();
+			Host.Run(0.5f);
+			cutIn.TapInfoTouchPanel();
+		}
+		Host.Run(1f);
+		return Object.FindObjectsOfType<CmpGetUnitResultItem>();
+	}
+
 	[Fact]
 	public void ListDropsEndedGachasSplitsTabsAndPages()
 	{
@@ -78,6 +94,13 @@ public class GatshaTest : GameTest
 		Assert.Equal(3, Drawn().Length);
 		Assert.All(Drawn(), p => Assert.Contains(p["reward"]["id"].GetValue<int>(), new[] { 1, 2, 3 }));
 		Assert.Equal(1, IntentManager.instance.getIntent("Gatsha").getInt("FirstTab", 0));
+
+		// the result: three rows, none new (the player has units 1 to 3); back reopens the Normal tab
+		Assert.Equal(3, Result().Count(row => !row.objNew_.activeSelf));
+		((CmpGatshaResultSceneMain)Host.SceneScript).OnClickBackButton();
+		Host.RunUntil(() => Application.loadedLevelName == "GatshaScene");
+		Host.Run(1f);
+		Assert.Equal(new[] { "友軍ガチャ" }, Shown());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -101,6 +124,12 @@ public class GatshaTest : GameTest
 		Assert.Equal(0, Server.State["user_status"]["sstone"].GetValue<int>());
 		Assert.Equal(10, Drawn().Length);
 		Assert.False(Server.State["gashapon_list"][1]["first_ten"].GetValue<bool>());
+		// 竜騎士 (6), the one the player does not have, drawn more than once: new on its first row only
+		CmpGetUnitResultItem[] rows = Result();
+		int[] ids = rows.Select(row => row.unit.reward_.id_).ToArray();
+		Assert.Equal(Drawn().Select(p => p["reward"]["id"].GetValue<int>()), ids);
+		Assert.True(ids.Count(id => id == 6) > 1);
+		Assert.Equal(new[] { System.Array.IndexOf(ids, 6) }, Enumerable.Range(0, 10).Where(i => rows[i].objNew_.activeSelf));
 		Assert.Empty(Host.Errors);
 	}
 

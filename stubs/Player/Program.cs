@@ -58,6 +58,7 @@ public static class Program
 		Host.SceneData["DebugHuntingAbilityScene"] = DebugHuntingAbilitySceneData;
 		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
 		Host.SceneData["GatshaScene"] = GatshaSceneData;
+		Host.SceneData["GatshaResultScene"] = s => GatshaResultSceneData((CmpGatshaResultSceneMain)s);
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
 		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
 	}
@@ -131,6 +132,16 @@ public static class Program
 		CmpGatshaSceneMain gatsha = (CmpGatshaSceneMain)script;
 		gatsha.objTopTabs_ = new[] { "Normal", "Rare", "Limit" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTab_.transform)).ToArray();
 		gatsha.objTopLimitTabs_ = new[] { "Limit1", "Limit2", "Limit3" }.Select(name => Host.CreatePlaceholder(name, gatsha.objTopTabs_[2].transform)).ToArray();
+	}
+
+	/// <summary>GatshaResultScene's scene data: the cut-in's prefab holds its seven rarity panels; a result row's New
+	/// mark is an image.</summary>
+	public static void GatshaResultSceneData(CmpGatshaResultSceneMain scene)
+	{
+		scene.preGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
+		scene.preGetNewUnit_.GetComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
+		scene.preResultItem_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetUnitResultItem");
+		scene.preResultItem_.GetComponent<CmpGetUnitResultItem>().objNew_.GetComponent<UI2DSprite>().sprite2D = new Sprite { name = "new" };
 	}
 
 	/// <summary>HuntingScene's scene data: the action ticker's anchors lie 600 apart and it scrolls at 100; the ability

@@ -26,6 +26,11 @@ public class IntentManager : Singleton<IntentManager>
 			valueList_[_key] = _value;
 		}
 
+		public bool getBool(string _key, bool _default)
+		{
+			return (valueList_.ContainsKey(_key) && valueList_[_key] is bool) ? (bool)valueList_[_key] : _default;
+		}
+
 		public void putObject(string _key, object _value)
 		{
 			valueList_[_key] = _value;

@@ -91,6 +91,8 @@ public class CmpGatshaConfirmationWindow : CmpUIWindow
 			UserStatusData status = res.ReadUserStatus();
 			Singleton<UserDataManager>.instance.FriendPoint = status.friend_point_;
 			Singleton<UserDataManager>.instance.SpiritStone = status.sstone_;
+			// 引いたユニットは結果画面へ
+			Singleton<IntentManager>.instance.getIntent("Gatsha").putObject("PresentList", res.ReadPresents());
 			_callback(-1);
 		}
 		else
