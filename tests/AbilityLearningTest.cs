@@ -127,6 +127,31 @@ public class AbilityLearningTest : GameTest
 	}
 
 	[Fact]
+	public void ConsumingEquipmentRaisesThePowerSpendsGoldAndLearns()
+	{
+		CmpAbilityLearningFitmentSceneMain scene = LoadScene<CmpAbilityLearningFitmentSceneMain>("AbilityLearningFitmentScene");
+		Host.Run(1f);
+		System.Func<string[]> items = () => scene.GetComponentsInChildren<CmpAbilityLearningFitmentItem>().Select(i => i.name_.text + i.value_.text).ToArray();
+		Assert.Equal(new[] { "鉄の兜2", "革の鎧1" }, items());
+		scene.GetFitmentItem(1).OnTouchUp();
+		scene.TapSelectEnd();
+		Host.Run(1f);
+		CmpAbilityLearningWindow window = scene.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		window.TapButton(window.plus_);
+		window.ReleaseButton();
+		window.TapButton(window.plus_);
+		window.ReleaseButton();
+		Assert.Equal("200", window.label_cost_.text);
+		window.TapYesButton();
+		Assert.True(Host.RunUntil(() => window.objResultWindow_.label_text_.text.EndsWith("完了]"), 10f));
+		Assert.Equal("[能力名【炎の一撃】のラーニング完了]", window.objResultWindow_.label_text_.text);
+		Assert.Equal(12, Power(1));
+		Assert.Equal(8300, (int)Server.State["user_status"]["money"]);
+		Assert.Equal(new[] { "革の鎧1" }, items());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void ButtonsGoToTheTopAndEquipmentScenes()
 	{
 		Load();

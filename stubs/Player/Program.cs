@@ -59,6 +59,7 @@ public static class Program
 		Host.SceneData["DebugHuntingPartyScene"] = DebugHuntingPartySceneData;
 		Host.SceneData["GatshaScene"] = GatshaSceneData;
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
+		Host.SceneData["AbilityLearningFitmentScene"] = AbilityLearningSceneData;
 		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
 	}
 
@@ -76,11 +77,13 @@ public static class Program
 		scene.cmpNewUnitControl_.prefabGetNewUnit_.AddComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
 	}
 
-	/// <summary>AbilityLearningScene's scene data: the learning window's plus button is named "Plus"; the result
+	/// <summary>AbilityLearningScene's and AbilityLearningFitmentScene's scene data: the script object holds the base and
+	/// the scene's script only; the learning window's plus button is named "Plus"; the result
 	/// overlay lies beside the window, not inside it (the window hides itself when closed).</summary>
 	public static void AbilityLearningSceneData(MonoBehaviour script)
 	{
 		CmpAbilityLearningWindow window = script.GetComponent<CmpAbilityLearningBaseSceneMain>().objExeWindow_;
+		Host.Complete(script.gameObject);
 		window.plus_.name = "Plus";
 		window.objResultWindow_.transform.SetParent(script.transform);
 	}

@@ -440,6 +440,9 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>The scene data holds every component of this object: GetComponent no longer adds a missing one.</summary>
+		public static void Complete(GameObject go) { go.placeholder_ = false; }
+
 		/// <summary>A blank prefab asset standing in for prefab data that is not in the tree.</summary>
 		internal static GameObject CreatePrefab(string name)
 		{

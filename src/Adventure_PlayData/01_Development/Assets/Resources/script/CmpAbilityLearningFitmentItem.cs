@@ -5,8 +5,17 @@ using UnityEngine;
 /// </summary>
 public class CmpAbilityLearningFitmentItem : MonoBehaviour
 {
+	// 名前
+	public UILabel name_;
+
 	// 所持数
 	public UILabel value_;
 
 	public AllInOneFitmentData data;
+
+	// タップを離した時(シーンのCmpFitmentDelegateに渡す)
+	public void OnTouchUp()
+	{
+		GameObject.Find("RootObject/Script").GetComponent<CmpFitmentDelegate>().OnTouchUp(gameObject, transform.position, false);
+	}
 }

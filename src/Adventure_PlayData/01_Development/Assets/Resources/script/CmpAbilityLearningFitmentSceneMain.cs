@@ -3,14 +3,31 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// 装備品を消費するアビリティラーニングのシーン(CmpAbilityLearningWindowが呼ぶ一覧の読み直し).
+/// 装備品を消費するアビリティラーニングのシーン"AbilityLearningFitmentScene".
 /// 一覧はCmpAbilityLearningBaseSceneMainのpreItem_(CmpAbilityLearningFitmentItem)で作る.
 /// </summary>
-public class CmpAbilityLearningFitmentSceneMain : MonoBehaviour
+public class CmpAbilityLearningFitmentSceneMain : CmpFitmentDelegate
 {
 	public delegate void LoadEnd();
 
 	List<CmpAbilityLearningFitmentItem> allFitmentItem_ = new List<CmpAbilityLearningFitmentItem>();
+
+	CmpAbilityLearningFitmentItem selectFitment_;
+
+	CmpAbilityLearningBaseSceneMain cmpBaseMain_;
+
+	public void Awake()
+	{
+		cmpBaseMain_ = GetComponent<CmpAbilityLearningBaseSceneMain>();
+		cmpBaseMain_.startEndedDelegate_ = delegate()
+		{
+			CmpTouchManager.SetTouchable(true);
+			StartCoroutine(_LoadFitmentsData(delegate()
+			{
+				Singleton<FadeManager>.instance.SceneFadeOutStart();
+			}, true));
+		};
+	}
 
 	//装備品所持データの取得
 	public IEnumerator _LoadFitmentsData(LoadEnd _load, bool _loading)
@@ -50,6 +67,7 @@ public class CmpAbilityLearningFitmentSceneMain : MonoBehaviour
 				{
 					CmpAbilityLearningFitmentItem item = NGUITools.AddChild(grid.gameObject, cmpBaseMain.preItem_).GetComponent<CmpAbilityLearningFitmentItem>();
 					item.data = data;
+					item.name_.text = data.master_.name_;
 					item.value_.text = data.volume_.ToString();
 					allFitmentItem_.Add(item);
 				}
@@ -67,5 +85,41 @@ public class CmpAbilityLearningFitmentSceneMain : MonoBehaviour
 	public CmpAbilityLearningFitmentItem GetFitmentItem(int _id)
 	{
 		return allFitmentItem_.Find(item => item.data.master_.id_ == _id);
+	}
+
+	public override void OnTouchDown(GameObject _obj, Vector3 _worldPos)
+	{
+	}
+
+	public override void OnTouchDrag(GameObject _obj, Vector3 _worldPos)
+	{
+	}
+
+	// 一覧の装備品をタップしたら選ぶ
+	public override void OnTouchUp(GameObject _obj, Vector3 _worldPos, bool _over)
+	{
+		if (!_over)
+		{
+			selectFitment_ = _obj.GetComponent<CmpAbilityLearningFitmentItem>();
+		}
+	}
+
+	public void TapSelectEnd()
+	{
+		if (selectFitment_ != null)
+		{
+			StartCoroutine(cmpBaseMain_._GetPlayerMaterialPower(delegate(Dictionary<int, int> _power)
+			{
+				cmpBaseMain_.objExeWindow_.SetData(selectFitment_.data, cmpBaseMain_, _power, selectFitment_.value_, cmpBaseMain_.materialAtlas);
+			}));
+		}
+	}
+
+	/// <summary>
+	/// 素材変更ボタン
+	/// </summary>
+	public void TapChangeButton()
+	{
+		Singleton<FadeManager>.instance.LoadLevel("AbilityLearningScene");
 	}
 }
