@@ -43,6 +43,18 @@ public class DebugHuntingTest : GameTest
 	}
 
 	[Fact]
+	public void ATapOnAUnitOfTheListPutsItInTheRow()
+	{
+		LoadScene<CmpDebugHuntingPartyScene>("DebugHuntingPartyScene");
+		Host.Step();
+		CmpDebugHuntingPartyEditor row = GameObject.Find("Party_2").GetComponent<CmpDebugHuntingPartyEditor>();
+		row.OnTapButton_Unit();
+		UICamera.Notify(GameObject.Find("Unit_6"), "OnClick");
+		Assert.Equal("竜騎士", row.text_unit_.text);
+		Assert.Equal("-", GameObject.Find("Party_1").GetComponent<CmpDebugHuntingPartyEditor>().text_unit_.text);
+	}
+
+	[Fact]
 	public void AbilitiesSaveAndLoadButADuplicateIsRefused()
 	{
 		CmpDebugHuntingAbilityScene scene = LoadScene<CmpDebugHuntingAbilityScene>("DebugHuntingAbilityScene");

@@ -63,6 +63,16 @@ public class FacilitySceneTest : GameTest
 	}
 
 	[Fact]
+	public void AFinishedLevelRaisesTheCapsItsWindowPromised()
+	{
+		Row(1)["end_time"] = GameServer.GameServer.Now();
+		Row(10)["end_time"] = GameServer.GameServer.Now();
+		Load();
+		Assert.Equal(new[] { 5000, 28000, 90, 30 }, new[] { Status("food_max"), Status("money_max"), Status("ownunit_max"), Status("friend_max") });
+		Assert.Equal("28000", GameObject.Find("UI Root/State/Gold/label_max").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void ShortStuffDisablesYesAndShortGoldOpensTheGoldLackWindow()
 	{
 		Server.State["user_status"]["facility_stuff"] = 10;
@@ -134,6 +144,10 @@ public class FacilitySceneTest : GameTest
 		Tap("Training");
 		Assert.Equal(new[] { 675, 8500 }, new[] { Status("mercenary_exp"), Status("money") });
 		Assert.Equal("225", Bar("Level"));
+		Row(6)["harvest_time"] = GameServer.GameServer.Now() - 1800;
+		Load();
+		Tap("Farm");
+		Assert.Equal(1245, Status("food"));
 		Host.Run(2f);
 		Assert.Empty(Object.FindObjectsOfType<CmpFacilityHarvestProduction>());
 		Assert.Empty(Host.Errors);

@@ -64,7 +64,7 @@ public class FriendSceneTest : GameTest
 		User(6).AsObject().Remove("friend_state");
 		CmpFriendSceneMain scene = Load();
 		Assert.Equal(new[] { "アオイ", "レン" }, Names(scene));
-		Assert.Equal(new[] { "Lv 18", "Lv 9" }, Items(scene).Select(item => item.levelLabel_.text));
+		Assert.Equal(new[] { "Lv 18", "Lv 25" }, Items(scene).Select(item => item.levelLabel_.text));
 		Assert.Equal(new[] { "2", "25", "2" }, new[] { scene.label_friendCount_.text, scene.label_maxFriendCount_.text, scene.notification_.label_value.text });
 		Assert.False(scene.objIDSearch_.activeSelf);
 

@@ -38,7 +38,7 @@ public class HomeSceneTest : GameTest
 		Transform uiRoot = GameObject.Find("UI Root").transform;
 		Assert.True(uiRoot.Find("UITop/right_menu/present/New").gameObject.activeSelf);
 		Assert.True(home.objMission_.transform.Find("New").gameObject.activeSelf);
-		Assert.False(home.objMenu_.transform.Find("New").gameObject.activeSelf);
+		Assert.True(home.objMenu_.transform.Find("New").gameObject.activeSelf);
 
 		// バナーは掲載中のものだけ、掲載順の逆で回る
 		home.cmpBannar_.changeTime_ = 1f;
@@ -46,6 +46,18 @@ public class HomeSceneTest : GameTest
 		Assert.StartsWith("banner_weekday_", shown[0]);
 		Assert.Equal(new[] { "banner_info2_0", "banner_event01_0", shown[0] }, shown.Skip(1));
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void MarksGoOffWithEveryCurrentMissionClaimedNoPresentAndNoRequest()
+	{
+		foreach (int i in new[] { 0, 2, 3, 6 }) Server.State["mission_status_list"][i]["status"] = 3;
+		Server.State["present_list"].AsArray().Clear();
+		foreach (var user in Server.State["users"].AsArray()) user["friend_state"] = "friend";
+		CmpHomeScene home = LoadHome();
+		Assert.False(home.objMission_.transform.Find("New").gameObject.activeSelf);
+		Assert.False(GameObject.Find("UI Root").transform.Find("UITop/right_menu/present/New").gameObject.activeSelf);
+		Assert.False(home.objMenu_.transform.Find("New").gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -1,7 +1,9 @@
 // Stand-in for the game's server: the player's facilities, answered from State. A row of "facility_list" is {type,
 // level (0: not built), end_time (unix seconds when the build or level-up ends, 0: none), production_type (0 gold,
-// 1 food, 2 mercenary exp), production (what can be harvested)}. A build whose end has come is finished when the
-// row is next read. Costs, times and stones per minute come from the game's facility master table (embedded).
+// 1 food, 2 mercenary exp), production (what can be harvested), harvest_time (unix seconds production is counted from;
+// the row's first read when missing)}. A build whose end has come is finished when the row is next read: the user
+// status's caps grow by the finished level's *_plus. Production grows by the level's production_volume an hour up to its
+// production_limit. Costs, times, caps, rates and stones per minute come from the game's facility master table (embedded).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -64,6 +66,7 @@ namespace GameServer
 			int get = row["production"].GetValue<int>();
 			AddUserStatus(new[] { "money", "food", "mercenary_exp" }[row["production_type"].GetValue<int>()], get);
 			row["production"] = 0;
+			row["harvest_time"] = Now();
 			JsonObject answer = FacilityAnswer(row);
 			answer["get"] = get;
 			return answer;
@@ -84,12 +87,29 @@ namespace GameServer
 			return row;
 		}
 
-		private static void FinishFacility(JsonNode row)
+		private void FinishFacility(JsonNode row)
 		{
+			Produce(row);
 			long end = row["end_time"].GetValue<long>();
 			if (end == 0 || end > Now()) return;
+			JsonNode next = NextFacilityLevel(row);
+			foreach (string cap in new[] { "food_max", "money_max", "ownunit_max", "friend_max" }) AddUserStatus(cap, next[cap + "_plus"].GetValue<int>());
 			row["level"] = row["level"].GetValue<int>() + 1;
 			row["end_time"] = 0L;
+		}
+
+		/// <summary>Adds what the level made since harvest_time, up to its limit (while full, nothing is counted).</summary>
+		private static void Produce(JsonNode row)
+		{
+			int type = row["type"].GetValue<int>(), level = row["level"].GetValue<int>();
+			JsonNode master = FacilityMaster.FirstOrDefault(m => m["type"].GetValue<int>() == type && m["level"].GetValue<int>() == level);
+			int rate = master?["production_volume"].GetValue<int>() ?? 0, limit = master?["production_limit"].GetValue<int>() ?? 0;
+			if (rate <= 0 || limit <= 0) return;
+			long now = Now(), since = row["harvest_time"]?.GetValue<long>() ?? now;
+			int production = row["production"].GetValue<int>();
+			long made = Math.Min((now - since) * rate / 3600, Math.Max(0, limit - production));
+			row["production"] = production + (int)made;
+			row["harvest_time"] = production + made >= limit ? now : since + made * 3600 / rate;
 		}
 
 		/// <summary>The master row of the facility's next level.</summary>

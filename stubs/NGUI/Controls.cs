@@ -260,3 +260,19 @@ public class UIDragDropItem : MonoBehaviour
 
 	protected virtual void OnDragDropEnd() { }
 }
+
+/// <summary>NGUI's event listener: an object's touch messages handed to delegates set in code (only onClick is used).</summary>
+public class UIEventListener : MonoBehaviour
+{
+	public delegate void VoidDelegate(GameObject go);
+
+	public VoidDelegate onClick;
+
+	private void OnClick() { if (onClick != null) onClick(gameObject); }
+
+	public static UIEventListener Get(GameObject go)
+	{
+		UIEventListener listener = go.GetComponent<UIEventListener>();
+		return listener != null ? listener : go.AddComponent<UIEventListener>();
+	}
+}
