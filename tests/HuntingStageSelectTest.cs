@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using Battle;
 using UnityEngine;
 using Xunit;
 
@@ -138,7 +139,7 @@ public class HuntingStageSelectTest : GameTest
 		scene.OnClickEndlessDungeonGate();
 		Host.Run(2f);
 		CmpEndlessDungeonWindow endless = scene.cmpEndlessDungeonWindow_;
-		Assert.Equal(new[] { "挑戦回数 3回", "最多撃破数 25体", "最深 地下4階", "スタミナ 10" },
+		Assert.Equal(new[] { "挑戦回数 3回", "最多撃破数 2体", "最深 地下1階", "スタミナ 10" },
 			new[] { endless.playCountLabel_, endless.scoreLabel_, endless.maxFloorLabel_, endless.costLabel_ }.Select(l => l.text));
 		endless.OnClickChallenge();
 		Host.Run(1f);
@@ -147,25 +148,29 @@ public class HuntingStageSelectTest : GameTest
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingScene", 5f));
 		Assert.Equal((32, 4), (Stamina(), Server.State["endless_dungeon"]["play_count"].GetValue<int>()));
 
-		// 狩りの終わり: 地下6階、20体
-		API.Response res = null;
-		Singleton<API.Connector>.instance.EndlessDungeonEnd(r => res = r, 6, 20, 0, HuntingGameManager.instance.EndlessDungeonCode, 0, 0, 0, 0, 0);
-		Assert.True(Host.RunUntil(() => res != null, 5f));
-		var data = new EndlessResultNeedData(res.json_) { areaId_ = 501 };
-		var intent = new IntentManager.Intent();
-		intent.putObject(CmpHuntingEndlessResultSceneMain.INTENT_TAG_NEED_DATA, data);
-		IntentManager.instance.putIntent(IntentManager.INTENT_REQUEST_SCENE, intent);
-		CmpHuntEndlessResulWindowt window = LoadScene<CmpHuntingEndlessResultSceneMain>("HuntingEndlessResultScene").cmpResultWindow_;
+		// 1階の敵を倒し、2階で全滅する
+		CmpBattleUnitManager battle = ((CmpHuntingScene)Host.SceneScript).cmpUnitManager_;
+		PlayerAbility fire = new PlayerAbility(AllInOnePartyAbilityData.Parse(new[] { 1 })[0]);
+		Assert.True(Host.RunUntil(() => battle.isBattle_, 10f));
+		foreach (CmpBattleUnitBase enemy in battle.unitList_.Where(u => u.unitType_ == UnitType.Enemy).ToList())
+			while (!enemy.IsDead()) enemy.ActAbility(battle.playerUnit_, fire, false);
+		Host.Step();
+		Assert.True(Host.RunUntil(() => battle.isBattle_, 10f));
+		while (!battle.playerUnit_.IsDead()) battle.playerUnit_.ActAbility(battle.unitList_.Last(), fire, false);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 5f));
 		Host.Run(2f);
-		Assert.Equal(new[] { "塔の一階", "地下6階", "20体", "2人", "480", "180" }, new[] { window.titleLabel_, window.label_reachingFloorCount_,
+		CmpHuntEndlessResulWindowt window = ((CmpHuntingEndlessResultSceneMain)Host.SceneScript).cmpResultWindow_;
+		// 2階×(見習い剣士 30G 10exp + 銀狼 50G 20exp)
+		Assert.Equal(new[] { "塔の一階", "地下2階", "2体", "4人", "160", "60" }, new[] { window.titleLabel_, window.label_reachingFloorCount_,
 			window.label_enemyKillCount_, window.label_otherUserCount_, window.label_getGold_, window.label_getExp_ }.Select(l => l.text));
 		Assert.Equal((true, false), (window.sprite_new_reachingFloorCount_.enabled, window.sprite_new_enemyKillCount_.enabled));
-		Assert.Equal(6, Server.State["endless_dungeon"]["max_floor"].GetValue<int>());
 
 		window.OnClickCompletionButton();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingStageSelectScene", 5f));
 		Host.Run(2f);
-		Assert.True(((CmpHuntingStageSelectScene)Host.SceneScript).cmpEndlessDungeonWindow_.gameObject.activeSelf);
+		endless = ((CmpHuntingStageSelectScene)Host.SceneScript).cmpEndlessDungeonWindow_;
+		Assert.True(endless.gameObject.activeSelf);
+		Assert.Equal(new[] { "挑戦回数 4回", "最多撃破数 2体", "最深 地下2階" }, new[] { endless.playCountLabel_, endless.scoreLabel_, endless.maxFloorLabel_ }.Select(l => l.text));
 		Assert.Empty(Host.Errors);
 	}
 }

@@ -98,7 +98,7 @@ namespace GameServer
 		}
 
 		/// <summary>{floor, enemy_score, retire, code, param1..5}: the end of the run of that code: gold and exp of the
-		/// floors cleared, how many other players reached that floor, and the records before this run.</summary>
+		/// floors reached, how many other players reached that floor, and the records before this run.</summary>
 		private JsonObject EndlessDungeonEnd(JsonObject request)
 		{
 			JsonObject endless = State["endless_dungeon"].AsObject();

@@ -8,6 +8,7 @@ namespace Battle
 	/// <summary>
 	/// バトルのユニット. パーティをデッキのセル順にパーティ側の3x3へ、ウェーブの敵を敵側の空いたマスへ置く.
 	/// 敵が召喚されるとバトルが進み、ウェーブの敵が全て倒れると次のウェーブ、最後のウェーブの後かプレイヤーが倒れると終わる.
+	/// 無限ダンジョンは、終わった階と倒した敵の数を送って結果画面へ行く.
 	/// </summary>
 	public class CmpBattleUnitManager : MonoBehaviour
 	{
@@ -29,8 +30,11 @@ namespace Battle
 		public bool isBattle_ { get; private set; }
 		public readonly List<CmpBattleUnitBase> unitList_ = new List<CmpBattleUnitBase>();
 
+		private HuntingNeedData needData_;
 		private JsonData[] waveList_;
 		private int waveIndex_;
+		// 召喚した敵の数
+		private int enemyCount_;
 		private UnitOptionAsset optionAsset_;
 		private readonly Dictionary<string, UnitAsset> assetList_ = new Dictionary<string, UnitAsset>();
 
@@ -38,6 +42,7 @@ namespace Battle
 		public IEnumerator Setting(HuntingNeedData _needData, UnitOptionAsset _option)
 		{
 			optionAsset_ = _option;
+			needData_ = _needData;
 			waveList_ = _needData.waveList_;
 			AllInOneUnitData[] cells = _needData.deck_.allInOneUnits_;
 			for (int i = 0; i < cells.Length; i++)
@@ -114,6 +119,11 @@ namespace Battle
 				{
 					unit.FinishBattle();
 				}
+				if (needData_.stageData_.master_.stageType_ == MasterHuntingStageData.StageType.EndlessDungeon)
+				{
+					HuntingGameManager.instance.EndlessDungeonEnemyScore = enemyCount_ - unitList_.Count(unit => unit.unitType_ == UnitType.Enemy && !unit.IsDead());
+					CmpHuntingStageSelectScene.SetData_EndlessResult(isLose ? waveIndex_ + 1 : waveIndex_, needData_.areaData_.id_);
+				}
 			}
 		}
 
@@ -133,6 +143,7 @@ namespace Battle
 				unit.SettingSummonEffect();
 				enemies.Add(unit);
 			}
+			enemyCount_ += enemies.Count;
 			foreach (CmpBattleEnemyUnit enemy in enemies)
 			{
 				enemy.StartSummon();

@@ -1656,11 +1656,17 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 
 	private void Debug_SetData_EndlessResult()
 	{
+		SetData_EndlessResult(0, huntNeedData_.areaData_.id_);
+	}
+
+	/// <summary>無限ダンジョンを_floor階で終え(EndlessDungeonEnd)、結果画面へ. 狩り(CmpBattleUnitManager)の終わりからも呼ぶ.</summary>
+	public static void SetData_EndlessResult(int _floor, int _areaId)
+	{
 		Singleton<API.Connector>.instance.EndlessDungeonEnd(	
 			delegate(API.Response _res)
 			{
 				EndlessResultNeedData nData = new EndlessResultNeedData(_res.json_ );
-				nData.areaId_ = huntNeedData_.areaData_.id_;
+				nData.areaId_ = _areaId;
 
 				IntentManager.Intent intentNeedData		= new IntentManager.Intent();
 				intentNeedData.putObject(CmpHuntingEndlessResultSceneMain.INTENT_TAG_NEED_DATA, nData);
@@ -1670,7 +1676,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 				FadeManager fadeManager		= Singleton<FadeManager>.instance;
 				fadeManager.sceneFadeOutOptional_ = true;
 				fadeManager.LoadLevel("HuntingEndlessResultScene");
-			}, 0, HuntingGameManager.instance.EndlessDungeonEnemyScore, 0, 
+			}, _floor, HuntingGameManager.instance.EndlessDungeonEnemyScore, 0, 
 			HuntingGameManager.instance.EndlessDungeonCode, HuntingGameManager.instance.EndlessDungeonParam1,
 			HuntingGameManager.instance.EndlessDungeonParam2, HuntingGameManager.instance.EndlessDungeonParam3,
 			HuntingGameManager.instance.EndlessDungeonParam4, HuntingGameManager.instance.EndlessDungeonParam5 );
