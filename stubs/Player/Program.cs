@@ -215,7 +215,7 @@ public static class Program
 		scroll.abilityListObject_ = scroll.wrapContent_.gameObject;
 	}
 
-	/// <summary>Prints each active label's text, input's value, sprite's name and 2D sprite's and sprite renderer's image,
+	/// <summary>Prints each active label's text, input's value, toggle's state, sprite's name and 2D sprite's and sprite renderer's image,
 	/// with its path, but none inside a window that its tween control has closed (scaled to nothing).</summary>
 	private static void Show()
 	{
@@ -227,6 +227,8 @@ public static class Program
 				Console.WriteLine(Path(go) + ": " + label.text);
 			foreach (UIInput input in go.GetComponents<UIInput>().Where(i => i.enabled))
 				Console.WriteLine(Path(go) + " [input]: " + input.value);
+			foreach (UIToggle toggle in go.GetComponents<UIToggle>().Where(t => t.enabled))
+				Console.WriteLine(Path(go) + " [toggle]: " + (toggle.value ? "on" : "off"));
 			foreach (UISprite sprite in go.GetComponents<UISprite>().Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName)))
 				Console.WriteLine(Path(go) + " [sprite name]: " + sprite.spriteName);
 			foreach (UI2DSprite sprite in go.GetComponents<UI2DSprite>().Where(s => s.enabled && s.sprite2D != null))
@@ -274,17 +276,29 @@ public static class Program
 		string name = target.Substring(dot + 1);
 		object instance = !typeof(Component).IsAssignableFrom(type) ? null
 			: colon < 0 ? UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(index) : GameObject.Find(target.Substring(0, colon))?.GetComponent(type);
-		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+		// the first overload whose parameters take the args
+		MethodInfo method = null;
+		object[] values = null;
+		foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= args.Count && m.GetParameters().Length >= args.Count)
-			.OrderBy(m => m.IsStatic == (instance != null))
-			.FirstOrDefault();
+			.OrderBy(m => m.IsStatic == (instance != null)))
+		{
+			try
+			{
+				values = m.GetParameters().Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException)
+			{
+				continue;
+			}
+			method = m;
+			break;
+		}
 		if (method == null || (!method.IsStatic && instance == null))
 		{
 			Console.WriteLine("no active " + type.Name + " with a method " + name + " taking " + args.Count + " arguments");
 			return;
 		}
-		ParameterInfo[] parameters = method.GetParameters();
-		object[] values = parameters.Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
 		try
 		{
 			object result = method.Invoke(method.IsStatic ? null : instance, values);
@@ -299,7 +313,8 @@ public static class Program
 
 	private static object Convert(string arg, Type type)
 	{
-		if (type == typeof(GameObject)) return GameObject.Find(arg);
+		// a GameObject by its name or path in the scene, else a prefab by its resource path
+		if (type == typeof(GameObject)) return GameObject.Find(arg) ?? (arg.Contains('/') ? Resources.Load<GameObject>(arg) : null);
 		if (type == typeof(string)) return arg;
 		if (type.IsEnum) return Enum.Parse(type, arg);
 		if (type == typeof(object)) return bool.TryParse(arg, out bool b) ? b : arg;
