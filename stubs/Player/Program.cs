@@ -114,8 +114,7 @@ public static class Program
 		scene.objMissionListParent_ = scene.scrollMissionList_.Select(list => list.gameObject).ToArray();
 		scene.scrollbarMissionList_ = scene.scrollMissionList_.Select(list => Host.CreatePlaceholder(list.name + "Bar", scene.mainPanel_.transform).AddComponent<UIScrollBar>()).ToArray();
 		scene.cmpRewardDialog_.gameObject.SetActive(false);
-		scene.cmpNewUnitControl_.prefabGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
-		scene.cmpNewUnitControl_.prefabGetNewUnit_.AddComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
+		scene.cmpNewUnitControl_.prefabGetNewUnit_ = GetNewUnitPrefab();
 	}
 
 	/// <summary>AbilityLearningScene's and AbilityLearningFitmentScene's scene data: the script object holds the base and
@@ -197,10 +196,17 @@ public static class Program
 	/// mark is an image.</summary>
 	public static void GatshaResultSceneData(CmpGatshaResultSceneMain scene)
 	{
-		scene.preGetNewUnit_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
-		scene.preGetNewUnit_.GetComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
+		scene.preGetNewUnit_ = GetNewUnitPrefab();
 		scene.preResultItem_ = Resources.Load<GameObject>("Prefabs/Gatsha/GetUnitResultItem");
 		scene.preResultItem_.GetComponent<CmpGetUnitResultItem>().objNew_.GetComponent<UI2DSprite>().sprite2D = new Sprite { name = "new" };
+	}
+
+	/// <summary>The new-unit cut-in's prefab, holding its seven rarity panels.</summary>
+	private static GameObject GetNewUnitPrefab()
+	{
+		GameObject prefab = Resources.Load<GameObject>("Prefabs/Gatsha/GetNewUnit");
+		prefab.GetComponent<CmpGetNewUnit>().realityPanel_ = Enumerable.Range(0, 7).Select(i => new Sprite { name = "rarity" + i }).ToArray();
+		return prefab;
 	}
 
 	/// <summary>HuntingScene's scene data: the action ticker's anchors lie 600 apart and it scrolls at 100; the ability
