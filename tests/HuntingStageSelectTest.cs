@@ -173,4 +173,26 @@ public class HuntingStageSelectTest : GameTest
 		Assert.Equal(new[] { "挑戦回数 4回", "最多撃破数 2体", "最深 地下2階" }, new[] { endless.playCountLabel_, endless.scoreLabel_, endless.maxFloorLabel_ }.Select(l => l.text));
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void PartyFormationDropPutsAUnitOnAFreeOrAnotherUnitsSquareButNotThePlayersNorOffTheSquares()
+	{
+		CmpHuntingPartyFormationSceneMain scene = LoadScene<CmpHuntingPartyFormationSceneMain>("HuntingPartyFormationScene");
+		Host.Run(1f);
+		string[] Squares() => scene.units_Copy.Select(u => u?.master_.name_).ToArray();
+		Assert.Equal(new[] { null, "エルフの弓使い", null, "見習い剣士", "冒険者", null, null, null, null }, Squares());
+		void Drop(string unit, string target)
+		{
+			UICamera.Drag(GameObject.Find(unit), GameObject.Find(target));
+			UICamera.Release(GameObject.Find(unit));
+		}
+		Drop("Unit_4", "partyGround_0");	// 銀狼
+		Drop("Unit_5", "partyGround_1");	// 大魔導士 over エルフの弓使い
+		Drop("Unit_6", "partyGround_4");	// 見習い剣士 over the player's unit
+		Drop("Unit_6", "UI Root");
+		Assert.Equal(new[] { "銀狼", "大魔導士", null, "見習い剣士", "冒険者", null, null, null, null }, Squares());
+		Assert.Equal("銀狼 Lv20", scene.partyGround_[0].GetComponentInChildren<UILabel>().text);
+		Assert.Equal(new[] { true, false }, new[] { "Unit_4", "Unit_6" }.Select(row => GameObject.Find(row).transform.Find("FormationSelect").gameObject.activeSelf));
+		Assert.Empty(Host.Errors);
+	}
 }

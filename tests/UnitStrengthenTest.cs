@@ -103,4 +103,21 @@ public class UnitStrengthenTest : GameTest
 		Assert.Equal(_after, Label(main.cmpBaseUnit_.objAfterLevel_.transform, "Level"));
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void UnitListRowTapOpensTheUnitWindowButALongPressDoesNot()
+	{
+		CmpUnitStrengthenSceneMain scene = LoadScene<CmpUnitStrengthenSceneMain>("UnitStrengthenScene");
+		Host.Run(1f);
+		Assert.Equal(6, scene.grid_.GetComponentsInChildren<CmpUnitItem>().Length);
+		GameObject row = GameObject.Find("Unit_1");
+		UICamera.Notify(row, "OnPress", true);
+		Host.Run(2f);
+		UICamera.Notify(row, "OnPress", false);
+		Assert.Equal(string.Empty, scene.unitInfoWindow_.nameLabel_.text);
+		UICamera.Notify(row, "OnPress", true);
+		UICamera.Notify(row, "OnPress", false);
+		Assert.Equal(new[] { "冒険者", "Lv 10/40" }, new[] { scene.unitInfoWindow_.nameLabel_.text, scene.unitInfoWindow_.levelLabel_.text });
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -179,18 +179,20 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>A finger pressing the object and moving it onto the target, as NGUI reports it: OnPress(true) on a new
-	/// touch, OnDragStart on the first move, then OnDrag by the move; the finger stays down over the target.</summary>
+	/// touch, OnDragStart on the first move, then OnDrag by the move; the finger stays down over the target (the touch's
+	/// position is the target's).</summary>
 	public static void Drag(GameObject go, GameObject target)
 	{
 		if (currentTouch.pressed != go)
 		{
-			currentTouch = new MouseOrTouch { pressed = go, current = go };
+			currentTouch = new MouseOrTouch { pressed = go, current = go, pos = Camera.main.WorldToScreenPoint(go.transform.position) };
 			Notify(go, "OnPress", true);
 		}
 		Transform t = go.transform;
 		Vector3 to = t.parent == null ? target.transform.position : t.parent.InverseTransformPoint(target.transform.position);
 		Vector2 delta = to - t.localPosition;
 		currentTouch.totalDelta += delta;
+		currentTouch.pos = Camera.main.WorldToScreenPoint(target.transform.position);
 		if (!currentTouch.dragStarted)
 		{
 			currentTouch.dragStarted = true;

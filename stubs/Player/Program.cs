@@ -102,6 +102,23 @@ public static class Program
 		Host.SceneData["AbilityLearningScene"] = AbilityLearningSceneData;
 		Host.SceneData["AbilityLearningFitmentScene"] = AbilityLearningSceneData;
 		Host.SceneData["MissionScene"] = s => MissionLists((CmpMissionScene)s);
+		Host.SceneData["HuntingPartyFormationScene"] = s => PartyFormationSquares((CmpHuntingPartyFormationSceneMain)s);
+	}
+
+	/// <summary>HuntingPartyFormationScene's scene data: the nine squares, 100 wide, 3x3 from the top left (a unit's
+	/// drop goes to the square under the touch), above the list of own units; a unit row's mark for a unit in the party
+	/// (FormationSelect) starts hidden.</summary>
+	public static void PartyFormationSquares(CmpHuntingPartyFormationSceneMain scene)
+	{
+		for (int i = 0; i < scene.partyGround_.Length; i++)
+		{
+			scene.partyGround_[i].transform.localPosition = new Vector3((i % 3 - 1) * 1.2f, (2 - i / 3) * 1.2f + 1f, 0f);
+			scene.partyGround_[i].width = scene.partyGround_[i].height = 100;
+		}
+		scene.myUnit_.transform.localPosition = new Vector3(0f, -3f, 0f);
+		GameObject mark = Resources.Load<GameObject>(CmpUnitItem.PrefabPath).transform.Find("FormationSelect").gameObject;
+		mark.GetComponent<UILabel>().text = "編成中";
+		mark.SetActive(false);
 	}
 
 	/// <summary>MissionScene's scene data: a list for each of its four tabs (scroll view, its grid holding the items,

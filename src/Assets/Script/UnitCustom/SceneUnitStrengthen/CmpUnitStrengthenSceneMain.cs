@@ -7,6 +7,35 @@ public class CmpUnitStrengthenSceneMain : CmpBaseScene
 	public CmpUnitInfoWindow unitInfoWindow_ = null;
 	// チュートリアル中(一覧をスクロールさせない)
 	public bool tutorialFlag = false;
+	// ユニット一覧
+	public UIGrid grid_;
+	// 一覧の項目を触った時の処理
+	public CmpUnitStrengthenDelegate unitDelegate_;
+
+	public override void _Start()
+	{
+		LoadUnits();
+	}
+
+	/// <summary>
+	/// 所持ユニットを読み込んで一覧にする.
+	/// </summary>
+	private void LoadUnits()
+	{
+		Singleton<API.Connector>.instance.GetUnitList_server((API.Response _res) =>
+		{
+			if (!_res.isSuccess())
+			{
+				Singleton<API.Connector>.instance.LaunchError(_res, uiRootObject_, (Dialog.DialogButtonType _type) => LoadUnits(), false);
+				return;
+			}
+			foreach (API.UnitData unit in _res.ReadUnits(true))
+			{
+				CmpUnitItem.Create(grid_.gameObject, AllInOneUnitData.Parse(unit), unitDelegate_);
+			}
+			grid_.Reposition();
+		});
+	}
 
 	/// <summary>
 	/// ユニットウィンドウを開く.

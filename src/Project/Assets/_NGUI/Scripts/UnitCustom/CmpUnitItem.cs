@@ -5,12 +5,33 @@ using UnityEngine;
 /// </summary>
 public class CmpUnitItem : MonoBehaviour
 {
+	public static readonly string PrefabPath = "Prefabs/UnitCustom/UnitItem";
+
 	public UI2DSprite sprite_unitImg_;
 	public AllInOneUnitData data_;
 	public CmpUnitScrollViewItemDelegate itemDelegate_;
 
 	private bool isPress_ = false;
 	private bool isOver_ = false;	// ドラッグした
+
+	/// <summary>_parentの下に項目(Unit_可有ユニットID)を作る. 名前とレベル、アイコンを出す.</summary>
+	public static CmpUnitItem Create(GameObject _parent, AllInOneUnitData _data, CmpUnitScrollViewItemDelegate _delegate)
+	{
+		CmpUnitItem item = NGUITools.AddChild(_parent, Singleton<ResourceLoader>.instance.LoadPrefab(PrefabPath)).GetComponent<CmpUnitItem>();
+		item.name = "Unit_" + _data.partyId_;
+		item.data_ = _data;
+		item.itemDelegate_ = _delegate;
+		item.transform.Find("Name").GetComponent<UILabel>().text = _data.master_.name_ + " Lv" + _data.lv_;
+		UnitAsset.Load(_data.master_.imgName_, delegate(UnitAsset _asset)
+		{
+			if (_asset.isSuccess() && item)
+			{
+				_asset.ReadIconSprite();
+				item.sprite_unitImg_.sprite2D = _asset.GetIconSprite();
+			}
+		});
+		return item;
+	}
 
 	public void SetDragScroll(bool _enable)
 	{
