@@ -128,6 +128,9 @@ public static class NGUITools
 		return go;
 	}
 
+	/// <summary>Adds the box collider that takes the widget's touches (nothing is drawn, so it has no size here).</summary>
+	public static BoxCollider AddWidgetCollider(GameObject go) { return go.AddComponent<BoxCollider>(); }
+
 	public static T AddChild<T>(GameObject parent) where T : Component
 	{
 		GameObject go = AddChild(parent);

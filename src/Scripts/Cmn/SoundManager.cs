@@ -54,13 +54,14 @@ public class SoundManager : Singleton<SoundManager>
 		AudioSource source = GetSource(_type, _name);
 		if (_type == SoundType.BGM)
 		{
+			// フェードアウト中なら止める
+			StopAllCoroutines();
 			if (source.isPlaying && source.clip == clip)
 			{
 				// 同じBGMは鳴らし直さない
+				source.volume = _volume * volumeList_[_type];
 				return;
 			}
-			// フェードアウト中のBGMは止めて替える
-			StopAllCoroutines();
 		}
 		source.clip = clip;
 		source.volume = _volume * volumeList_[_type];

@@ -96,6 +96,12 @@ public class CmpSEButton : MonoBehaviour
 				seAsset = _asset;
 			}
 
+			if (seAsset == null)
+			{
+				// 読めなかった
+				yield break;
+			}
+
 			yield return _component.StartCoroutine(seAsset.ReadSound(_seName));
 
 			AudioClip	seClip	= seAsset.GetAudioClip(_seName);

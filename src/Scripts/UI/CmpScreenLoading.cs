@@ -61,7 +61,7 @@ public class CmpScreenLoading : MonoBehaviour
 		{
 			case State.Visible:
 				{
-					if (alphaCounter_ < 1.0f)
+					if (alphaCounter_ < 1.0f || !isTextAnim_)
 					{
 						alphaCounter_ += Time.unscaledDeltaTime * AlphaSpeed;
 						// 1 に変更

@@ -127,7 +127,10 @@ public class AdventureData
 			textSpeed_ = 0.1f;
 			if(_json.GetString("textspeed") != null)
 			{
-				float.TryParse(_json.GetString("textspeed"), out textSpeed_);
+				if (!float.TryParse(_json.GetString("textspeed"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out textSpeed_))
+				{
+					textSpeed_ = 0.1f;
+				}
 			}
 
 			sceneType_ = StringToType(_json.GetString("scenetype"));

@@ -460,6 +460,7 @@ public class CmpAbilityLearningWindow : CmpUIDialog
 			{
 				plus_.SetActive(true);
 				numSelect_ = _nextNum;
+				minus_.SetActive(numSelect_ > 0);
 			}
 		}
 		//素材数が0の場合 
@@ -469,6 +470,7 @@ public class CmpAbilityLearningWindow : CmpUIDialog
 			{
 				minus_.SetActive(true);
 				numSelect_ = _nextNum;
+				plus_.SetActive(numSelect_ < volume_);
 			}
 		}
 		//素材数が最大数を超えた場合 

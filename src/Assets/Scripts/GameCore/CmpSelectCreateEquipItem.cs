@@ -33,7 +33,7 @@ public class CmpSelectCreateEquipItem : MonoBehaviour {
     //クリックコールバック.
     public OnItemClickDelegate clickDelegate_;
 
-    void OnDestory()
+    void OnDestroy()
     {
         labelEquipName_ = null;
         frameSelect_ = null;

@@ -58,7 +58,7 @@ public class CmpSelectMaterialItem : MonoBehaviour {
     private float longTapTime = 0;
     private Mode mode_ = Mode.Sell;
 
-    void OnDestory()
+    void OnDestroy()
     {
         labelName_ = null;
         labelNum_ = null;

@@ -62,7 +62,7 @@ public class CmpSelectSellEquipItem : MonoBehaviour {
     // ロングタップ時間.
     private float longTapTime = 0;
 
-    void OnDestory()
+    void OnDestroy()
     {
         spriteIcon_ = null;
         labelName_ = null;

@@ -130,6 +130,7 @@ public class CmpMaterialItem : MonoBehaviour
     public void OnTouchUp()
     {
         delegate_.OnTouchUp(gameObject, GetTouchWorldPosition(), dragFlag_);
+        dragFlag_ = false;
     }
 
     public void OnTouchDragOver()

@@ -302,6 +302,8 @@ public class CmpPresentBoxEatResultWindow : CmpUIWindow
 			}else {
 				// アビリティ抽選
 				closeFinishDelegate_ = () => {
+					objUnitCard_.SetActive(false);
+					objGetAbility_.SetActive(true);
 					Open();
 				};
 				Close();

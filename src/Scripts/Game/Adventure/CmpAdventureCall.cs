@@ -157,6 +157,9 @@ public class CmpAdventureCall : MonoBehaviour
 					continue;
 
 				string seName = CmpSEButton.GetSeName( se );
+				if( seRetList.ContainsKey( seName ) )
+					continue;
+
 				SoundAsset seAsset = null;
 				bool seRet = false;
 				SoundAsset.Load( SoundType.SE, seName , delegate(SoundAsset _data)
@@ -170,9 +173,6 @@ public class CmpAdventureCall : MonoBehaviour
 				} );
 				while( !seRet )
 					yield return 0;
-
-				if( seRetList.ContainsKey( seName ) )
-					continue;
 
 				seRetList.Add( seName, false );
 				yield return StartCoroutine( CmpSEButton.Load( this,seAsset,category, seName ) );
@@ -207,8 +207,9 @@ public class CmpAdventureCall : MonoBehaviour
 				while( !seRet )
 					yield return 0;
 				
-				seRetList.Add( seName, false );
-				bool res = false;
+				// 読めなかったSEは待たない
+				seRetList.Add( seName, seAsset == null );
+				bool res = seAsset == null;
 
 				if( seAsset != null )
 					StartCoroutine( seAsset.ReadSound( RCATEGORY.Default, seName , delegate(AudioClip _clip,string _name)

@@ -183,7 +183,7 @@ public class CmpUnitStrengthenExeSceneMain :
 
 		baseUnit_ = baseUnitData;
 
-		if( baseUnit_.lvCap_ < 100 )
+		if( baseUnit_ != null && baseUnit_.lvCap_ < 100 )
 		{
 			if( objHintLvCapPlus_ != null )
 			{

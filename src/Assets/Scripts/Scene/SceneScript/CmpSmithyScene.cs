@@ -366,22 +366,23 @@ public class CmpSmithyScene : CmpBaseScene
             }
             else
             {
-                res = true;
                 myMaterial_ = null;
 
                 if (!DEBUG_CHECK_MODE)
                 {
+                    // リトライが読み終えてから続ける
                     Singleton<Connector>.instance.LaunchError(_res, parentDialogSabs_, (DialogButtonType _type) =>
                     {
                         if (_type == DialogButtonType.Positive)
                         {
-                            StartCoroutine(_LoadMyMaterial(_load));
+                            StartCoroutine(_LoadMyMaterial(() => { res = true; }));
                         }
                     }, false);
                 }
                 else 
                 {
                     DebugCreateMyMaterial();
+                    res = true;
                 }
             }
         }, false);
@@ -421,22 +422,23 @@ public class CmpSmithyScene : CmpBaseScene
             }
             else
             {
-                res = true;
                 myFitment_ = null;
 
                 if (!DEBUG_CHECK_MODE)
                 {
+                    // リトライが読み終えてから続ける
                     Singleton<Connector>.instance.LaunchError(_res, parentDialogSabs_, (DialogButtonType _type) =>
                     {
                         if (_type == DialogButtonType.Positive)
                         {
-                            StartCoroutine(_LoadMyFitment(_load));
+                            StartCoroutine(_LoadMyFitment(() => { res = true; }));
                         }
                     }, false);
                 }
                 else
                 {
                     DebugCreateMyFitment();
+                    res = true;
                 }
             }
         });
@@ -601,7 +603,7 @@ public class CmpSmithyScene : CmpBaseScene
     public void ReStartSmithyScene()
     {
         isConnect_ = false;
-        sceneState_ = SceneState.SceneLoading;
+        sceneState_ = SceneState.SceneIdle;
         ChangeDrawType(DrawType.Wait);
     }
 

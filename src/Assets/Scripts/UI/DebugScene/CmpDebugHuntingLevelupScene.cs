@@ -867,7 +867,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
             }
             allExp_ = 0;
             allGold_ = 0;
-            allExp_ = 0;
+            allMexp_ = 0;
             huntCount_ = 0;
         }
 
@@ -915,7 +915,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
             }
             allExp_ = 0;
             allGold_ = 0;
-            allExp_ = 0;
+            allMexp_ = 0;
             huntCount_ = 0;
             rewardTypeList_ = null;
         }

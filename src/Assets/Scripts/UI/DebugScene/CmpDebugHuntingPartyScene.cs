@@ -22,6 +22,7 @@ public class CmpDebugHuntingPartyScene : CmpBaseScene
 			GameObject item = NGUITools.AddChild(grid.gameObject);
 			item.name = "Unit_" + data.id_;
 			item.AddComponent<UILabel>().text = data.name_;
+			NGUITools.AddWidgetCollider(item);
 			UIEventListener.Get(item).onClick = OnClickUnit;
 			units_[item] = data;
 		}

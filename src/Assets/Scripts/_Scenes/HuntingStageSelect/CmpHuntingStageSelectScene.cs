@@ -1215,6 +1215,10 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 					// ウィンドウを戻してダイアログを表示。
 					ShowPartyWindow();
 					ShowStaminaShortageDialog();
+
+					state_ = State.Main;
+                    if(uiFooter_ != null)
+					    uiFooter_.SetEnabledAll(true);
 				}
 				else
 				{
@@ -1665,6 +1669,12 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 		Singleton<API.Connector>.instance.EndlessDungeonEnd(	
 			delegate(API.Response _res)
 			{
+				if (!_res.isSuccess())
+				{
+					// リトライで送り直す
+					Singleton<API.Connector>.instance.LaunchError(_res, GameObject.Find("UI Root"), (Dialog.DialogButtonType _type) => SetData_EndlessResult(_floor, _areaId), false);
+					return;
+				}
 				EndlessResultNeedData nData = new EndlessResultNeedData(_res.json_ );
 				nData.areaId_ = _areaId;
 
@@ -1964,6 +1974,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 
 				if (!_data.isSuccess())
 				{
+					cmpUserInfoWindow_.SetActive(false);
 					return;
 				}
 				// スプライトをセット
@@ -2291,7 +2302,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 			int StaminaValue = stageData.stamina_;
 			if (stageData.bonus_type_ == HuntingStage.BONUS_TYPE.Stamina0_5)
 			{
-				StaminaValue = Mathf.FloorToInt(StaminaValue / 2.0f);
+				StaminaValue = Mathf.CeilToInt(StaminaValue / 2.0f);
 			}
 
 			if (StaminaKeyData.MaxStamina < StaminaValue)

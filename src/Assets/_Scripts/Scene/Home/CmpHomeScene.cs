@@ -966,6 +966,10 @@ public class CmpHomeScene : CmpBaseScene {
 						}));
 					}
 				}
+				else
+				{
+					ret = true;
+				}
 			});
 			while (ret == false)
 			{

@@ -123,6 +123,7 @@ public class CmpHuntingPartyFormationMyUnit: CmpUnitScrollViewItemDelegate
 	public override void OnTouchCancel(GameObject _obj)
 	{
 		TraceLogUtility.Log("OnTouchCancel");
+		_obj.GetComponent<CmpUnitItem>().SetDragScroll(true);
 		cmpMain_.nowSelect = -1;
 		cmpMain_.getUnitSprite.sprite2D = null;
 		objNowSelect_.SetActive(false);

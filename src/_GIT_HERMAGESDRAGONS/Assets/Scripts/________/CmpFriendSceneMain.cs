@@ -403,9 +403,9 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 							_data.ReadFrontSprite();
 							_data.ReadIconSprite();
 							_data.CloseBundle();
-							ret = true;
 							this.unitAssetList_.Add(imgName, _data);
 						}
+						ret = true;
 					});
 					while (!ret)
 					{
@@ -762,7 +762,7 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 			{
 				GameObject gameObject2 = NGUITools.AddChild(gameObject, this.preFriendItem_);
 				Sprite iconSprite_ = null;
-				if (_friends[i].unit_ != null)
+				if (_friends[i].unit_ != null && this.unitAssetList_.ContainsKey(_friends[i].unit_.master_.imgName_))
 				{
 					iconSprite_ = this.unitAssetList_[_friends[i].unit_.master_.imgName_].GetIconSprite();
 				}
@@ -785,7 +785,7 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 	{
 		GameObject gameObject = NGUITools.AddChild(this.objIDSearch_, this.preFriendItem_);
 		Sprite iconSprite_ = null;
-		if (_friend.unit_ != null)
+		if (_friend.unit_ != null && this.unitAssetList_.ContainsKey(_friend.unit_.master_.imgName_))
 		{
 			iconSprite_ = this.unitAssetList_[_friend.unit_.master_.imgName_].GetIconSprite();
 		}
@@ -957,7 +957,7 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 				return;
 			}
 			API.FriendData friend = _data[0];
-			if (friend == null)
+			if (friend == null || friend.unit_ == null)
 			{
 				return;
 			}

@@ -65,6 +65,9 @@ public class CmpFacilityConstructionWindow : CmpUIWindow
         GameObject parentObject2 = windowUISprite_.transform.FindChild( "ChangeWindow/After" ).gameObject;
         GameObject parentObject3 = windowUISprite_.transform.FindChild( "ChangeWindow/Before2" ).gameObject;
         GameObject parentObject4 = windowUISprite_.transform.FindChild( "ChangeWindow/After2" ).gameObject;
+        // 出し直す時は前の値を消す
+        foreach ( CmpFacilityUseNumItem oldItem in windowUISprite_.transform.FindChild( "ChangeWindow" ).GetComponentsInChildren<CmpFacilityUseNumItem>( true ) )
+            Destroy( oldItem.gameObject );
         Dictionary<int, MasterFacilityData> table = MasterFacilityData.GetFacilityTable( CmpFacilitySceneMain.GetFacilityType( _item.facilityType ) );
         MasterFacilityData masterData = table[_item.facilityData.level_ + 1];
         MasterFacilityData masterDataBefore = null;

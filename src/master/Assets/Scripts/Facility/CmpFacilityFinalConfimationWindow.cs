@@ -21,7 +21,7 @@ public class CmpFacilityFinalConfimationWindow : CmpUIWindow
 		{
 			TimeSpan span = facilityItem_.facilityData.timeLimit_ - DateTime.Now;
 
-			if( span.Minutes > -1 )
+			if( span.TotalMinutes > -1 )
 			{
 				TimeSpan span2= CommonUtility.GetFacilityTimeLeft( span );
 

@@ -305,7 +305,7 @@ public class CmpFacilityHarvestProduction : MonoBehaviour
 
 	private float GetSecond( Vector3 _start , Vector3 _goal , Vector3 _parent )
 	{
-		float distance = Vector3.Distance( _start, _goal + _parent );
+		float distance = Vector3.Distance( _start, _goal - _parent );
 		float second = distance / 700.0f;
 		return second;
 	}

@@ -284,6 +284,7 @@ public class CmpPresentBoxScrollView : MonoBehaviour
 		{
 			// プレゼントがありません。
 			presentNoneText_.SetActive(true);
+			presentNoneText_.GetComponent<UILabel>().text = "プレゼントがありません。";
 			isConnect = true;
 		}
 
@@ -483,9 +484,9 @@ public class CmpPresentBoxScrollView : MonoBehaviour
 						_data.ReadIconSprite();
 						_data.ReadFrontSprite();
 						_data.CloseBundle();
-						ret = true;
 						unitAssetList_.Add(imgName, _data);
 					}
+					ret = true;
 				}
 			);
 

@@ -89,6 +89,7 @@ namespace Battle {
             obj.name = "Effect";
 
             CmpBattleEffectItem cmp_item = obj.AddComponent<CmpBattleEffectItem>();
+            cmp_item.id_ = _id;
             cmp_item.ability_ = _ability;
             cmp_item.userUnit_ = _user;
             cmp_item.targetUnitList_ = _targets;
@@ -107,6 +108,7 @@ namespace Battle {
             obj.name = "Effect";
 
             CmpBattleEffectItem cmp_item = obj.AddComponent<CmpBattleEffectItem>();
+            cmp_item.id_ = _id;
             cmp_item.ability_ = _ability;
             cmp_item.userUnit_ = _user;
             cmp_item.targetUnitList_ = null;

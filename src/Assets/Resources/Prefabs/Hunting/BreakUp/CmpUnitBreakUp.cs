@@ -102,7 +102,7 @@ public class CmpUnitBreakUp : MonoBehaviour {
     // 開始時間をランダムで設定しておく
     private int RandomStartTime(int _coefficient) {
         int num = 20 + Mathf.FloorToInt(Mathf.Sin(CommonUtility.Ragian(_coefficient)) * 200.0f);
-        int time = Random.Range(0, num);
+        int time = Mathf.Max(0, Random.Range(0, num));
         return time;
     }
 

@@ -497,7 +497,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 									_data.ReadIconSprite();
 									_data.CloseBundle();
 									readSprite = _data.GetIconSprite();
-									unitAssetList_.Add(name, _data);
+									unitAssetList_[name] = _data;
 								}
 								readSpriteEnd = true;
 							});
@@ -507,6 +507,10 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 						while(!readSpriteEnd) {
 							yield return 0;
 						}
+					}
+					// 待つ間に別の作成が並べていたら任せる
+					if (missionItems.Count != i) {
+						yield break;
 					}
 
 					GameObject missionItem =  (GameObject)Instantiate((prefabMissionItem_ == null)? Singleton<ResourceLoader>.instance.LoadPrefab(RCATEGORY.Default, CmpMissionItem.PrefabPath) : prefabMissionItem_,
@@ -628,7 +632,6 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 		case MissionType.Daily:
 		case MissionType.Weekly:
 		default:
-			GoogleAnalyticsEvent("一括受取");
 			buttonAllGet_.isEnabled = IsGetRewardAll();
 			break;
 		case MissionType.Wait:
@@ -1013,6 +1016,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 	// ボタン判定データ
 	public void OnClickAllGetButton()
 	{
+		GoogleAnalyticsEvent("一括受取");
 		Singleton<SoundManager>.instance.Play(SoundType.SE,
 												SoundResource.CommonSE(SoundResource.SE_COMMON_TYPE.GET_REWARD),
 												1.0f);

@@ -304,7 +304,7 @@ public class CmpUISelectCreateEquipNumWindow : CmpUIWindow
 		
 		string materialValueName = string.Empty;
 		Color materialIconColor = CmpCreateEquipMaterialItem.NormalColor;
-		for (int i = 0; i < fitmentData_.makeMaterial_.Length; i++)
+		for (int i = 0; fitmentData_.makeMaterial_ != null && i < fitmentData_.makeMaterial_.Length; i++)
 		{
 			int needNum = materialNeedNum_[i] * selectNum_;
 			if (materialStockNum_[i] < needNum)

@@ -205,7 +205,7 @@ public class CmpUISelectScrapMaterialNumWindow : CmpUIWindow
 	void UpdateButtons()
 	{
 		// 最大数になってたら表示しない.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxFoodSelectNum_)
 		{
 			objPlusButton_.SetActive(true);
 		}
@@ -290,7 +290,7 @@ public class CmpUISelectScrapMaterialNumWindow : CmpUIWindow
 		}
 
 		// スクラップが売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxFoodSelectNum_)
 		{
 			selectNum_ ++;
 		}
@@ -323,7 +323,7 @@ public class CmpUISelectScrapMaterialNumWindow : CmpUIWindow
 		}
 
 		// スクラップが売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxFoodSelectNum_)
 		{
 			selectNum_ ++;
 		}

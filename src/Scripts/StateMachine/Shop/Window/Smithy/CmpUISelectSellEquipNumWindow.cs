@@ -182,7 +182,7 @@ public class CmpUISelectSellEquipNumWindow : CmpUIWindow
 	void UpdateButtons()
 	{
 		// 最大数になってたら表示しない.
-		if (selectNum_ < equiptData_.volume_)
+		if (selectNum_ < equiptData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			objPlusButton_.SetActive(true);
 		}
@@ -294,7 +294,7 @@ public class CmpUISelectSellEquipNumWindow : CmpUIWindow
 		}
 
 		// 売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < equiptData_.volume_)
+		if (selectNum_ < equiptData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			selectNum_ ++;
 		}
@@ -327,7 +327,7 @@ public class CmpUISelectSellEquipNumWindow : CmpUIWindow
 		}
 
 		// 売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < equiptData_.volume_)
+		if (selectNum_ < equiptData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			selectNum_ ++;
 		}

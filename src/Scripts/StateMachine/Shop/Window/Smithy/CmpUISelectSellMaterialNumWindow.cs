@@ -175,7 +175,7 @@ public class CmpUISelectSellMaterialNumWindow : CmpUIWindow
 	void UpdateButtons()
 	{
 		// 最大数になってたら表示しない.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			objPlusButton_.SetActive(true);
 		}
@@ -266,7 +266,7 @@ public class CmpUISelectSellMaterialNumWindow : CmpUIWindow
 		}
 
 		// 売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			selectNum_ ++;
 		}
@@ -299,7 +299,7 @@ public class CmpUISelectSellMaterialNumWindow : CmpUIWindow
 		}
 		
 		// 売却できる品数より選択数が少なかった場合増やす.
-		if (selectNum_ < materialData_.volume_)
+		if (selectNum_ < materialData_.volume_ && selectNum_ < maxGoldSelectNum_)
 		{
 			selectNum_ ++;
 		}

@@ -217,8 +217,7 @@ public class CmpHomeLoginWindow : MonoBehaviour {
             this.gameObject.SetActive(false);
           }
         }
-
-        if (Input.touchCount > 0) {
+        else if (Input.touchCount > 0) {
           Touch touch = Input.GetTouch(0);
           if (touch.phase == TouchPhase.Began && homeSceneObj_ != null) {
             CmpHomeScene cmpHomeScene = homeSceneObj_.GetComponent<CmpHomeScene>();
