@@ -95,4 +95,13 @@ public class AdventureTest : GameTest
 		Assert.Equal(0.1f, pages[1].textSpeed_);
 		Assert.Equal("", pages[1].mainText_);
 	}
+
+	[Fact]
+	public void PreviewGetsReadyWhenSoundEffectsFailToLoad()
+	{
+		AssetBundle.Missing.Add("/sound/se/");
+		CmpAdventureCall call = LoadScene<CmpAdventureCall>("AdventureCall");
+		Assert.True(Host.RunUntil(() => call.startButton_Text_.text == "再生"));
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -172,4 +172,17 @@ public class FriendSceneTest : GameTest
 		Assert.Equal(new[] { "ハルト" }, Names(scene));
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void FriendsWithNoUnitImageOrNoUnitAreListedAndTheUnitlessOneOpensNoInfo()
+	{
+		AssetBundle.Missing.Add("/unit/");
+		User(3).AsObject().Remove("unit");
+		CmpFriendSceneMain scene = Load();
+		Assert.Equal(new[] { "アオイ", "レン" }, Names(scene));
+		Items(scene)[1].OnTapInfo();
+		Host.Run(1f);
+		Assert.Null(Object.FindObjectOfType<CmpUnitInfoWindow>());
+		Assert.Empty(Host.Errors);
+	}
 }

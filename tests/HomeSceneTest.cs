@@ -151,4 +151,13 @@ public class HomeSceneTest : GameTest
 		Assert.Equal(3, home.cmpPartyScroll_.wrap_.GetComponentsInChildren<CmpHomePartyUnit>().Length);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void PartyUnitsWhoseImagesFailToLoadAreStillPlaced()
+	{
+		AssetBundle.Missing.Add("/unit/");
+		CmpHomeScene home = LoadHome();
+		Assert.Equal(3, home.cmpPartyScroll_.wrap_.GetComponentsInChildren<CmpHomePartyUnit>().Length);
+		Assert.Empty(Host.Errors);
+	}
 }

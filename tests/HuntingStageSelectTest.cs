@@ -156,7 +156,21 @@ public class HuntingStageSelectTest : GameTest
 			while (!enemy.IsDead()) enemy.ActAbility(battle.playerUnit_, fire, false);
 		Host.Step();
 		Assert.True(Host.RunUntil(() => battle.isBattle_, 10f));
-		while (!battle.playerUnit_.IsDead()) battle.playerUnit_.ActAbility(battle.unitList_.Last(), fire, false);
+		// 終わりの送信が失敗したらリトライで送り直す
+		string url = API.Connector.ServerUrl;
+		API.Connector.ServerUrl = url + "down/";
+		bool endedAtOnce;
+		try
+		{
+			while (!battle.playerUnit_.IsDead()) battle.playerUnit_.ActAbility(battle.unitList_.Last(), fire, false);
+			endedAtOnce = Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 3f);
+		}
+		finally
+		{
+			API.Connector.ServerUrl = url;
+		}
+		Assert.False(endedAtOnce);
+		Object.FindObjectOfType<CmpUIDialog>().OnClickPositiveButton();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 5f));
 		Host.Run(2f);
 		CmpHuntEndlessResulWindowt window = ((CmpHuntingEndlessResultSceneMain)Host.SceneScript).cmpResultWindow_;

@@ -124,4 +124,14 @@ public class PresentBoxTest : GameTest
 		Assert.Equal(7, Ids("present_list").Count(id => id <= 12));
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void UnitPresentsWhoseImagesFailToLoadAreListedWithoutThem()
+	{
+		AssetBundle.Missing.Add("/unit/");
+		CmpPresentBoxSceneMain scene = Load();
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, PageIds(scene));
+		Assert.Equal("1/3", scene.label_page_.text);
+		Assert.Empty(Host.Errors);
+	}
 }

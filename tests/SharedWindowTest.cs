@@ -140,4 +140,15 @@ public class SharedWindowTest : GameTest
 		Assert.Equal("remove closed ", calls);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void TheSameBgmAskedForDuringItsFadeOutKeepsPlaying()
+	{
+		SoundManager.instance.Play(SoundType.BGM, "HOME");
+		SoundManager.instance.StopBGM(1f);
+		Host.Run(0.5f);
+		SoundManager.instance.Play(SoundType.BGM, "HOME");
+		Host.Run(1f);
+		Assert.True(SoundManager.instance.isPlaying(SoundType.BGM, "HOME"));
+	}
 }

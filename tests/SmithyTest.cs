@@ -6,10 +6,10 @@ using Xunit;
 public class SmithyTest : GameTest
 {
 	/// <summary>Loads the smithy as reached from the facility (status known, first-visit story seen) and opens a panel.</summary>
-	private static CmpSmithyScene Open(System.Action<CmpSmithySceneTopMenu> _tap, bool _tutorialSeen = true)
+	private static CmpSmithyScene Open(System.Action<CmpSmithySceneTopMenu> _tap, bool _tutorialSeen = true, int _gold = 8500)
 	{
 		UserDataManager user = Singleton<UserDataManager>.instance;
-		(user.MaxGold, user.Gold, user.MaxFood, user.Food) = (20000, 8500, 3000, 1200);
+		(user.MaxGold, user.Gold, user.MaxFood, user.Food) = (20000, _gold, 3000, 1200);
 		user.tutorial.SetInGame(TutorialManager.InGameType.Smithy, _tutorialSeen);
 		CmpSmithyScene scene = LoadScene<CmpSmithyScene>("SmithyScene");
 		Assert.True(Host.RunUntil(() => scene.sceneState_ == CmpSmithyScene.SceneState.SceneMain, 5f));
@@ -179,5 +179,45 @@ public class SmithyTest : GameTest
 		scene.OnClickBackButton();
 		Host.Run(1f);
 		Assert.Equal("FacilityScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheSellWindowStopsAtTheCountTheGoldCapLeavesRoomFor()
+	{
+		CmpSmithyScene scene = Open(m => m.OnClickButtonMaterialSell(), true, 20000 - 10);
+		Tap("SelectMaterialItem_0000");
+		for (int i = 0; i < 4; i++) scene.sellMaterialNumWindow_.OnClickPlusButton();
+		Assert.False(scene.sellMaterialNumWindow_.objPlusButton_.activeSelf);
+		scene.sellMaterialNumWindow_.OnClickOKButton();
+		Host.Run(0.5f);
+		// 素材1は5Gで売れ、上限まで10G
+		Assert.Equal("10", scene.sceneMaterialSell_.labelGetGold_.text);
+	}
+
+	[Fact]
+	public void AFailedStockLoadWaitsForItsRetryAndARestartLoadsAgain()
+	{
+		Singleton<UserDataManager>.instance.tutorial.SetInGame(TutorialManager.InGameType.Smithy, true);
+		string url = API.Connector.ServerUrl;
+		System.Action<string> output = Debug.Output;
+		Debug.Output = line => { output(line); if (line.StartsWith("[Log] API GetMaterials")) API.Connector.ServerUrl = url + "down/"; };
+		CmpSmithyScene scene;
+		try
+		{
+			scene = LoadScene<CmpSmithyScene>("SmithyScene");
+			Host.Run(2f);
+		}
+		finally
+		{
+			Debug.Output = output;
+			API.Connector.ServerUrl = url;
+		}
+		Assert.Equal(CmpSmithyScene.SceneState.SceneLoading, scene.sceneState_);
+		Object.FindObjectOfType<CmpUIDialog>().OnClickPositiveButton();
+		Assert.True(Host.RunUntil(() => scene.sceneState_ == CmpSmithyScene.SceneState.SceneMain, 5f));
+
+		scene.ReStartSmithyScene();
+		Assert.True(Host.RunUntil(() => scene.sceneState_ == CmpSmithyScene.SceneState.SceneMain, 5f));
+		Assert.Empty(Host.Errors);
 	}
 }

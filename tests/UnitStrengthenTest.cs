@@ -120,4 +120,14 @@ public class UnitStrengthenTest : GameTest
 		Assert.Equal(new[] { "冒険者", "Lv 10/40" }, new[] { scene.unitInfoWindow_.nameLabel_.text, scene.unitInfoWindow_.levelLabel_.text });
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void WithNoBaseUnitPutTheSceneStartsEmpty()
+	{
+		Host.SceneScripts["UnitStrengthenExeScene"] = typeof(CmpUnitStrengthenExeUnitSceneMain);
+		CmpUnitStrengthenExeSceneMain main = LoadScene<CmpUnitStrengthenExeUnitSceneMain>("UnitStrengthenExeScene").cmpExeMain_;
+		Host.Run(1f);
+		Assert.Null(main.baseUnit);
+		Assert.Empty(Host.Errors);
+	}
 }

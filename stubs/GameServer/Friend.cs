@@ -96,7 +96,7 @@ namespace GameServer
 
 		private static JsonNode Row(JsonNode user)
 		{
-			return new JsonObject { ["user_id"] = user["user_id"].DeepClone(), ["name"] = user["name"].DeepClone(), ["unit"] = user["unit"].DeepClone() };
+			return new JsonObject { ["user_id"] = user["user_id"].DeepClone(), ["name"] = user["name"].DeepClone(), ["unit"] = user["unit"]?.DeepClone() };
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's assets: Resources (text files from the game's Resources folders; prefabs, sprites and
 // sounds are blank placeholders, as the art is not in the tree), AssetBundle (every bundle opens as a blank
-// placeholder), TextAsset, Sprite, Texture2D, AudioClip and WWW (its HTTP request is made at once, with
+// placeholder, but those a test names missing), TextAsset, Sprite, Texture2D, AudioClip and WWW (its HTTP request is made at once, with
 // HttpClient, and it is done when constructed).
 using System;
 using System.Collections.Generic;
@@ -154,8 +154,12 @@ namespace UnityEngine
 	/// objects named as asked (a sliced sprite has the one slice &lt;name&gt;_0).</summary>
 	public class AssetBundle : Object
 	{
+		/// <summary>Bundles a test takes off the device: a path holding one of these opens no bundle.</summary>
+		public static readonly HashSet<string> Missing = new HashSet<string>();
+
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
+			if (Missing.Any(part => path.Replace('\\', '/').Contains(part))) return new AssetBundleCreateRequest();
 			return new AssetBundleCreateRequest { assetBundle = new AssetBundle { name = Path.GetFileName(path) } };
 		}
 

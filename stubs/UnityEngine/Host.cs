@@ -139,6 +139,7 @@ namespace UnityEngine
 			Time.Reset();
 			PlayerPrefs.DeleteAll();
 			Resources.ClearCache();
+			AssetBundle.Missing.Clear();
 			Random.InitState(1);
 			Application.loadedLevelName = string.Empty;
 		}
