@@ -38,6 +38,24 @@ public abstract class GameTest : IDisposable
 		return (T)Host.SceneScript;
 	}
 
+	/// <summary>Runs _act with the server unreachable: from the start, or from the answer to the endpoint _after on. Then it is back.</summary>
+	protected static T WithServerDown<T>(string _after, Func<T> _act)
+	{
+		string url = API.Connector.ServerUrl;
+		Action<string> output = Debug.Output;
+		if (_after == null) API.Connector.ServerUrl = url + "down/";
+		Debug.Output = line => { output(line); if (line.StartsWith("[Log] API " + _after + " ")) API.Connector.ServerUrl = url + "down/"; };
+		try
+		{
+			return _act();
+		}
+		finally
+		{
+			Debug.Output = output;
+			API.Connector.ServerUrl = url;
+		}
+	}
+
 	public virtual void Dispose()
 	{
 		Host.Reset();

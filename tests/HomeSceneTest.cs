@@ -128,19 +128,7 @@ public class HomeSceneTest : GameTest
 	[Fact]
 	public void FailedStatusCallShowsTheErrorDialogAndItsRetryFinishesTheLoad()
 	{
-		string url = API.Connector.ServerUrl;
-		Action<string> output = Debug.Output;
-		Debug.Output = line => { output(line); if (line.StartsWith("[Log] API GetHuntingParty")) API.Connector.ServerUrl = url + "down/"; };
-		CmpHomeScene home;
-		try
-		{
-			home = LoadHome();
-		}
-		finally
-		{
-			Debug.Output = output;
-			API.Connector.ServerUrl = url;
-		}
+		CmpHomeScene home = WithServerDown("GetHuntingParty", LoadHome);
 		Assert.Contains("404", Dialog().messageLabel_.text);
 		Assert.Equal("0/0", home.cmpStamina_.staminaLabel_.text);
 

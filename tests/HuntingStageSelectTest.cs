@@ -157,19 +157,11 @@ public class HuntingStageSelectTest : GameTest
 		Host.Step();
 		Assert.True(Host.RunUntil(() => battle.isBattle_, 10f));
 		// 終わりの送信が失敗したらリトライで送り直す
-		string url = API.Connector.ServerUrl;
-		API.Connector.ServerUrl = url + "down/";
-		bool endedAtOnce;
-		try
+		Assert.False(WithServerDown(null, () =>
 		{
 			while (!battle.playerUnit_.IsDead()) battle.playerUnit_.ActAbility(battle.unitList_.Last(), fire, false);
-			endedAtOnce = Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 3f);
-		}
-		finally
-		{
-			API.Connector.ServerUrl = url;
-		}
-		Assert.False(endedAtOnce);
+			return Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 3f);
+		}));
 		Object.FindObjectOfType<CmpUIDialog>().OnClickPositiveButton();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 5f));
 		Host.Run(2f);

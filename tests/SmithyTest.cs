@@ -198,20 +198,12 @@ public class SmithyTest : GameTest
 	public void AFailedStockLoadWaitsForItsRetryAndARestartLoadsAgain()
 	{
 		Singleton<UserDataManager>.instance.tutorial.SetInGame(TutorialManager.InGameType.Smithy, true);
-		string url = API.Connector.ServerUrl;
-		System.Action<string> output = Debug.Output;
-		Debug.Output = line => { output(line); if (line.StartsWith("[Log] API GetMaterials")) API.Connector.ServerUrl = url + "down/"; };
-		CmpSmithyScene scene;
-		try
+		CmpSmithyScene scene = WithServerDown("GetMaterials", () =>
 		{
-			scene = LoadScene<CmpSmithyScene>("SmithyScene");
+			CmpSmithyScene smithy = LoadScene<CmpSmithyScene>("SmithyScene");
 			Host.Run(2f);
-		}
-		finally
-		{
-			Debug.Output = output;
-			API.Connector.ServerUrl = url;
-		}
+			return smithy;
+		});
 		Assert.Equal(CmpSmithyScene.SceneState.SceneLoading, scene.sceneState_);
 		Object.FindObjectOfType<CmpUIDialog>().OnClickPositiveButton();
 		Assert.True(Host.RunUntil(() => scene.sceneState_ == CmpSmithyScene.SceneState.SceneMain, 5f));
