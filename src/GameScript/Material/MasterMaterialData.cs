@@ -21,13 +21,13 @@ namespace MaterialParam
 			icon,
 		}
 
-		public MaterialType(JsonData _json, bool _flag = false){
+		public MaterialType(JsonData _json, bool _fromMaster = false){
 			if(_json != null){
 				id_ = _json.GetInt("id");
 				name_ = _json.GetString("name");
 				imgName_ = _json.GetString("icon");
 				int forPlayerInt = 0;
-				if(_flag == false){
+				if(_fromMaster == false){
 					forPlayerInt = _json.GetInt("forPlayer");
 				}else{
 					forPlayerInt = _json.GetInt("for_player");
