@@ -44,9 +44,9 @@ public class MasterGameParameter
 			//DBからテーブル情報を取得
 			List<ContentValues> masterList = MasterAccess.SelectTableAll(MasterAccess.TABLE_NAME_game_param);
 			foreach(ContentValues itemValues in masterList){
-				MasterGameParameter itemType = new MasterGameParameter(itemValues);
-				int id = itemType.id_;
-				master_[id] = itemType;
+				MasterGameParameter data = new MasterGameParameter(itemValues);
+				int id = data.id_;
+				master_[id] = data;
 			}
 		}
 		return master_;
