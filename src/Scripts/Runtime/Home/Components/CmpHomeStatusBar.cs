@@ -315,8 +315,8 @@ public class CmpHomeStatusBar : MonoBehaviour
 		else
 		{
 			// レベルに合わせて経験値を取得
-			dataLv = MasterMercenaryExp.GetData(0, (int)Singleton<UserDataManager>.instance.Level + 1);
-			dataLvBefore = MasterMercenaryExp.GetData(0, (int)Singleton<UserDataManager>.instance.Level );
+			dataLv = MasterMercenaryExp.GetData(0, Singleton<UserDataManager>.instance.Level + 1);
+			dataLvBefore = MasterMercenaryExp.GetData(0, Singleton<UserDataManager>.instance.Level );
 
 			if (dataLv != null && dataLvBefore != null)
 			{
