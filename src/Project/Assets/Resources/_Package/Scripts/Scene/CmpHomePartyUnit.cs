@@ -149,21 +149,21 @@ public class CmpHomePartyUnit : MonoBehaviour {
 
     switch (type_) {
     case TYPE.Big:
-      wkFrontPos.y -= 160f;
+      wkBigPos.y -= 160f;
       break;
     case TYPE.Front:
       break;
     case TYPE.FrontOnly:
-      wkBigPos = new Vector3(_pos.x - ShadowFrontOnlyPlasPos.x, _pos.y - ShadowFrontOnlyPlasPos.y, _pos.z - ShadowFrontOnlyPlasPos.z);
+      wkFrontPos = new Vector3(_pos.x - ShadowFrontOnlyPlasPos.x, _pos.y - ShadowFrontOnlyPlasPos.y, _pos.z - ShadowFrontOnlyPlasPos.z);
       break;
     }
 
     if (sprite_Front2_) {
-      sprite_Front2_.transform.localPosition = wkBigPos;
+      sprite_Front2_.transform.localPosition = wkFrontPos;
     }
 
     if (sprite_Big_) {
-      sprite_Big_.transform.localPosition = wkFrontPos;
+      sprite_Big_.transform.localPosition = wkBigPos;
     }
   }
 
