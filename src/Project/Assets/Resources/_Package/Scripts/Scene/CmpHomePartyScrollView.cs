@@ -77,7 +77,7 @@ public class CmpHomePartyScrollView : MonoBehaviour {
 	}
 
   public void SetData_Front(AllInOneUnitData[] _units, System.Collections.Generic.Dictionary<string, UnitAsset> _unitAssetList,
-    UnitOptionAsset _unitOutputAsset) {
+    UnitOptionAsset _unitOptionAsset) {
     CreateObject(_units);
 
     for (int cntLoop = 0; cntLoop < cmpHomePartyUnit_.Length; cntLoop++) {
@@ -101,8 +101,8 @@ public class CmpHomePartyScrollView : MonoBehaviour {
 
       // コマ取得
       Sprite wkSpriteKoma = null;
-      if (_unitOutputAsset != null) {
-        wkSpriteKoma = _unitOutputAsset.GetUnitKoma(wkMaster.rarity_);
+      if (_unitOptionAsset != null) {
+        wkSpriteKoma = _unitOptionAsset.GetUnitKoma(wkMaster.rarity_);
       }
 
       // 画像セット
@@ -389,9 +389,9 @@ public class CmpHomePartyScrollView : MonoBehaviour {
   }
 
   public void TapUpParty() {
-    Vector3 tapPosition2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1f));
+    Vector3 tapUpPosition = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1f));
 
-    if (Vector3.Distance(tapPosition_, tapPosition2) < 0.3f) {
+    if (Vector3.Distance(tapPosition_, tapUpPosition) < 0.3f) {
       DatailSceneCenterUnit();
     }
   }
