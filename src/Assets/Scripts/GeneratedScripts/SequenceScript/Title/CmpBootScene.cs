@@ -16,7 +16,7 @@ public class CmpBootScene : CmpBaseScene
 	//======public field================================================
 	public GameObject[] screenItem_;
 	//======private field================================================
-	private int currentScene_ = 0;
+	private int currentScreen_ = 0;
 	private float currentAlpha_ = 0.0f;
 	private float currentVector_ = 0.0f;
 	private bool[] screenIsSkip_ = null;
@@ -106,7 +106,7 @@ public class CmpBootScene : CmpBaseScene
 		// iOSのスプラッシュスクリーン中か
 		if(Application.isShowingSplashScreen == false)
 		{
-			GameObject target = screenItem_[currentScene_];
+			GameObject target = screenItem_[currentScreen_];
 			
 			if(currentVector_ != 0)
 			{
@@ -132,8 +132,8 @@ public class CmpBootScene : CmpBaseScene
 		currentVector_ = 1.0f;
 		counter_ = 0.0f;
 
-		currentScene_ = _index;
-		GameObject target = screenItem_[currentScene_];
+		currentScreen_ = _index;
+		GameObject target = screenItem_[currentScreen_];
 		target.SetActive(true);
 		SetChildAlpha(target, 0.0f);
 	}
@@ -141,8 +141,8 @@ public class CmpBootScene : CmpBaseScene
 	private void SetChildAlpha(GameObject _target, float _alpha)
 	{
 		if(	screenIsSkip_ != null &&
-		    0 <= currentScene_ && currentScene_ < screenIsSkip_.Length &&
-		    screenIsSkip_[currentScene_] == true)
+		    0 <= currentScreen_ && currentScreen_ < screenIsSkip_.Length &&
+		    screenIsSkip_[currentScreen_] == true)
 		{
 			_alpha = -1f;
 		}
@@ -160,7 +160,7 @@ public class CmpBootScene : CmpBaseScene
 		else if(_alpha < 0)
 		{
 			_alpha = 0;
-			NextScreen(currentScene_ + 1);
+			NextScreen(currentScreen_ + 1);
 		}
 
 		UI2DSprite[] spriteList = _target.GetComponentsInChildren<UI2DSprite>();
@@ -195,7 +195,7 @@ public class CmpBootScene : CmpBaseScene
 
 	public void OnPressSkipScreenText()
 	{
-		if(this.screenItem_[this.currentScene_] == this.screenItem_[1])
+		if(this.screenItem_[this.currentScreen_] == this.screenItem_[1])
 		{
 			if(this.currentAlpha_ < 0f)
 			{
@@ -203,9 +203,9 @@ public class CmpBootScene : CmpBaseScene
 			}
 
 			if(	screenIsSkip_ != null &&
-			   	0 <= currentScene_ && currentScene_ < screenIsSkip_.Length)
+			   	0 <= currentScreen_ && currentScreen_ < screenIsSkip_.Length)
 			{
-				screenIsSkip_[currentScene_] = true;
+				screenIsSkip_[currentScreen_] = true;
 			}
 		}
 	}
