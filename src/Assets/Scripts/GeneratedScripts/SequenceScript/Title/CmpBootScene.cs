@@ -195,7 +195,7 @@ public class CmpBootScene : CmpBaseScene
 
 	public void OnPressSkipScreenText()
 	{
-		if(this.screenItem_[this.currentScreen_] == this.screenItem_[1])
+		if(this.screenItem_[this.currentScreen_] == this.screenItem_[(int)ScreenType.Text])
 		{
 			if(this.currentAlpha_ < 0f)
 			{
