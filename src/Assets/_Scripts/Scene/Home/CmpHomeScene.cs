@@ -1316,35 +1316,35 @@ public class CmpHomeScene : CmpBaseScene {
 
 		switch (_itemType)
 		{
-		case 1:
+		case (int)RewardData.TYPE.Unit:
 			// ユニット
 			retStr = "ユニット";
 			break;
-		case 2:
+		case (int)RewardData.TYPE.Material:
 			// 素材
 			retStr = "素材";
 			break;
-		case 3:
+		case (int)RewardData.TYPE.Fitment:
 			// 装備
 			retStr = "装備";
 			break;
-		case 4:
+		case (int)RewardData.TYPE.Gold:
 			// ゴルド
 			retStr = "ゴルド";
 			break;
-		case 5:
+		case (int)RewardData.TYPE.Food:
 			// 食糧
 			retStr = "食糧";
 			break;
-		case 6:
+		case (int)RewardData.TYPE.Stone:
 			// 精霊石
 			retStr = "精霊石";
 			break;
-		case 7:
+		case (int)RewardData.TYPE.FriendPoint:
 			// 友軍pt
 			retStr = "友軍P";
 			break;
-		case 8:
+		case (int)RewardData.TYPE.ConstructionMaterial:
 			// 建築素材
 			retStr = "建築素材";
 			break;
@@ -1356,7 +1356,7 @@ public class CmpHomeScene : CmpBaseScene {
 		string retStr = string.Empty;
 		switch (_itemType)
 		{
-		case 1:
+		case (int)RewardData.TYPE.Unit:
 			// ユニット
 			{
 				System.Collections.Generic.Dictionary<int, MasterUnitData> unitDic = MasterUnitData.Load();
@@ -1366,7 +1366,7 @@ public class CmpHomeScene : CmpBaseScene {
 				}
 			}
 			break;
-		case 2:
+		case (int)RewardData.TYPE.Material:
 			// 素材
 			{
 				System.Collections.Generic.Dictionary<int, MasterMaterialData> materialDic = MasterMaterialData.Load();
@@ -1376,7 +1376,7 @@ public class CmpHomeScene : CmpBaseScene {
 				}
 			}
 			break;
-		case 3:
+		case (int)RewardData.TYPE.Fitment:
 			// 装備
 			{
 				System.Collections.Generic.Dictionary<int, MasterFitmentData> fitmentDic = MasterFitmentData.Load();
@@ -1386,23 +1386,23 @@ public class CmpHomeScene : CmpBaseScene {
 				}
 			}
 			break;
-		case 4:
+		case (int)RewardData.TYPE.Gold:
 			// ゴルド
 			retStr = _itemVolume+"ゴルドを";
 			break;
-		case 5:
+		case (int)RewardData.TYPE.Food:
 			// 食糧
 			retStr = "食糧を"+_itemVolume+"個";
 			break;
-		case 6:
+		case (int)RewardData.TYPE.Stone:
 			// 精霊石
 			retStr = "精霊石を"+_itemVolume+"個";
 			break;
-		case 7:
+		case (int)RewardData.TYPE.FriendPoint:
 			// 友軍pt
 			retStr = "友軍ポイントを"+_itemVolume+"ポイント";
 			break;
-		case 8:
+		case (int)RewardData.TYPE.ConstructionMaterial:
 			// 建築素材
 			retStr = "建設資材を"+_itemVolume+"個";
 			break;

@@ -484,7 +484,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 			labelNoneList_.SetActive(true);
 			if (missionItems.Count <= 0) {
 				for (int i = 0; i < missionList.Count; ++i) {
-					if (missionList[i].missionInfo_.rewardType_ == 1) {
+					if (missionList[i].missionInfo_.rewardType_ == (int)RewardData.TYPE.Unit) {
 						var unitMasterList = MasterUnitData.Load();
 						var unit = unitMasterList[missionList[i].missionInfo_.rewardId_];
 						string name = unit.imgName_;
@@ -872,7 +872,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 				if (missionInfo == null) {
 					continue;
 				}
-				if (missionInfo.rewardType_ == 1) {
+				if (missionInfo.rewardType_ == (int)RewardData.TYPE.Unit) {
 					var masterId = missionInfo.rewardId_;
 					if (!masterList.ContainsKey(masterId)) {
 						continue;
