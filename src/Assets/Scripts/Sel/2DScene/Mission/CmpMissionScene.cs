@@ -563,8 +563,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 	    	if (missionItemsNormal_ != null) {
 	        	foreach (CmpMissionItem itemData in missionItemsNormal_) {
 	            	if (itemData != null) {
-		            	var go = itemData.gameObject;
-		            	Destroy(go);
+		            	Destroy(itemData.gameObject);
 	            	}
 	        	}
 	        	missionItemsNormal_.Clear();
@@ -574,8 +573,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 	    	if (missionItemsDaily_ != null) {
 	        	foreach (CmpMissionItem itemData in missionItemsDaily_) {
 	            	if (itemData != null) {
-		            	var go = itemData.gameObject;
-		            	Destroy(go);
+		            	Destroy(itemData.gameObject);
 	            	}
 	        	}
 	        	missionItemsDaily_.Clear();
@@ -585,8 +583,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 	    	if (missionItemsWeekly_ != null) {
 	        	foreach (CmpMissionItem itemData in missionItemsWeekly_) {
 	            	if (itemData != null) {
-		            	var go = itemData.gameObject;
-		            	Destroy(go);
+		            	Destroy(itemData.gameObject);
 	            	}
 	        	}
 	        	missionItemsWeekly_.Clear();
@@ -596,8 +593,7 @@ public class CmpMissionScene : CmpBaseScene, Dialog.DialogCallbackListener
 	    	if (missionItemsLimited_ != null) {
 	        	foreach (CmpMissionItem itemData in missionItemsLimited_) {
 	            	if (itemData != null) {
-		            	var go = itemData.gameObject;
-		            	Destroy(go);
+		            	Destroy(itemData.gameObject);
 	            	}
 	        	}
 	        	missionItemsLimited_.Clear();
