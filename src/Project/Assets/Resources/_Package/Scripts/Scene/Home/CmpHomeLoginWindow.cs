@@ -167,8 +167,7 @@ public class CmpHomeLoginWindow : MonoBehaviour {
 
                 readTime_ = 0.0f;
 
-                SoundResource.SE_COMMON_TYPE type = SoundResource.SE_COMMON_TYPE.TEXT;
-                Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(type));
+                Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(SoundResource.SE_COMMON_TYPE.TEXT));
               }
             }
           }
@@ -211,8 +210,7 @@ public class CmpHomeLoginWindow : MonoBehaviour {
         if (Input.GetMouseButtonDown(0) && homeSceneObj_ != null) {
           CmpHomeScene cmpHomeScene = homeSceneObj_.GetComponent<CmpHomeScene>();
           if (cmpHomeScene != null) {
-            SoundResource.SE_COMMON_TYPE type = SoundResource.SE_COMMON_TYPE.BUTTON;
-            Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(type));
+            Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(SoundResource.SE_COMMON_TYPE.BUTTON));
             cmpHomeScene.TapLoginPanel();
             this.gameObject.SetActive(false);
           }
@@ -222,8 +220,7 @@ public class CmpHomeLoginWindow : MonoBehaviour {
           if (touch.phase == TouchPhase.Began && homeSceneObj_ != null) {
             CmpHomeScene cmpHomeScene = homeSceneObj_.GetComponent<CmpHomeScene>();
             if (cmpHomeScene != null) {
-              SoundResource.SE_COMMON_TYPE type = SoundResource.SE_COMMON_TYPE.BUTTON;
-              Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(type));
+              Singleton<SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE(SoundResource.SE_COMMON_TYPE.BUTTON));
               cmpHomeScene.TapLoginPanel();
               this.gameObject.SetActive(false);
             }
