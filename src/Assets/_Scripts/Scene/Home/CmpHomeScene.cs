@@ -325,7 +325,7 @@ public class CmpHomeScene : CmpBaseScene {
 		
 		yield return 0;
 		
-		int isConnectFin = 0;
+		int connectFinCount = 0;
 		
 		if (connectState_ == null){
 			connectState_ = new ConnectState[4];
@@ -334,16 +334,16 @@ public class CmpHomeScene : CmpBaseScene {
 			StartCoroutine(_LoadHomeStatus(() => {
 				StartCoroutine(_LoadBannar(() => {
 					StartCoroutine(_LoadHomeNotice(() => {
-						isConnectFin++;
+						connectFinCount++;
 					}));
-					isConnectFin++;
+					connectFinCount++;
 				}));
-				isConnectFin++;
+				connectFinCount++;
 			}));
-			isConnectFin++;
+			connectFinCount++;
 		}));
 		
-		while (isConnectFin < 4){
+		while (connectFinCount < 4){
 			yield return 0;
 		}
 
@@ -353,8 +353,8 @@ public class CmpHomeScene : CmpBaseScene {
 			Destroy(cmpNews.gameObject);
 		}
 		
-		isConnectFin++;
-		while (isConnectFin < 5){
+		connectFinCount++;
+		while (connectFinCount < 5){
 			yield return 0;
 		}
 		
