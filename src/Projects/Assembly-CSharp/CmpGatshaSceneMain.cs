@@ -678,7 +678,7 @@ public class CmpGatshaSceneMain : CmpBaseScene, DialogCallbackListener
 	void SetTopTabGatshaItem(TopTab _tab, bool _isScrollAnime, int _firstPage)
 	{
 		Transform moveCenterItem = null;
-		int obj = 0;
+		int itemCount = 0;
 
 		if (gatshaItems_ != null)
 		{
@@ -687,7 +687,7 @@ public class CmpGatshaSceneMain : CmpBaseScene, DialogCallbackListener
 				if ((int)gatshaItems_[i].type == (int)_tab)
 				{
 					// 最初の一個か指定ページ
-					if(obj == 0 || obj == _firstPage)
+					if(itemCount == 0 || itemCount == _firstPage)
 					{
 						//初回アニメーションの場所を指定する.
 						moveCenterItem = gatshaItems_[i].transform;
@@ -700,8 +700,8 @@ public class CmpGatshaSceneMain : CmpBaseScene, DialogCallbackListener
 					}
 
 					gatshaItems_[i].gameObject.SetActive(true);
-					gatshaItems_[i].name = obj + string.Empty;
-					obj ++;
+					gatshaItems_[i].name = itemCount + string.Empty;
+					itemCount ++;
 				}
 				else
 				{
@@ -713,12 +713,12 @@ public class CmpGatshaSceneMain : CmpBaseScene, DialogCallbackListener
 
 		grid_.Reposition();
 
-		bool isScrollArrowActive = obj > 1;
+		bool isScrollArrowActive = itemCount > 1;
 		cmpScrollArrow_.gameObject.SetActive(isScrollArrowActive);
 		dragScrollView_.enabled = isScrollArrowActive;
 		if (isScrollArrowActive)
 		{
-			cmpScrollArrow_.SetMaxIndex(obj - 1 );
+			cmpScrollArrow_.SetMaxIndex(itemCount - 1 );
 
 			centerOnChild_.onCenter = OnObjectCenter;
 			if (_isScrollAnime == false)
