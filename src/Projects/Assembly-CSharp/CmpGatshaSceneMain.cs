@@ -248,12 +248,12 @@ public class CmpGatshaSceneMain : CmpBaseScene, DialogCallbackListener
 			}
 			if (listPos != -1)
 			{
-				int typePos = 1;
+				int typePos = (int)TopTab.Rare;
 				switch(gatshaItems_[listPos].gatshaData.type_)
 				{
-				case GashaponData.TYPE.Normal: typePos = 0; break;
-				case GashaponData.TYPE.Limited: typePos = 2; break;
-				case GashaponData.TYPE.Event: typePos = 1; break;
+				case GashaponData.TYPE.Normal: typePos = (int)TopTab.Normal; break;
+				case GashaponData.TYPE.Limited: typePos = (int)TopTab.Limit; break;
+				case GashaponData.TYPE.Event: typePos = (int)TopTab.Rare; break;
 				}
 				firstTab = (TopTab)typePos;
 			}
