@@ -422,9 +422,7 @@ public class CmpGatshaItem : MonoBehaviour
 	/// </summary>
 	private string GetStringDateTime(DateTime _time)
 	{
-		string y = _time.ToString ("yyyy/MM/dd HH:mm");
-
-		return y;
+		return _time.ToString ("yyyy/MM/dd HH:mm");
 	}
 
 	/// <summary>
