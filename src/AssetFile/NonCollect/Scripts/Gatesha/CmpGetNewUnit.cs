@@ -306,8 +306,8 @@ public class CmpGetNewUnit : MonoBehaviour {
 	{
 		state_ = State.Info;
 		
-		var clr = this.GetComponent<UIPanel>();
-		clr.enabled = false;
+		var ownPanel = this.GetComponent<UIPanel>();
+		ownPanel.enabled = false;
 		
 		
 			Singleton<SoundManager>.instance.Play( SoundType.SE, SoundResource.CommonSE( SoundResource.SE_COMMON_TYPE.BUTTON ), 1.0f );
@@ -345,14 +345,14 @@ public class CmpGetNewUnit : MonoBehaviour {
 		}
 
 		cmpInfo_.SetMode(CmpUnitInfoWindow.Mode.GATSHA_RESULT);
-		Sprite really = null;
+		Sprite spFront = null;
 		if (unitAssetData_!=null)
 		{
-			really=unitAssetData_.GetFrontSprite();
+			spFront=unitAssetData_.GetFrontSprite();
 		}else{
-			really=frontSprite_;
+			spFront=frontSprite_;
 		}
-		cmpInfo_.SetData(ud ,really, spKoma, spIcon);
+		cmpInfo_.SetData(ud ,spFront, spKoma, spIcon);
 
 		cmpInfo_.delegate_ = () => {
 			this.objUnitInfoTouch_.SetActive(false);
@@ -472,8 +472,8 @@ public class CmpGetNewUnit : MonoBehaviour {
 	{
 		state_ = State.Info;
 
-		var clr = this.GetComponent<UIPanel>();
-		clr.enabled = false;
+		var ownPanel = this.GetComponent<UIPanel>();
+		ownPanel.enabled = false;
 
 		Singleton<SoundManager>.instance.Play( SoundType.SE, SoundResource.CommonSE( SoundResource.SE_COMMON_TYPE.BUTTON ), 1.0f );
 
