@@ -731,12 +731,11 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 		{
 			this.label_nullText_.gameObject.SetActive(true);
 			string _label = string.Empty;
-			CmpFriendSceneMain.Tab tab = _tab;
-			if (tab != CmpFriendSceneMain.Tab.Friend)
+			if (_tab != CmpFriendSceneMain.Tab.Friend)
 			{
-				if (tab != CmpFriendSceneMain.Tab.Notification)
+				if (_tab != CmpFriendSceneMain.Tab.Notification)
 				{
-					if (tab == CmpFriendSceneMain.Tab.Request)
+					if (_tab == CmpFriendSceneMain.Tab.Request)
 					{
 						_label = "申請中のフレンドはいません";
 					}
@@ -757,18 +756,18 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 		else
 		{
 			this.label_nullText_.gameObject.SetActive(false);
-			GameObject gameObject = this.scrollView_.transform.FindChild("Grid").gameObject;
+			GameObject grid = this.scrollView_.transform.FindChild("Grid").gameObject;
 			for (int i = 0; i < _friends.Length; i++)
 			{
-				GameObject gameObject2 = NGUITools.AddChild(gameObject, this.preFriendItem_);
+				GameObject itemObject = NGUITools.AddChild(grid, this.preFriendItem_);
 				Sprite iconSprite_ = null;
 				if (_friends[i].unit_ != null && this.unitAssetList_.ContainsKey(_friends[i].unit_.master_.imgName_))
 				{
 					iconSprite_ = this.unitAssetList_[_friends[i].unit_.master_.imgName_].GetIconSprite();
 				}
-				CmpFriendSceneItem component = gameObject2.GetComponent<CmpFriendSceneItem>();
-				component.SetData(_friends[i], _tab, iconSprite_, this, this.optionAsset_);
-				this.itemList_.Add(component);
+				CmpFriendSceneItem item = itemObject.GetComponent<CmpFriendSceneItem>();
+				item.SetData(_friends[i], _tab, iconSprite_, this, this.optionAsset_);
+				this.itemList_.Add(item);
 			}
 			if (_tab == CmpFriendSceneMain.Tab.Friend)
 			{
@@ -783,16 +782,16 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 
 	private void CreateSearchUserItem(API.FriendData _friend)
 	{
-		GameObject gameObject = NGUITools.AddChild(this.objIDSearch_, this.preFriendItem_);
+		GameObject itemObject = NGUITools.AddChild(this.objIDSearch_, this.preFriendItem_);
 		Sprite iconSprite_ = null;
 		if (_friend.unit_ != null && this.unitAssetList_.ContainsKey(_friend.unit_.master_.imgName_))
 		{
 			iconSprite_ = this.unitAssetList_[_friend.unit_.master_.imgName_].GetIconSprite();
 		}
-		CmpFriendSceneItem component = gameObject.GetComponent<CmpFriendSceneItem>();
-		component.SetData(_friend, CmpFriendSceneMain.Tab.Search, iconSprite_, this, this.optionAsset_);
-		gameObject.transform.localPosition = new Vector3(-360f, 105f, 0f);
-		this.searchItem_ = component;
+		CmpFriendSceneItem item = itemObject.GetComponent<CmpFriendSceneItem>();
+		item.SetData(_friend, CmpFriendSceneMain.Tab.Search, iconSprite_, this, this.optionAsset_);
+		itemObject.transform.localPosition = new Vector3(-360f, 105f, 0f);
+		this.searchItem_ = item;
 	}
 
 	private void CreateErrorWindow(API.ErrorCode _errorCode, CmpFriendSceneMain.ConnectType _connectType)
@@ -804,66 +803,66 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 	{
 		TraceLogUtility.Log("CreateErrorWindow");
 		DialogItem dialogItem = null;
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string titleText = string.Empty;
+		string actionText = string.Empty;
+		string message = string.Empty;
 		switch (_connectType)
 		{
 		case CmpFriendSceneMain.ConnectType.Request:
 		case CmpFriendSceneMain.ConnectType.Cancel:
-			text = "申請";
+			titleText = "申請";
 			break;
 		case CmpFriendSceneMain.ConnectType.Approve:
 		case CmpFriendSceneMain.ConnectType.Refuse:
-			text = "承認";
+			titleText = "承認";
 			break;
 		case CmpFriendSceneMain.ConnectType.Remove:
-			text = "解除";
+			titleText = "解除";
 			break;
 		}
 		switch (_connectType)
 		{
 		case CmpFriendSceneMain.ConnectType.Request:
-			text2 = "申請";
+			actionText = "申請";
 			break;
 		case CmpFriendSceneMain.ConnectType.Approve:
-			text2 = "承認";
+			actionText = "承認";
 			break;
 		case CmpFriendSceneMain.ConnectType.Refuse:
-			text2 = "拒否";
+			actionText = "拒否";
 			break;
 		case CmpFriendSceneMain.ConnectType.Remove:
-			text2 = "解除";
+			actionText = "解除";
 			break;
 		case CmpFriendSceneMain.ConnectType.Cancel:
-			text2 = "取消";
+			actionText = "取消";
 			break;
 		}
 		switch (_errorCode)
 		{
 		case 12001:
-			text3 = "このプレイヤーはすでに\nフレンド申請を送信しています。";
+			message = "このプレイヤーはすでに\nフレンド申請を送信しています。";
 			break;
 		case 12002:
 			break;
 		case 12003:
 		case 12005:
-			text3 = text2 + "に失敗しました。";
+			message = actionText + "に失敗しました。";
 			this.TapTab(this.objTopTab_.transform.Find(this.tab_.ToString()).gameObject);
 			break;
-		case 12004:
-			text3 = "このプレイヤーはすでにフレンドに\nなっています。";
+		case (int)API.ErrorCode.ERR_FRIEND_ALREDY_FRIEND:
+			message = "このプレイヤーはすでにフレンドに\nなっています。";
 			break;
 		case 12007:
-			text3 = "フレンド枠が\n上限に達しているため\n承認できませんでした。";
+			message = "フレンド枠が\n上限に達しているため\n承認できませんでした。";
 			break;
 		case 12008:
-			text3 = "相手のフレンド枠が\n上限に達しているため\n" + text2 + "できませんでした。";
+			message = "相手のフレンド枠が\n上限に達しているため\n" + actionText + "できませんでした。";
 			break;
 		}
-		if (text3.Length > 0)
+		if (message.Length > 0)
 		{
-			dialogItem = DialogManager.CreateDialog("フレンド" + text, string.Empty, text3, null, "OK", true, this, false, GameObject.Find("UI Root").transform);
+			dialogItem = DialogManager.CreateDialog("フレンド" + titleText, string.Empty, message, null, "OK", true, this, false, GameObject.Find("UI Root").transform);
 		}
 		if (dialogItem != null)
 		{
@@ -912,17 +911,16 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 		this.connectType_ = CmpFriendSceneMain.ConnectType.Request;
 		this.LoadFriends(delegate(API.FriendData[] _friends)
 		{
-			API.FriendData[] array = _friends;
-			int num = -1;
-			for (int j = 0; array != null && j < array.Length; j++)
+			int friendIndex = -1;
+			for (int j = 0; _friends != null && j < _friends.Length; j++)
 			{
-				if (array[j].userId_ == _friendId)
+				if (_friends[j].userId_ == _friendId)
 				{
-					num = j;
+					friendIndex = j;
 					break;
 				}
 			}
-			if (num != -1)
+			if (friendIndex != -1)
 			{
 				this.CreateErrorWindow(API.ErrorCode.ERR_FRIEND_ALREDY_FRIEND, CmpFriendSceneMain.ConnectType.Request);
 			}
@@ -999,20 +997,20 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 
 	public void TapMessageSendButton(int _sendUserId)
 	{
-		CmpUIMessageSendWindow component = this.messageSendWindow_.GetComponent<CmpUIMessageSendWindow>();
-		if (component != null)
+		CmpUIMessageSendWindow window = this.messageSendWindow_.GetComponent<CmpUIMessageSendWindow>();
+		if (window != null)
 		{
-			component.OpenWindow(_sendUserId, this);
+			window.OpenWindow(_sendUserId, this);
 		}
 	}
 
 	public void TapMessageListButton()
 	{
-		CmpUIMessageHistoryWindow component = this.messageListWindow_.GetComponent<CmpUIMessageHistoryWindow>();
+		CmpUIMessageHistoryWindow window = this.messageListWindow_.GetComponent<CmpUIMessageHistoryWindow>();
 		this.GoogleAnalyticsEvent("コメント");
-		if (component != null)
+		if (window != null)
 		{
-			component.OpenWindow(Singleton<UserDataManager>.instance.UserName, this);
+			window.OpenWindow(Singleton<UserDataManager>.instance.UserName, this);
 			if (this.messageNewObj_ != null)
 			{
 				this.messageNewObj_.SetActive(false);
@@ -1026,7 +1024,7 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 		{
 			if (_obj.name == ((CmpFriendSceneMain.Tab)i).ToString())
 			{
-				if (i == 3)
+				if (i == (int)CmpFriendSceneMain.Tab.Search)
 				{
 					this.objIDSearch_.SetActive(true);
 				}
@@ -1050,10 +1048,10 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 					this.GoogleAnalyticsEvent("検索");
 					break;
 				}
-				CmpTabControl component = _obj.GetComponent<CmpTabControl>();
-				if (component)
+				CmpTabControl tabControl = _obj.GetComponent<CmpTabControl>();
+				if (tabControl)
 				{
-					component.OnTabToggleChangeDelegate(true);
+					tabControl.OnTabToggleChangeDelegate(true);
 					if (this.TapSoundFlag)
 					{
 						Singleton<SoundManager>.instance.Play(SoundType.SE, CmpSEButton.GetSeName(ButtonSeType.SELECT), 1f);
@@ -1062,13 +1060,13 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 			}
 			else
 			{
-				GameObject gameObject = this.objTopTab_.transform.FindChild(((CmpFriendSceneMain.Tab)i).ToString()).gameObject;
-				if (gameObject)
+				GameObject tabObject = this.objTopTab_.transform.FindChild(((CmpFriendSceneMain.Tab)i).ToString()).gameObject;
+				if (tabObject)
 				{
-					CmpTabControl component2 = gameObject.GetComponent<CmpTabControl>();
-					if (component2)
+					CmpTabControl tabControl = tabObject.GetComponent<CmpTabControl>();
+					if (tabControl)
 					{
-						component2.OnTabToggleChangeDelegate(false);
+						tabControl.OnTabToggleChangeDelegate(false);
 					}
 				}
 			}
@@ -1083,7 +1081,7 @@ public class CmpFriendSceneMain : CmpBaseScene, DialogCallbackListener
 
 	private bool CheckFriendErrorCode(int _errorCode)
 	{
-		return _errorCode == 12001 || _errorCode == 12003 || _errorCode == 12005 || _errorCode == 12004 || _errorCode == 12007 || _errorCode == 12008;
+		return _errorCode == 12001 || _errorCode == 12003 || _errorCode == 12005 || _errorCode == (int)API.ErrorCode.ERR_FRIEND_ALREDY_FRIEND || _errorCode == 12007 || _errorCode == 12008;
 	}
 
 	public void TapBackButton()
