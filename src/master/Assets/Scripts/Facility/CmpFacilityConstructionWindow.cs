@@ -143,12 +143,12 @@ public class CmpFacilityConstructionWindow : CmpUIWindow
                     // スライドフラグがたってる場合
                     if ( slide == true )
                     {
-                        GameObject work1 = NGUITools.AddChild( parentObject3, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
-                        CmpFacilityUseNumItem cmpUseNumItem = work1.GetComponent<CmpFacilityUseNumItem>();
+                        GameObject beforeObject = NGUITools.AddChild( parentObject3, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
+                        CmpFacilityUseNumItem cmpUseNumItem = beforeObject.GetComponent<CmpFacilityUseNumItem>();
                         SetFacilityUseNumItem( _item.facilityType, cmpUseNumItem, i, valueBefore[i] );
 
-                        GameObject work2 = NGUITools.AddChild( parentObject4, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
-                        CmpFacilityUseNumItem cmpUseNumItem2 = work2.GetComponent<CmpFacilityUseNumItem>();
+                        GameObject afterObject = NGUITools.AddChild( parentObject4, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
+                        CmpFacilityUseNumItem cmpUseNumItem2 = afterObject.GetComponent<CmpFacilityUseNumItem>();
                         SetFacilityUseNumItem( _item.facilityType, cmpUseNumItem2, i, valueList[i] );
                     }
                 }
@@ -156,8 +156,8 @@ public class CmpFacilityConstructionWindow : CmpUIWindow
                 {
                     bool lor = ( index ) % 2 == 0 ? true : false;
                     float changeX = lor ? ( index ) / 2 * -50f : ( index + 1 ) / 2 * 50f;
-                    GameObject work1 = NGUITools.AddChild( parentObject, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
-                    CmpFacilityUseNumItem cmpUseNumItem = work1.GetComponent<CmpFacilityUseNumItem>();
+                    GameObject beforeObject = NGUITools.AddChild( parentObject, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
+                    CmpFacilityUseNumItem cmpUseNumItem = beforeObject.GetComponent<CmpFacilityUseNumItem>();
                     int numBefor = valueBefore[i];
 
                     switch ( i )
@@ -181,14 +181,14 @@ public class CmpFacilityConstructionWindow : CmpUIWindow
                             break;
                     }
                     SetFacilityUseNumItem( _item.facilityType, cmpUseNumItem, i, numBefor );
-                    Vector3 localPos = work1.transform.localPosition;
+                    Vector3 localPos = beforeObject.transform.localPosition;
                     localPos.y = changeX + ( leftOrRight ? -25f : 0 );
-                    work1.transform.localPosition = localPos;
+                    beforeObject.transform.localPosition = localPos;
 
 
-                    GameObject work2 = NGUITools.AddChild( parentObject2, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
-                    CmpFacilityUseNumItem cmpUseNumItem2 = work2.GetComponent<CmpFacilityUseNumItem>();
-                    work2.transform.localPosition = localPos;
+                    GameObject afterObject = NGUITools.AddChild( parentObject2, Singleton<ResourceLoader>.instance.LoadPrefab( CmpFacilityUseNumItem.PrefabPath ) );
+                    CmpFacilityUseNumItem cmpUseNumItem2 = afterObject.GetComponent<CmpFacilityUseNumItem>();
+                    afterObject.transform.localPosition = localPos;
                     SetFacilityUseNumItem( _item.facilityType, cmpUseNumItem2, i, valueList[i] + ( ( ( i >= 0 ) && ( i <= 2 ) ) ? numBefor : 0 ) );
                     index++;
                 }

@@ -23,18 +23,18 @@ public class CmpFacilityFinalConfimationWindow : CmpUIWindow
 
 			if( span.TotalMinutes > -1 )
 			{
-				TimeSpan span2= CommonUtility.GetFacilityTimeLeft( span );
+				TimeSpan left= CommonUtility.GetFacilityTimeLeft( span );
 
-				if( span2.Hours <= 0 && span2.Days <= 0 )
+				if( left.Hours <= 0 && left.Days <= 0 )
 				{
-					label_value_.text = string.Format( "あと{0}分で完成" , span2.Minutes );
+					label_value_.text = string.Format( "あと{0}分で完成" , left.Minutes );
 				}
 				else
 				{
-					int totalHour = span2.Days * 24 + span2.Hours;
-					if( span2.Minutes <= 59 && span2.Minutes > 0 )
+					int totalHour = left.Days * 24 + left.Hours;
+					if( left.Minutes <= 59 && left.Minutes > 0 )
 					{
-						label_value_.text = string.Format( "あと{0}時間{1}分で完成" , totalHour , span2.Minutes );
+						label_value_.text = string.Format( "あと{0}時間{1}分で完成" , totalHour , left.Minutes );
 					}
 					else
 					{

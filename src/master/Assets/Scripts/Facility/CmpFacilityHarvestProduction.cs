@@ -95,7 +95,7 @@ public class CmpFacilityHarvestProduction : MonoBehaviour
 		parentPosition_ = _parentPosition;
 		time_plusText_ = new TimeKeeper();
 		icon_ = null;
-        GameObject gonAtlas = Singleton<ResourceLoader>.instance.LoadPrefab( "Image/Atlas/UI_1_Atlas" );
+        GameObject atlasPrefab = Singleton<ResourceLoader>.instance.LoadPrefab( "Image/Atlas/UI_1_Atlas" );
 		switch( proType_ )
 		{
 			case FacilityData.ProductionType.Gold:
@@ -105,7 +105,7 @@ public class CmpFacilityHarvestProduction : MonoBehaviour
 				iconTimeKeeper_ = new TimeKeeper[goldNumObject_];
 				for( int i = 0; i < icon_.Length; i++ )
 				{
-                    icon_[i] = NGUITools.AddSprite( transform.gameObject, gonAtlas.GetComponent<UIAtlas>(), "icon_3" );
+                    icon_[i] = NGUITools.AddSprite( transform.gameObject, atlasPrefab.GetComponent<UIAtlas>(), "icon_3" );
 					icon_[i].SetDimensions( 50, 50 );
 					iconState_[i] = State.Init;
 					iconTimeKeeper_[i] = new TimeKeeper();
@@ -118,7 +118,7 @@ public class CmpFacilityHarvestProduction : MonoBehaviour
 				iconTimeKeeper_ = new TimeKeeper[foodNumObject_];
 				for( int i = 0; i < icon_.Length; i++ )
 				{
-                    icon_[i] = NGUITools.AddSprite( transform.gameObject, gonAtlas.GetComponent<UIAtlas>(), "icon_2" );
+                    icon_[i] = NGUITools.AddSprite( transform.gameObject, atlasPrefab.GetComponent<UIAtlas>(), "icon_2" );
 					icon_[i].SetDimensions( 50, 50 );
 					iconState_[i] = State.Init;
 					iconTimeKeeper_[i] = new TimeKeeper();
@@ -131,7 +131,7 @@ public class CmpFacilityHarvestProduction : MonoBehaviour
 				iconTimeKeeper_ = new TimeKeeper[expNumObject_];
 				for( int i = 0; i < icon_.Length; i++ )
 				{
-                    icon_[i] = NGUITools.AddSprite( transform.gameObject, gonAtlas.GetComponent<UIAtlas>(), "icon_8" );
+                    icon_[i] = NGUITools.AddSprite( transform.gameObject, atlasPrefab.GetComponent<UIAtlas>(), "icon_8" );
 					icon_[i].SetDimensions( 50, 50 );
 					iconState_[i] = State.Init;
 					iconTimeKeeper_[i] = new TimeKeeper();
