@@ -69,7 +69,7 @@ public class CmpAdventureChar : MonoBehaviour {
 
 		//自分のキャラ情報をとってくる
 		myCharType_ = name == "CharA" ? CHARTYPE.charA : CHARTYPE.charB;
-		screenHalfSize_ *= (int)myCharType_ == 0 ? -1 : 1;
+		screenHalfSize_ *= myCharType_ == CHARTYPE.charA ? -1 : 1;
 		characterNormalPos_ = new Vector2(transform.localPosition.x, transform.localPosition.y);
 		Vector3 moveVector = transform.localPosition;
 		characterPlusPos_.x = screenHalfSize_ + characterNormalPos_.x;
@@ -295,8 +295,7 @@ public class CmpAdventureChar : MonoBehaviour {
 		Vector2 adjust = new Vector2(0f, 0f);
 		if(list.ContainsKey(_charName))
 		{
-			Vector2 plus = new Vector2(list[_charName].faceX_, list[_charName].faceY_);
-			adjust = plus;
+			adjust = new Vector2(list[_charName].faceX_, list[_charName].faceY_);
 		}
 		facePos.x = -now2DSprite_.width/2 + adjust.x;
 		facePos.y = now2DSprite_.height/2 - adjust.y;
