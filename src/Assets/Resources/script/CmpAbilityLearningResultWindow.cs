@@ -140,9 +140,7 @@ public class CmpAbilityLearningResultWindow : MonoBehaviour
 
 				statu_ = Statu.OpenGauge;
 
-				SoundResource.SE_COMMON_TYPE id = SoundResource.SE_COMMON_TYPE.LV_UP1;
-
-				Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( id ), 1.0f );
+				Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( SoundResource.SE_COMMON_TYPE.LV_UP1 ), 1.0f );
 			}
 			break;
 
@@ -360,13 +358,13 @@ public class CmpAbilityLearningResultWindow : MonoBehaviour
 				}
 				else
 				{
-					GameObject ary = (GameObject)Instantiate(textTopArrow_.gameObject);
-					ary.transform.parent = textTopArrow_.transform.parent;
-					ary.transform.localScale = Vector3.one;
-					UISprite spary = ary.GetComponent<UISprite>();
-					arrowList_.Add(ary);
-					spary.transform.localPosition = new Vector3(
-						label_text_.transform.localPosition.x - spary.localSize.x,
+					GameObject arrowObject = (GameObject)Instantiate(textTopArrow_.gameObject);
+					arrowObject.transform.parent = textTopArrow_.transform.parent;
+					arrowObject.transform.localScale = Vector3.one;
+					UISprite arrowSprite = arrowObject.GetComponent<UISprite>();
+					arrowList_.Add(arrowObject);
+					arrowSprite.transform.localPosition = new Vector3(
+						label_text_.transform.localPosition.x - arrowSprite.localSize.x,
 						label_text_.transform.localPosition.y- label_text_.fontSize / 2 - (label_text_.fontSize + label_text_.spacingY)*breakCount_,
 						0
 					);
@@ -375,7 +373,7 @@ public class CmpAbilityLearningResultWindow : MonoBehaviour
 					{
 						float scrollPosY = label_text_.transform.localPosition.y - ((label_text_.fontSize + label_text_.spacingY) * SCROLL_ON_INDEX);
 
-						if(spary.transform.localPosition.y <= scrollPosY)
+						if(arrowSprite.transform.localPosition.y <= scrollPosY)
 						{
 							float transformPosY = (((float)label_text_.fontSize + label_text_.spacingY) * (float)isScrollIndex_ + 8.0f) / 2.0f;
 							transformPosY -= ((label_text_.fontSize + label_text_.spacingY) * ((breakCount_ + 1) - SCROLL_ON_INDEX));
@@ -436,9 +434,7 @@ public class CmpAbilityLearningResultWindow : MonoBehaviour
 				setTextCount++;
 		}
 
-		SoundResource.SE_COMMON_TYPE id = SoundResource.SE_COMMON_TYPE.TEXT;
-
-		Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( id ), 1.0f );
+		Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( SoundResource.SE_COMMON_TYPE.TEXT ), 1.0f );
 
 		time_.SetTime();
 	}
@@ -469,9 +465,7 @@ public class CmpAbilityLearningResultWindow : MonoBehaviour
 
 	void PlayEndSE()
 	{
-		SoundResource.SE_COMMON_TYPE id = SoundResource.SE_COMMON_TYPE.BUTTON;
-
-		Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( id ), 1.0f );
+		Singleton <SoundManager>.instance.Play(SoundType.SE, SoundResource.CommonSE( SoundResource.SE_COMMON_TYPE.BUTTON ), 1.0f );
 	}
 
 	#region 画面遷移が完了した時に呼ばれる
