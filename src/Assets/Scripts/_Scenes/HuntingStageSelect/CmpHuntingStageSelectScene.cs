@@ -827,19 +827,19 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 		};
 
 		var stageData				= HuntStageData.GetInstance();
-		CmpStageWindow firstWindow	= (CmpStageWindow)cmpStageWindowList_[0];
+		CmpStageWindow firstWindow	= cmpStageWindowList_[0];
 
 		if (requestStageType_ == HuntingStage.STAGE_TYPE.Story)
 		{
-			firstWindow = (CmpStageWindow)cmpStageWindowList_[0];
+			firstWindow = cmpStageWindowList_[0];
 		}
 		else if (requestStageType_ == HuntingStage.STAGE_TYPE.Weekly)
 		{
-			firstWindow = (CmpStageWindow)cmpStageWindowList_[1];
+			firstWindow = cmpStageWindowList_[1];
 		}
 		else if (requestStageType_ == HuntingStage.STAGE_TYPE.Limited)
 		{
-			firstWindow = (CmpStageWindow)cmpStageWindowList_[2];
+			firstWindow = cmpStageWindowList_[2];
 		}
 
 		// 最初だけは
@@ -852,7 +852,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 
 		for (var i=0; i<cmpStageWindowList_.Length; ++i)
 		{
-			CmpStageWindow cmp		= (CmpStageWindow)cmpStageWindowList_[i];
+			CmpStageWindow cmp		= cmpStageWindowList_[i];
 			cmp.stageSelectDelegate_ = OnStageSelect;
 			cmp.myToggle_.value		= true;
 

@@ -250,7 +250,7 @@ namespace Battle {
             if (0.0f < _point && unitSize_ == UnitSize.Large && largeDamageSprite_ != null) {
 
                 // 何個破片が作られるか？
-                float dameageToMaxRate = ((float)_point / (float)(GetMaxHP() / 10.0f));
+                float dameageToMaxRate = (_point / (GetMaxHP() / 10.0f));
                 float maxAmount = 5.0f;
                 int breakNum = Mathf.CeilToInt(maxAmount * dameageToMaxRate);
 
