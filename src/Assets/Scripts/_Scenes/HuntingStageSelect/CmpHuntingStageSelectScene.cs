@@ -2279,7 +2279,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 	{
 		if (cmpStamina_ && cmpEndlessDungeonWindow_)
 		{
-			HuntingStage.SubHuntArea stageData = null;
+			HuntingStage.SubHuntArea areaData = null;
 
 			if (cmpEndlessDungeonWindow_.stageData_ == null)
 			{
@@ -2297,10 +2297,10 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 				return;
 			}
 
-			stageData = cmpEndlessDungeonWindow_.stageData_.area_[0];
+			areaData = cmpEndlessDungeonWindow_.stageData_.area_[0];
 
-			int StaminaValue = stageData.stamina_;
-			if (stageData.bonus_type_ == HuntingStage.BONUS_TYPE.Stamina0_5)
+			int StaminaValue = areaData.stamina_;
+			if (areaData.bonus_type_ == HuntingStage.BONUS_TYPE.Stamina0_5)
 			{
 				StaminaValue = Mathf.CeilToInt(StaminaValue / 2.0f);
 			}
@@ -2330,7 +2330,7 @@ public class CmpHuntingStageSelectScene : CmpBaseScene,
 			}
 
 			ShowPartyWindow();
-			huntNeedData_.areaData_ = stageData;
+			huntNeedData_.areaData_ = areaData;
 		}
 	}
 
