@@ -165,7 +165,7 @@ public class HuntingStageSelectTest : GameTest
 		Object.FindObjectOfType<CmpUIDialog>().OnClickPositiveButton();
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HuntingEndlessResultScene", 5f));
 		Host.Run(2f);
-		CmpHuntEndlessResulWindowt window = ((CmpHuntingEndlessResultSceneMain)Host.SceneScript).cmpResultWindow_;
+		CmpHuntEndlessResulWindow window = ((CmpHuntingEndlessResultSceneMain)Host.SceneScript).cmpResultWindow_;
 		// 2階×(見習い剣士 30G 10exp + 銀狼 50G 20exp)
 		Assert.Equal(new[] { "塔の一階", "地下2階", "2体", "4人", "160", "60" }, new[] { window.titleLabel_, window.label_reachingFloorCount_,
 			window.label_enemyKillCount_, window.label_otherUserCount_, window.label_getGold_, window.label_getExp_ }.Select(l => l.text));

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// エンドレス結果ウィンドウ
 /// </summary>
-public class CmpHuntEndlessResulWindowt : CmpUIWindow 
+public class CmpHuntEndlessResulWindow : CmpUIWindow 
 {
 	/// <summary> 到達フロア数（ラベル） <summary>
 	public UILabel label_reachingFloorCount_;

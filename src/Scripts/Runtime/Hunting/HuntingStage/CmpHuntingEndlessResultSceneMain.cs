@@ -32,7 +32,7 @@ public class CmpHuntingEndlessResultSceneMain : CmpBaseScene
 
 
 	/// <summary> エンドレスResultウィンドウ </summary>
-	public CmpHuntEndlessResulWindowt cmpResultWindow_;
+	public CmpHuntEndlessResulWindow cmpResultWindow_;
 
 	/// <summary> フェードマネージャ </summary>
 	private FadeManager fadeManager_;
