@@ -172,8 +172,7 @@ public class CmpAbilityDragControll : MonoBehaviour, DragItemListener
         abilityDragItem_ = _dragIcon;
         abilityRange_ = _dragIcon.abilityControl_.GetAbilityRange();
         // 領域情報の初期化.
-        int length = abilityRange_.Length;
-        areaPos_ = new SquaresPosition[length];
+        areaPos_ = new SquaresPosition[abilityRange_.Length];
         for( int i = 0; i < areaPos_.Length; i++)
         {
             areaPos_[i] = null;
@@ -245,7 +244,7 @@ public class CmpAbilityDragControll : MonoBehaviour, DragItemListener
                 if ( areaPos_[i] != null )
                 {
                     cmpSquares_.SetSquareColor( 
-                        ( long )SquareColorIndex,
+                        SquareColorIndex,
                         CmpSquareColorManager.SquareOption.PartyAction,
                         areaPos_[i],
                         CmpSquareColorManager.Size.Large,
@@ -557,9 +556,8 @@ public class CmpAbilityDragControll : MonoBehaviour, DragItemListener
 
 	            // エフェクトの初期化を呼び出す。
 	            SquareStayInfo setInfo = ( SquareStayInfo )effectInfo[ 0 ];
-	            float z = effectObj.transform.localPosition.z;
 	            Vector3 localPosition = setInfo.square_.transform.localPosition;
-	            localPosition.z = z;
+	            localPosition.z = effectObj.transform.localPosition.z;
 
 	            effectObj.transform.localPosition = localPosition;
 
