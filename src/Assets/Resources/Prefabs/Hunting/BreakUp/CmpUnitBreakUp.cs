@@ -101,8 +101,8 @@ public class CmpUnitBreakUp : MonoBehaviour {
 
     // 開始時間をランダムで設定しておく
     private int RandomStartTime(int _coefficient) {
-        int num = 20 + Mathf.FloorToInt(Mathf.Sin(CommonUtility.Ragian(_coefficient)) * 200.0f);
-        int time = Mathf.Max(0, Random.Range(0, num));
+        int maxTime = 20 + Mathf.FloorToInt(Mathf.Sin(CommonUtility.Ragian(_coefficient)) * 200.0f);
+        int time = Mathf.Max(0, Random.Range(0, maxTime));
         return time;
     }
 
@@ -214,9 +214,7 @@ public class CmpUnitBreakUp : MonoBehaviour {
     private Vector3 CreateRandomVector() {
         var cVec = new Vector3(0.0f, 0.0f, 0.0f);
 
-        float minAngle = minAngle_;
-        float maxAngle = maxAngle_;
-        float randomAngle = Random.Range(minAngle, maxAngle) % 360.0f;
+        float randomAngle = Random.Range(minAngle_, maxAngle_) % 360.0f;
         float sin = -1.0f * Mathf.Sin(CommonUtility.Ragian(randomAngle));
         float cos = 1.0f * Mathf.Cos(CommonUtility.Ragian(randomAngle));
         cVec.x = cos;
