@@ -95,8 +95,7 @@ namespace Battle {
             cmp_item.targetUnitList_ = _targets;
             cmp_item.targetUnit_ = null;
 
-            GameObject prefab = cmp_item.ability_.effectPrefab_;
-            cmp_item.Initialize(prefab);
+            cmp_item.Initialize(cmp_item.ability_.effectPrefab_);
 
             return cmp_item;
         }
@@ -114,8 +113,7 @@ namespace Battle {
             cmp_item.targetUnitList_ = null;
             cmp_item.targetUnit_ = _target;
 
-            GameObject prefab = cmp_item.ability_.effectPrefab_;
-            cmp_item.Initialize(prefab);
+            cmp_item.Initialize(cmp_item.ability_.effectPrefab_);
 
             return cmp_item;
         }
