@@ -998,7 +998,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
             // 区分ごとにアイテムを吐き出す
             for (int i = 0; i < rewardTypeList_.Length; i++)
             {
-                int type = (int)rewardTypeList_[i];
+                int type = rewardTypeList_[i];
                 if (!allDropList_.ContainsKey(type))
                 {
                     continue;
