@@ -859,7 +859,7 @@ public class CmpDebugHuntingLevelupScene : CmpBaseScene
             expList_ = new List<int>();
             goldList_ = new List<int>();
             mexpList_ = new List<int>();
-            rewardTypeList_ = new int[] { 1, 2, 3, 8 };
+            rewardTypeList_ = new int[] { (int)RewardData.TYPE.Unit, (int)RewardData.TYPE.Material, (int)RewardData.TYPE.Fitment, (int)RewardData.TYPE.ConstructionMaterial };
             allDropList_ = new Dictionary<int, Dictionary<int, RewardDataAggregation>>();
             for(int i = 0 ; i < rewardTypeList_.Length; i++)
             {
