@@ -101,7 +101,7 @@ public class CmpDebugHuntingAbilityScene : CmpBaseScene {
 	{
 		bool overlap = false;
 
-		int num = 0;
+		int count = 0;
 		int[] edits = new int[EDIT_NUM];
 		for(int i = 0; i < editor_.Length && !overlap; i++)
 		{
@@ -121,12 +121,12 @@ public class CmpDebugHuntingAbilityScene : CmpBaseScene {
 					}
 
 					edits[i] = ability.id_;
-					++num;
+					++count;
 				}
 			}
 		}
 
-		if(0 < num && !overlap)
+		if(0 < count && !overlap)
 		{
 			string save = string.Empty;
 
