@@ -408,7 +408,7 @@ public class CmpSmithySceneEquipSell : MonoBehaviour
 		// 選択しているやつでゴールドを求める
 		if (equipItems_ != null || equipItems_.Count > 0) {
 			// 元の価格に乗算する値
-			float sellRate = scene_.masterGameParameter_[701].paramter_;
+			float sellRate = scene_.masterGameParameter_[(int)GameParameter.CA_fitment_fee].paramter_;
 			if(sellRate<=0.0f) {
 				sellRate = 0.5f;
 			}

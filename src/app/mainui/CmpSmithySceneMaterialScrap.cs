@@ -215,7 +215,7 @@ public class CmpSmithySceneMaterialScrap : MonoBehaviour
 			if(scrapRateGold <0.0f) {
 				scrapRateGold = 2.0f;
 			}
-			float scrapRateFood = scene_.masterGameParameter_[802].paramter_;
+			float scrapRateFood = scene_.masterGameParameter_[(int)GameParameter.CA_material_fee_food].paramter_;
 			if(scrapRateFood<=0.0f) {
 				scrapRateFood = 10.0f;
 			}
