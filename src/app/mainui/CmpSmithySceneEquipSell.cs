@@ -123,8 +123,7 @@ public class CmpSmithySceneEquipSell : MonoBehaviour
 		if(equipItems_!=null) {
 			foreach(CmpSelectSellEquipItem item in equipItems_) {
 				if(item!=null) {
-					GameObject targetObj = item.gameObject;
-					GameObject.Destroy(targetObj);
+					GameObject.Destroy(item.gameObject);
 				}
 			}
 			equipItems_.Clear();

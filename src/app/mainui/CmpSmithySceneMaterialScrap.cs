@@ -102,8 +102,7 @@ public class CmpSmithySceneMaterialScrap : MonoBehaviour
 		if (materialItems_ != null) {
 			foreach (CmpSelectMaterialItem item in materialItems_) {
 				if (item != null) {
-					GameObject targetObj = item.gameObject;
-					GameObject.Destroy(targetObj);
+					GameObject.Destroy(item.gameObject);
 				}
 			}
 

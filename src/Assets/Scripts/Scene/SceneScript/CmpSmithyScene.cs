@@ -611,8 +611,7 @@ public class CmpSmithyScene : CmpBaseScene
     {
         if(masterFitments_ != null)
         {
-            Dictionary<int, MasterFitmentData>.ValueCollection values = masterFitments_.Values;
-            foreach(MasterFitmentData data in values)
+            foreach(MasterFitmentData data in masterFitments_.Values)
             {
                 if(data.id_ == _id)
                 {
@@ -627,8 +626,7 @@ public class CmpSmithyScene : CmpBaseScene
     {
         if (masterMaterials_ != null)
         {
-            Dictionary<int, MasterMaterialData>.ValueCollection values = masterMaterials_.Values;
-            foreach (MasterMaterialData data in values)
+            foreach (MasterMaterialData data in masterMaterials_.Values)
             {
                 if (data.id_ == _id)
                 {
@@ -1110,8 +1108,7 @@ public class CmpSmithyScene : CmpBaseScene
     // アドベンチャー起動.
     void CreateTutorialAdv()
     {
-        string story = TUTORIAL_STORY_ID;
-        CmpAdventureMain script = AdventureCall.CallAdventure(GameObject.Find("UI Root"), story, this);
+        CmpAdventureMain script = AdventureCall.CallAdventure(GameObject.Find("UI Root"), TUTORIAL_STORY_ID, this);
         script.endDelegate_ = () =>
         {
             StartCoroutine(_FinishedTutorial());

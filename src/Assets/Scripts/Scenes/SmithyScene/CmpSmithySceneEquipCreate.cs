@@ -565,8 +565,7 @@ public class CmpSmithySceneEquipCreate : MonoBehaviour, Dialog.DialogCallbackLis
             {
                 if (obj != null)
                 {
-                    GameObject setObject = obj.gameObject;
-                    Destroy(setObject);
+                    Destroy(obj.gameObject);
                 }
             }
             necessaryMaterialItems_.Clear();
@@ -584,8 +583,7 @@ public class CmpSmithySceneEquipCreate : MonoBehaviour, Dialog.DialogCallbackLis
             {
                 if (obj != null)
                 {
-                    GameObject setObject = obj.gameObject;
-                    Destroy(setObject);
+                    Destroy(obj.gameObject);
                 }
             }
             equipItems_.Clear();

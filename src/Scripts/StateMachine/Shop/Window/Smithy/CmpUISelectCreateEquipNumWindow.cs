@@ -353,8 +353,7 @@ public class CmpUISelectCreateEquipNumWindow : CmpUIWindow
 			{
 				if (materialItem != null)
 				{
-					var obj = materialItem.gameObject;
-					Destroy(obj);
+					Destroy(materialItem.gameObject);
 				}
 			}
 			necessaryMaterialItems_.Clear();
