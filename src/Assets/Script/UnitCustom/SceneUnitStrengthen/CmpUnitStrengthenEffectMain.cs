@@ -52,15 +52,15 @@ public class CmpUnitStrengthenEffectMain : MonoBehaviour
     public void SetData(Sprite _sprite)
     {
         defaultSprite_ = _sprite;
-        int num = 5;
+        int numEffect = 5;
 
         //Ball
         centerBall_.sprite = defaultSprite_;
         centerBall_.gameObject.SetActive(false);
 
         //effect
-        effectItems_ = new EffectItem[num];
-        for(int i = 0; i < num; ++i)
+        effectItems_ = new EffectItem[numEffect];
+        for(int i = 0; i < numEffect; ++i)
         {
             GameObject gameObject = new GameObject();
             gameObject.transform.parent = centerBall_.transform;
