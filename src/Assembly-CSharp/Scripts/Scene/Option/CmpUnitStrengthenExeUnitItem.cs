@@ -96,7 +96,7 @@ public TapFrameDelegate tapFrameDelegate_ = null;
 		if( cmpIconEvolution_ ) {
 			cmpIconEvolution_.SetEvolution( _unitData.master_, false );
 		} else {
-			cmpIconEvolution_ = CmpUnitIconEvolution.CreateUnitListIconEvolution( sprite_frame_.gameObject, _unitData.master_, sprite_frame_.width, (int)(sprite_frame_.width/3), true, false );
+			cmpIconEvolution_ = CmpUnitIconEvolution.CreateUnitListIconEvolution( sprite_frame_.gameObject, _unitData.master_, sprite_frame_.width, sprite_frame_.width/3, true, false );
 		}
 		
 	}
