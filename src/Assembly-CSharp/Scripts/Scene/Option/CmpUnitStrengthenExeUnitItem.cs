@@ -81,7 +81,7 @@ public TapFrameDelegate tapFrameDelegate_ = null;
 		if( sprite_unit_ ) {
 			sprite_unit_.sprite2D = _unit;
 		}
-		if( (int)_unitData.master_.rarity_ >= 4 ) {
+		if( _unitData.master_.rarity_ >= UnitParam.UNIT_RARITY.SR ) {
 			if( sprite_piece2_ ) {
 				sprite_piece2_.sprite2D = _piece;
 			}
