@@ -162,8 +162,7 @@ public class CmpMaterialPowerInfoWindow : CmpUIWindow ,CmpMaterialDelegate{
 		Singleton<API.Connector>.instance.GetAbilities_server ((API.Response _res) =>
 			{
 				if (_res.isSuccess()){
-					AllInOnePartyAbilityData[] abilities = AllInOnePartyAbilityData.Parse(_res.ReadAbilities());
-					myAbility_ = abilities;
+					myAbility_ = AllInOnePartyAbilityData.Parse(_res.ReadAbilities());
 					_load();
 				}else{
 					Singleton<API.Connector>.instance.LaunchError(_res,GameObject.Find("UI Root"),
@@ -188,8 +187,7 @@ public class CmpMaterialPowerInfoWindow : CmpUIWindow ,CmpMaterialDelegate{
 			{
 				cmpBase_.DismissLoadingDialgog();
 				if (_res.isSuccess()){
-					AllInOneMaterialData[] materials = AllInOneMaterialData.Parse(_res.ReadMaterials(true));
-					myMaterial_ = materials;
+					myMaterial_ = AllInOneMaterialData.Parse(_res.ReadMaterials(true));
 					_load();
 				}else{
 					Singleton<API.Connector>.instance.LaunchError(_res,GameObject.Find("UI Root"),
@@ -214,8 +212,7 @@ public class CmpMaterialPowerInfoWindow : CmpUIWindow ,CmpMaterialDelegate{
 			{
 				cmpBase_.DismissLoadingDialgog();
 				if (_res.isSuccess()){
-					AllInOneFitmentData[] fitments = AllInOneFitmentData.Parse(_res.ReadFitments(true));
-					myFitment_ = fitments;
+					myFitment_ = AllInOneFitmentData.Parse(_res.ReadFitments(true));
 					_load();
 				}else{
 					Singleton<API.Connector>.instance.LaunchError(_res,GameObject.Find("UI Root"),
