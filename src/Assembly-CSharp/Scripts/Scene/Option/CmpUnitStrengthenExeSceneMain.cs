@@ -431,9 +431,7 @@ public class CmpUnitStrengthenExeSceneMain :
 	/// <param name="_on">true:白 false:グレー</param>
 	public void ChangeColliderStrengthenButton(bool _on)
 	{
-		string message = "強化";
-
-		ChangeColliderStrengthenButton ( _on, message );
+		ChangeColliderStrengthenButton ( _on, "強化" );
 	}
 
 	public void ChangeColliderStrengthenButton(bool _on, string _buttonMessage )
