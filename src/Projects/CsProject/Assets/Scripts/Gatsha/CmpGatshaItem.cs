@@ -536,9 +536,9 @@ public class CmpGatshaItem : MonoBehaviour
 
 			UISprite uiSprite = null;
 
-			Transform transform = _uiSprite.transform.FindChild (path);
-			if (transform != null)
-				uiSprite = transform.GetComponent<UISprite> ();
+			Transform child = _uiSprite.transform.FindChild (path);
+			if (child != null)
+				uiSprite = child.GetComponent<UISprite> ();
 			sprites [i + 1] = uiSprite;
 		}
 
