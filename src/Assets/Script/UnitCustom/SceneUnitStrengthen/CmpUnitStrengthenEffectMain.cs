@@ -62,11 +62,11 @@ public class CmpUnitStrengthenEffectMain : MonoBehaviour
         effectItems_ = new EffectItem[numEffect];
         for(int i = 0; i < numEffect; ++i)
         {
-            GameObject gameObject = new GameObject();
-            gameObject.transform.parent = centerBall_.transform;
-            gameObject.transform.localPosition = Vector3.zero;
+            GameObject effectObject = new GameObject();
+            effectObject.transform.parent = centerBall_.transform;
+            effectObject.transform.localPosition = Vector3.zero;
 
-            SpriteRenderer renderer = gameObject.AddComponent<SpriteRenderer>();
+            SpriteRenderer renderer = effectObject.AddComponent<SpriteRenderer>();
             effectItems_[i] = new EffectItem(renderer, defaultSprite_);
         }
     }

@@ -82,10 +82,10 @@ public class CmpUnitStrengthenExeConfirmationWindow : CmpUIWindow
                     continue;
                 }
 
-                GameObject gameObject = NGUITools.AddChild(parent_materialUnit_.gameObject, preMaterialUnit_);
-                CmpUnitStrengthenExeUnitItem item = gameObject.GetComponent<CmpUnitStrengthenExeUnitItem>();
+                GameObject unitObject = NGUITools.AddChild(parent_materialUnit_.gameObject, preMaterialUnit_);
+                CmpUnitStrengthenExeUnitItem item = unitObject.GetComponent<CmpUnitStrengthenExeUnitItem>();
 
-                gameObject.name = materialUnit + i.ToString();
+                unitObject.name = materialUnit + i.ToString();
 
                 item.SetPanelDepth(13);
 
@@ -124,10 +124,10 @@ public class CmpUnitStrengthenExeConfirmationWindow : CmpUIWindow
             Destroy(beforeTransform.gameObject);
         }
 
-        GameObject gameObject = NGUITools.AddChild(parent_materialItem_.gameObject, preMaterialItem_);
-        Destroy(gameObject.GetComponent<BoxCollider>());
-        gameObject.name = materialName;
-        CmpMaterialItem item = gameObject.GetComponent<CmpMaterialItem>();
+        GameObject itemObject = NGUITools.AddChild(parent_materialItem_.gameObject, preMaterialItem_);
+        Destroy(itemObject.GetComponent<BoxCollider>());
+        itemObject.name = materialName;
+        CmpMaterialItem item = itemObject.GetComponent<CmpMaterialItem>();
         item.SetData(_data, _num, _atlas);
 
         Open();
@@ -146,11 +146,11 @@ public class CmpUnitStrengthenExeConfirmationWindow : CmpUIWindow
             Destroy(beforeTransform.gameObject);
         }
 
-        GameObject gameObject = NGUITools.AddChild(parent_materialItem_.gameObject, preMaterialItem_);
-        Destroy(gameObject.GetComponent<BoxCollider>());
+        GameObject itemObject = NGUITools.AddChild(parent_materialItem_.gameObject, preMaterialItem_);
+        Destroy(itemObject.GetComponent<BoxCollider>());
 
-        gameObject.name = materialName;
-        CmpMaterialItem item = gameObject.GetComponent<CmpMaterialItem>();
+        itemObject.name = materialName;
+        CmpMaterialItem item = itemObject.GetComponent<CmpMaterialItem>();
         item.SetData(_data, _num, _atlas);
 
         Open();
